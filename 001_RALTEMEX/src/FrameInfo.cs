@@ -1,0 +1,7 @@
+namespace RALTEMEX
+{
+  internal struct FrameInfo
+  {
+    public int index;
+  }
+}
