@@ -11,17 +11,6 @@ using System.Windows.Media.Imaging;
 
 namespace RALTEMEX
 {
-    public delegate void Closed();
-    public delegate void Error(Exception e);
-    public delegate void ImageSaved();
-    public delegate void Oneshot();
-    public delegate void Opened();
-    public delegate void OpenFailed(Exception e);
-    public delegate void Preview();
-    public delegate void VideoSaved();
-    public delegate void Disconnected();
-    public delegate void StatusChanged();
-
     public class Camera : ICamera, INotifyPropertyChanged
     {
         public static readonly string FILE_NAME = "RALTEMEX.exe";

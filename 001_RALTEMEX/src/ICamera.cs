@@ -13,9 +13,6 @@ namespace RALTEMEX
   public delegate void ImageSaved();
   public delegate void Oneshot();
   public delegate void OneshotImage(ImageSource source);
-  public delegate void Opened();
-  public delegate void OpenFailed();
-  public delegate void Preview(ImageSource source);
   public enum FlipType
   {
     None,
@@ -32,7 +29,6 @@ namespace RALTEMEX
     RecordingError,
   }
 
-  public delegate void VideoSaved();
   public interface ICamera
   {
     event Closed ClosedEvent;

@@ -3,6 +3,10 @@ using System.IO.MemoryMappedFiles;
 using System.Runtime.CompilerServices;
 using System.Security.AccessControl;
 using CLI;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows;
+using System.Windows.Media.Imaging;
 
 namespace RALTEMEX
 {
@@ -214,5 +218,116 @@ namespace RALTEMEX
         }
       }
     }
+      public string ErrorMessage
+    {
+      get { unsafe { return AccessData(data => ReadString(data->error_message)); } }
+      set { unsafe { AccessData(data => WriteString(data->error_message, value)); } }
+    }
+
+    public string RecordingErrorMessage
+    {
+      get { unsafe { return AccessData(data => ReadString(data->recording_info.error_message)); } }
+    }
+
+    public string SaveImageErrorMessage
+    {
+      get { unsafe { return AccessData(data => ReadString(data->save_image_info.error_message)); } }
+    }
+
+    public void GetOneshotImageSource(int width, int height, ref WriteableBitmap bitmap)
+    {
+      var target = bitmap;
+      unsafe
+      {
+        AccessData(data => CopyPixels(target, width, height, (IntPtr)data->oneshot_data.buffer, data->oneshot_data.size, data->oneshot_data.stride));
+      }
+    }
+
+    public void GetFrameImageSource(int width, int height, int index, ref WriteableBitmap bitmap)
+    {
+      var frame = ReadFrame(index);
+      bitmap.WritePixels(new Int32Rect(0, 0, Math.Min(width, frame.Width), Math.Min(height, frame.Height)), frame.Pixels, frame.Stride, 0);
+    }
+
+    /// <summary>
+    /// Copies the frame slot <paramref name="index"/> of the frame memory out as plain pixels.
+    /// </summary>
+    public FramePixels ReadFrame(int index)
+    {
+      unsafe
+      {
+        byte* ptr = null;
+
+        try
+        {
+          MMFFrameView.SafeMemoryMappedViewHandle.AcquirePointer(ref ptr);
+          var frame = (FrameData*)ptr + index;
+          var pixels = new byte[frame->size];
+          Marshal.Copy((IntPtr)frame->buffer, pixels, 0, frame->size);
+          return new FramePixels { Width = frame->width, Height = frame->height, Stride = frame->stride, Pixels = pixels };
+        }
+        finally
+        {
+          if ((IntPtr)ptr != IntPtr.Zero)
+          {
+            MMFFrameView.SafeMemoryMappedViewHandle.ReleasePointer();
+          }
+        }
+      }
+    }
+
+    private static int CopyPixels(WriteableBitmap bitmap, int width, int height, IntPtr buffer, int size, int stride)
+    {
+      bitmap.WritePixels(new Int32Rect(0, 0, width, height), buffer, size, stride);
+      return size;
+    }
+
+    private unsafe delegate T DataAccess<T>(RALTEMEXData* data);
+
+    private unsafe T AccessData<T>(DataAccess<T> access)
+    {
+      byte* ptr = null;
+
+      try
+      {
+        MMFDataView.SafeMemoryMappedViewHandle.AcquirePointer(ref ptr);
+        return access((RALTEMEXData*)ptr);
+      }
+      finally
+      {
+        if ((IntPtr)ptr != IntPtr.Zero)
+        {
+          MMFDataView.SafeMemoryMappedViewHandle.ReleasePointer();
+        }
+      }
+    }
+
+    private static unsafe string ReadString(byte* text)
+    {
+      int length = 0;
+      while (length < 256 && text[length] != 0)
+      {
+        length++;
+      }
+
+      return Encoding.UTF8.GetString(text, length);
+    }
+
+    private static unsafe string WriteString(byte* text, string value)
+    {
+      var bytes = Encoding.UTF8.GetBytes(value ?? string.Empty);
+      int length = Math.Min(bytes.Length, 255);
+      Marshal.Copy(bytes, 0, (IntPtr)text, length);
+      text[length] = 0;
+      return value;
+    }
+  }
+
+  internal struct FramePixels
+  {
+    public int Width;
+    public int Height;
+    public int Stride;
+    public byte[] Pixels;
   }
 }

@@ -1,0 +1,33 @@
+// Stand-in for the milling machines' native controller library (a device, not rebuilt): the
+// native controller types that each model's CControllerWrapper holds a pointer to.
+namespace CYNEVIA.DWX42W
+{
+    public struct IDWX42WController
+    {
+        public int Handle;
+    }
+}
+
+namespace BrivaVo.DWX52DC
+{
+    public struct IDWX52DCController
+    {
+        public int Handle;
+    }
+}
+
+namespace CYNEVIA.DWX52D
+{
+    public struct IDWX52DController
+    {
+        public int Handle;
+    }
+}
+
+namespace CYNEVIA.DWX53DC
+{
+    public struct IDWX53DCController
+    {
+        public int Handle;
+    }
+}

@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Builds the solution and runs the tests under Mono; ends with the line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build VPDWX.sln -nologo -v q -clp:ErrorsOnly || exit 1
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+results=tests/VPDWX.Tests/bin/TestResults.xml
+rm -f "$results"
+mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -xml "$results"
+[ -f "$results" ] || { echo "0 passed, 1 failed"; exit 1; }
+total=$(grep -o '<assembly [^>]*' "$results" | grep -o ' total="[0-9]*"' | grep -o '[0-9]*')
+failed=$(grep -o '<assembly [^>]*' "$results" | grep -o ' failed="[0-9]*"' | grep -o '[0-9]*')
+skipped=$(grep -o '<assembly [^>]*' "$results" | grep -o ' skipped="[0-9]*"' | grep -o '[0-9]*')
+errors=$(grep -o '<assembly [^>]*' "$results" | grep -o ' errors="[0-9]*"' | grep -o '[0-9]*')
+failed=$((failed + errors))
+echo "$((total - failed - skipped)) passed, $failed failed"
+[ "$failed" -eq 0 ] && [ "$total" -gt 0 ]
