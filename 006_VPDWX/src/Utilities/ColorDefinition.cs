@@ -1,3 +1,4 @@
+global using ColorDefinitions = VPDWX.Utilities.ColorDefinitions;
 using System.Windows.Media;
 using VPDWX.Utilities;
 

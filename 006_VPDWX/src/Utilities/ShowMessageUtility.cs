@@ -104,7 +104,7 @@ namespace VPDWX.Utilities
         /// <summary>
         /// The caption is used as given, with no title prefix.
         /// </summary>
-        public static MessageBoxResult ShowWarningMessage(Window owner, string caption, string printerName, string dialogSummary, string message, MessageBoxButton messageBoxButton)
+        public static MessageBoxResult ShowWarningMessage(Window owner, string caption, string printerName, string dialogSummary, string message, MessageBoxButton messageBoxButton = MessageBoxButton.OK)
         {
             return ShowMessage(printerName, dialogSummary, message, caption, messageBoxButton, MessageBoxImage.Warning, owner);
         }

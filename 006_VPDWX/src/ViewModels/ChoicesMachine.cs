@@ -1,8 +1,7 @@
-using SELDAVEXException.Excel;
 using System;
 using System.Windows;
 using VPDWX.Common;
-using VPDWX.Models.Model;
+using static VPDWX.Models.Model;
 
 namespace VPDWX.ViewModels
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Threading;
 using VPDWX.Common;
-using JalreTra.Operations;
 using VPDWX.Models;
 using System.Windows;
 using VPDWX.Views;
-using VPDWX.Views.WitSureEx;
 using VPDWX.Utilities;
-using VPDWX.Views.VisibleMessageBoxEx;
 
 namespace VPDWX.ViewModels
 {

@@ -9,7 +9,6 @@ using VPDWX.Utilities;
 using VPDWX.ViewModels.EmergencyAdapterRelease;
 using VPDWX.ViewModels.ForceAdapterRelease;
 using VPDWX.Models;
-using VPDWX.Models.Message;
 using System.Windows.Threading;
 
 namespace VPDWX.ViewModels

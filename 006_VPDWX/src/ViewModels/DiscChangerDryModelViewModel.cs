@@ -9,7 +9,6 @@ using Livet.Commands;
 using Livet.Messaging;
 using Livet.Messaging.Windows;
 using VPDWX.Models;
-using VPDWX.Models.Message;
 using VPDWX.Utilities;
 using VPDWX.Views;
 using VPDWX.ViewModels.EmergencyAdapterRelease;

@@ -613,8 +613,8 @@ namespace VPDWX.ViewModels
             {
                 // The layout setting chooses between the horizontal and vertical picture for the
                 // selected machine.
-                if ((SideToSideOrUpperLower)Properties.Settings.Default.LayoutOrientation ==
-                                            SideToSideOrUpperLower.WinScreenSideBySide)
+                if ((LayoutOrientation)Properties.Settings.Default.LayoutOrientation ==
+                                            LayoutOrientation.Horizontal)
                 {
                     return MachineImageDictionary.GetSingleHorizontalImagePath(
                         Model.MillingMachineList[SelectedMachineIndex].Name,

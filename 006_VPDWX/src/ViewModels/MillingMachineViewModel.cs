@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-using DGSCCMLIB;
 using JalreTra.Utilities;
 
 using Livet;

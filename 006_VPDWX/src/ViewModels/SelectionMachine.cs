@@ -1,7 +1,6 @@
-using SELDAVEXException.Excel;
 using System;
 using System.Windows;
-using VPDWX.Models.Model;
+using static VPDWX.Models.Model;
 
 namespace VPDWX.ViewModels
 {

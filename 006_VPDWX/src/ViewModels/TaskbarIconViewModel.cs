@@ -4,7 +4,6 @@ using JalreTra;
 using JalreTra.Common;
 using JalreTra.Utilities;
 using Livet.Commands;
-using Livet.EventListeners.WeakEvents;
 using Livet.Messaging;
 using Livet.Messaging.Windows;
 using VPDWX.Common;

@@ -8,7 +8,6 @@ using Livet.Messaging.IO;
 using Livet.Messaging.Windows;
 
 using VPDWX.Common;
-using VPDWX.Commands;
 using VPDWX.Utilities;
 using VPDWX.Models;
 

@@ -12,7 +12,6 @@ using JalreTra;
 using JalreTra.Cloud.Azure;
 using VPDWX.Models;
 using VPDWX.Utilities;
-using static VPDWX.Utilities.Debug;
 
 namespace VPDWX.ViewModels
 {

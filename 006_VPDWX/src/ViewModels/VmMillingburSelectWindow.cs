@@ -4,15 +4,11 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using VPDWX.Models;
-using VPDWX.Models.Inifile;
 using VPDWX.Common;
 using VPDWX.Utilities;
 using System.Runtime.Versioning;
 using JalreTra.Utilities;
-using DGSS42WLib;
 using VPDWX.Views;
-
-using static VPDWX.Models.MillingMachineExtend;
 
 namespace VPDWX.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DGSS42WLib;
 using VPDWX.Utilities;
 using VPDWX.Models;
 using VPDWX.Common;

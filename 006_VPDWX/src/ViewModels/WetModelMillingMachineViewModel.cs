@@ -1,4 +1,3 @@
-using JalreTra.Views;
 using Livet.Commands;
 using Livet.EventListeners;
 using Livet.Messaging;
