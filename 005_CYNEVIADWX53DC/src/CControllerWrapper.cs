@@ -3,7 +3,7 @@ using System.Runtime.ExceptionServices;
 
 namespace CYNEVIA.DWX53DC
 {
-    public unsafe class CControllerWrapper : IDisposable
+    public unsafe partial class CControllerWrapper : IDisposable
     {
         /// <summary>
         /// This raw native pointer is assigned in this file only by the internal constructor. The

@@ -1,5 +1,6 @@
 // Stand-in for the milling machines' native controller library (a device, not rebuilt): the
-// native controller types that each model's CControllerWrapper holds a pointer to.
+// native controller types that each model's CControllerWrapper holds a pointer to. Each holds only
+// the int Handle of its open SimulatedMachine, which SimulatedMachine.Open, Of and Close read.
 namespace CYNEVIA.DWX42W
 {
     public struct IDWX42WController

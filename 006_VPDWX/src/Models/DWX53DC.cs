@@ -1,7 +1,7 @@
 using JalreTra.Cloud.Azure;
 using JalreTra.Cloud.Azure.IoTHub;
 using JalreTra.Utilities;
-using DWX53DCControllerWrapper;
+using DWX53DCControllerWrapper = CYNEVIA.DWX53DC;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

@@ -952,9 +952,9 @@ namespace VPDWX.Models
             //バージョン110以降に対応(あえて対応させなかった)
             switch(type)
             {
-                // Only the DEFAULT run-in type exists for this model. BeginSpindleRunIn, the
+                // Only the NORMAL (default) run-in type exists for this model. BeginSpindleRunIn, the
                 // require-time query and the requirement query below follow the same rule.
-                case SpindleRunInType.DEFAULT:
+                case SpindleRunInType.NORMAL:
                     return true;
                 default:
                     return false;
@@ -972,7 +972,7 @@ namespace VPDWX.Models
             //バージョン110以降に対応(あえて対応させなかった)
             switch (type)
             {
-                case SpindleRunInType.DEFAULT:
+                case SpindleRunInType.NORMAL:
                     // The library's run-in call takes no type argument, so the type is used only
                     // to gate the call.
                     return _controller.BeginSpindleRunIn();
@@ -1007,7 +1007,7 @@ namespace VPDWX.Models
             sec = 0;
             switch (type)
             {
-                case SpindleRunInType.DEFAULT:
+                case SpindleRunInType.NORMAL:
                     // sec stays 0 for unsupported types, and the method returns false.
                     return _controller.GetSpindleRunInRequireTime(ref sec);
                 default:
@@ -1058,7 +1058,7 @@ namespace VPDWX.Models
             required = false;
             switch (type)
             {
-                case SpindleRunInType.DEFAULT:
+                case SpindleRunInType.NORMAL:
                     // For unsupported types required stays false, and the method returns false
                     // without reaching the library.
                     return _controller.GetSpindleRunInRequirement(ref required);

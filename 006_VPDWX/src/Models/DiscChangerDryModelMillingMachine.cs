@@ -1,7 +1,7 @@
 using JalreTra.Cloud.Azure;
 using JalreTra.Printer;
 using JalreTra.Utilities;
-using DWX53DCControllerWrapper;
+using DWX53DCControllerWrapper = CYNEVIA.DWX53DC;
 using Livet;
 using VPDWX.Properties;
 

@@ -1,5 +1,3 @@
-using DGSCCMLIB;
-
 namespace VPDWX.Models
 {
     /// <summary>

@@ -1,0 +1,481 @@
+// Stand-in for the milling machines' native controller library (a device, not rebuilt): one
+// simulated machine, shared by every model's CControllerWrapper. It opens for "Simulator" and for
+// the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
+// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. It keeps what is set and
+// answers it back, and on each status poll it moves its queued jobs through their states to
+// COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
+// steps and results are handed over by name, into each model's own enums. Its API is small so
+// that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
+// CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace NativeControllers
+{
+    public sealed class SimulatedMachine
+    {
+        public const string Setting = "VPDWX_ATTACHED_MACHINES";
+        public const string SimulatorName = "Simulator";
+        /// <summary>Polls that a begun sequence runs before it completes.</summary>
+        public const int SequenceSteps = 3;
+
+        private static readonly string[] JobFlow = { "INITIAL", "PREPROCESSING", "PREPROCESSED", "OUTPUTTING", "OUTPUTTED", "MILLING", "COMPLETE" };
+        private const int Preprocessed = 2;
+        private const int Outputting = 3;
+
+        private static readonly Dictionary<int, SimulatedMachine> Opened = new Dictionary<int, SimulatedMachine>();
+        private static int _lastHandle;
+
+        private readonly object _gate = new object();
+        private readonly string _model;
+        private readonly Dictionary<string, object[]> _values = new Dictionary<string, object[]>();
+        private readonly List<QueuedJob> _jobs = new List<QueuedJob>();
+        private readonly Dictionary<string, string> _results = new Dictionary<string, string>();
+        private uint _updateCount = 1;
+        private uint _lastJobId;
+        private bool _paused;
+        private string _sequence;
+        private bool _running;
+        private int _step;
+
+        private SimulatedMachine(string model)
+        {
+            _model = model;
+        }
+
+        #region Opening
+
+        /// <summary>The machine names the setting lists for this model.</summary>
+        public static string[] Names(string model)
+        {
+            return (Environment.GetEnvironmentVariable(Setting) ?? string.Empty)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(pair => pair.Split(new[] { ':' }, 2))
+                .Where(pair => pair.Length == 2 && pair[0].Trim() == model)
+                .Select(pair => pair[1].Trim())
+                .ToArray();
+        }
+
+        public static bool Name(string model, int index, ref string name)
+        {
+            var names = Names(model);
+            if (index < 0 || index >= names.Length)
+                return false;
+            name = names[index];
+            return true;
+        }
+
+        public static bool IsAttached(string model, string name)
+        {
+            return name == SimulatorName || Names(model).Contains(name);
+        }
+
+        /// <summary>
+        /// Opens a fresh machine and returns the native controller the wrapper holds (its only
+        /// field is the int Handle), or null when no machine of that name is attached.
+        /// </summary>
+        public static unsafe T* Open<T>(string model, string name) where T : unmanaged
+        {
+            if (!IsAttached(model, name))
+                return null;
+            var native = (T*)Marshal.AllocHGlobal(sizeof(T));
+            lock (Opened)
+            {
+                *(int*)native = ++_lastHandle;
+                Opened[_lastHandle] = new SimulatedMachine(model);
+            }
+            return native;
+        }
+
+        public static unsafe bool Close(void* native)
+        {
+            if (native == null)
+                return false;
+            lock (Opened)
+            {
+                if (!Opened.Remove(*(int*)native))
+                    return false;
+            }
+            Marshal.FreeHGlobal((IntPtr)native);
+            return true;
+        }
+
+        public static unsafe SimulatedMachine Of(void* native)
+        {
+            lock (Opened)
+            {
+                return Opened[*(int*)native];
+            }
+        }
+
+        /// <summary>A folder of the model's product files (support files, logs), created on demand.</summary>
+        public static bool Folder(string model, string kind, ref string path)
+        {
+            path = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "NativeControllers", model, kind)).FullName;
+            return true;
+        }
+
+        public bool Folder(string kind, ref string path)
+        {
+            return Folder(_model, kind, ref path);
+        }
+
+        #endregion
+
+        #region Keyed values
+
+        public bool Set(string key, params object[] values)
+        {
+            lock (_gate)
+            {
+                _values[key] = values.Select(Copy).ToArray();
+                _updateCount++;
+            }
+            return true;
+        }
+
+        /// <summary>Answers what was set under the key; a value never set is left as the caller gave it.</summary>
+        public bool Get<A>(string key, ref A a)
+        {
+            var v = Values(key);
+            if (v != null) a = (A)v[0];
+            return true;
+        }
+
+        public bool Get<A, B>(string key, ref A a, ref B b)
+        {
+            var v = Values(key);
+            if (v != null) { a = (A)v[0]; b = (B)v[1]; }
+            return true;
+        }
+
+        public bool Get<A, B, C>(string key, ref A a, ref B b, ref C c)
+        {
+            var v = Values(key);
+            if (v != null) { a = (A)v[0]; b = (B)v[1]; c = (C)v[2]; }
+            return true;
+        }
+
+        public bool Get<A, B, C, D, E, F>(string key, ref A a, ref B b, ref C c, ref D d, ref E e, ref F f)
+        {
+            var v = Values(key);
+            if (v != null) { a = (A)v[0]; b = (B)v[1]; c = (C)v[2]; d = (D)v[3]; e = (E)v[4]; f = (F)v[5]; }
+            return true;
+        }
+
+        private object[] Values(string key)
+        {
+            lock (_gate)
+            {
+                return _values.TryGetValue(key, out var values) ? values.Select(Copy).ToArray() : null;
+            }
+        }
+
+        private static object Copy(object value)
+        {
+            return value is Array array ? array.Clone() : value;
+        }
+
+        #endregion
+
+        #region Status
+
+        /// <summary>The status poll: advances the machine one step and answers its change counter.</summary>
+        public bool Poll(ref uint updateCount)
+        {
+            lock (_gate)
+            {
+                Advance();
+                updateCount = _updateCount;
+            }
+            return true;
+        }
+
+        public bool SimpleStatus<T>(ref T status) where T : struct, Enum
+        {
+            lock (_gate) return Answer(_paused ? "PAUSE" : _running || Milling ? "BUSY" : "READY", ref status);
+        }
+
+        public bool OperationStatus<T>(ref T status) where T : struct, Enum
+        {
+            lock (_gate) return Answer(_paused ? "PAUSE" : _running ? "MAINTENANCE" : Milling ? "MILLING" : "READY", ref status);
+        }
+
+        public bool PauseStatus<T>(ref T status) where T : struct, Enum
+        {
+            lock (_gate) return Answer(_paused ? "PAUSE" : "NONE", ref status);
+        }
+
+        public bool IsMilling
+        {
+            get { lock (_gate) return Milling; }
+        }
+
+        /// <summary>The preprocess poll: advances the machine one step, then tells whether a job is still preprocessing.</summary>
+        public bool PreprocessStatus(ref bool busy)
+        {
+            lock (_gate)
+            {
+                Advance();
+                busy = _jobs.Any(job => !job.Done && job.Stage < Preprocessed);
+            }
+            return true;
+        }
+
+        public bool PreprocessStatus<T>(ref T status) where T : struct, Enum
+        {
+            bool busy = false;
+            PreprocessStatus(ref busy);
+            return Answer(busy ? "BUSY" : "IDLE", ref status);
+        }
+
+        public bool Pause(bool paused)
+        {
+            lock (_gate)
+            {
+                _paused = paused;
+                _updateCount++;
+            }
+            return true;
+        }
+
+        private static bool Answer<T>(string name, ref T value) where T : struct, Enum
+        {
+            if (Enum.TryParse(name, out T named))
+                value = named;
+            return true;
+        }
+
+        /// <summary>
+        /// One step: queued jobs preprocess, the job in progress moves on unless the machine is
+        /// paused or runs a sequence, and a running sequence moves to its next step.
+        /// </summary>
+        private void Advance()
+        {
+            var current = Current;
+            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running)))
+            {
+                job.Stage++;
+                _updateCount++;
+            }
+            if (!_running)
+                return;
+            _updateCount++;
+            if (++_step > SequenceSteps)
+                End("SUCCESS");
+        }
+
+        #endregion
+
+        #region Jobs
+
+        private sealed class QueuedJob
+        {
+            public uint Id;
+            public string Name;
+            public int Stage;
+            public string Ended;
+            public bool Done => Ended != null || Stage == JobFlow.Length - 1;
+            public string State => Ended ?? JobFlow[Stage];
+            public uint RemainingSec => Done ? 0 : (uint)(JobFlow.Length - 1 - Stage);
+        }
+
+        private QueuedJob Current => _jobs.FirstOrDefault(job => !job.Done);
+
+        private bool Milling => Current?.Stage >= Outputting;
+
+        public bool Queue(string filePath)
+        {
+            lock (_gate)
+            {
+                _jobs.Add(new QueuedJob { Id = ++_lastJobId, Name = Path.GetFileName(filePath) });
+                _updateCount++;
+            }
+            return true;
+        }
+
+        public bool JobCount(ref uint count)
+        {
+            lock (_gate) count = (uint)_jobs.Count;
+            return true;
+        }
+
+        /// <summary>The job at the 0-based queue index; false past the end of the queue.</summary>
+        public bool Job<TState>(uint index, ref uint id, ref TState state, ref string name, ref uint estimatedSec, ref uint remainingSec) where TState : struct, Enum
+        {
+            lock (_gate)
+            {
+                if (index >= _jobs.Count)
+                    return false;
+                var job = _jobs[(int)index];
+                id = job.Id;
+                name = job.Name;
+                estimatedSec = (uint)(JobFlow.Length - 1);
+                remainingSec = job.RemainingSec;
+                return Answer(job.State, ref state);
+            }
+        }
+
+        /// <summary>The 0-based index of the job in progress, -1 once every job has ended.</summary>
+        public bool CurrentJob(ref int index)
+        {
+            lock (_gate) index = _jobs.IndexOf(Current);
+            return true;
+        }
+
+        /// <summary>Ends the job in progress with the given state (e.g. CANCELED, SKIPPED); false when none is.</summary>
+        public bool EndJob(Enum state)
+        {
+            lock (_gate)
+            {
+                var current = Current;
+                if (current == null)
+                    return false;
+                current.Ended = state.ToString();
+                _updateCount++;
+            }
+            return true;
+        }
+
+        public bool DeleteJob(uint index)
+        {
+            lock (_gate)
+            {
+                if (index >= _jobs.Count)
+                    return false;
+                _jobs.RemoveAt((int)index);
+                _updateCount++;
+            }
+            return true;
+        }
+
+        public bool MoveJob(uint source, uint destination)
+        {
+            lock (_gate)
+            {
+                if (source >= _jobs.Count || destination >= _jobs.Count)
+                    return false;
+                var job = _jobs[(int)source];
+                _jobs.RemoveAt((int)source);
+                _jobs.Insert((int)destination, job);
+                _updateCount++;
+            }
+            return true;
+        }
+
+        public bool JobsEstimatedSec(ref uint sec)
+        {
+            lock (_gate) sec = (uint)(_jobs.Count(job => !job.Done) * (JobFlow.Length - 1));
+            return true;
+        }
+
+        public bool JobsRemainingSec(ref uint sec)
+        {
+            lock (_gate) sec = (uint)_jobs.Sum(job => job.RemainingSec);
+            return true;
+        }
+
+        public bool JobElapsedSec(ref uint sec)
+        {
+            lock (_gate) sec = (uint)(Current?.Stage ?? 0);
+            return true;
+        }
+
+        #endregion
+
+        #region Sequences
+
+        /// <summary>Begins the sequence named by the model's SeqID value; false while the machine is busy.</summary>
+        public bool Begin(Enum sequence)
+        {
+            lock (_gate)
+            {
+                if (_running || Milling)
+                    return false;
+                _sequence = sequence.ToString();
+                _results[_sequence] = "NOT_COMPLETED";
+                _running = true;
+                _step = 1;
+                _updateCount++;
+            }
+            return true;
+        }
+
+        /// <summary>Cancels the running sequence; false when none runs.</summary>
+        public bool Cancel()
+        {
+            lock (_gate)
+            {
+                if (!_running)
+                    return false;
+                End("CANCELED");
+            }
+            return true;
+        }
+
+        /// <summary>The last begun sequence and its state; left as given before any was begun.</summary>
+        public bool Sequence<TId, TState>(ref TId id, ref TState state) where TId : struct, Enum where TState : struct, Enum
+        {
+            lock (_gate)
+            {
+                if (_sequence == null)
+                    return true;
+                Answer(_sequence, ref id);
+                return Answer(_running ? "RUNNING" : "COMPLETED", ref state);
+            }
+        }
+
+        /// <summary>The step of a running sequence as the n-th value of the model's step enum; its first value otherwise.</summary>
+        public bool Step<T>(Enum sequence, ref T step) where T : struct, Enum
+        {
+            var steps = (T[])Enum.GetValues(typeof(T));
+            lock (_gate) step = steps[IsRunning(sequence) ? Math.Min(_step, steps.Length - 1) : 0];
+            return true;
+        }
+
+        public bool Step(Enum sequence, ref uint step, ref uint maxStep)
+        {
+            lock (_gate)
+            {
+                step = IsRunning(sequence) ? (uint)_step : 0;
+                maxStep = SequenceSteps;
+            }
+            return true;
+        }
+
+        public bool RemainingSec(Enum sequence, ref uint sec)
+        {
+            lock (_gate) sec = IsRunning(sequence) ? (uint)(SequenceSteps + 1 - _step) : 0;
+            return true;
+        }
+
+        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs); left as given if it never ran.</summary>
+        public bool Result<T>(Enum sequence, ref T result) where T : struct, Enum
+        {
+            lock (_gate)
+            {
+                if (_results.TryGetValue(sequence.ToString(), out var name))
+                    Answer(name, ref result);
+            }
+            return true;
+        }
+
+        private bool IsRunning(Enum sequence)
+        {
+            return _running && _sequence == sequence.ToString();
+        }
+
+        private void End(string result)
+        {
+            _results[_sequence] = result;
+            _running = false;
+            _step = 0;
+            _updateCount++;
+        }
+
+        #endregion
+    }
+}
