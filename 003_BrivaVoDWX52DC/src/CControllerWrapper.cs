@@ -6,7 +6,7 @@ using System.Security.Permissions;
 
 namespace BrivaVo.DWX52DC
 {
-    public class CControllerWrapper : IDisposable
+    public partial class CControllerWrapper : IDisposable
     {
         #region --Public Constants--
 

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace CYNEVIA.DWX52D
 {
 
-	public class CControllerWrapper : IDisposable
+	public partial class CControllerWrapper : IDisposable
 	{
 
 		public enum SeqID

@@ -25,6 +25,14 @@ namespace CYNEVIA.DWX52D
     }
 }
 
+namespace CYNEVIA.DWX52DCi
+{
+    public struct IDWX52DCiController
+    {
+        public int Handle;
+    }
+}
+
 namespace CYNEVIA.DWX53DC
 {
     public struct IDWX53DCController

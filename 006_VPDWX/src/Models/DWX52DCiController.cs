@@ -756,9 +756,9 @@ namespace VPDWX.Models
         /// <returns>判定結果</returns>
         public override bool IsEnableSpindleRunInType(SpindleRunInType type)
         {
-            // NO_LOAD is the only run-in type supported. Begin, RequireTime and Requirement all
-            // reject every other type.
-            return (type == SpindleRunInType.NO_LOAD);
+            // NORMAL (the no-load run-in) is the only run-in type supported. Begin, RequireTime
+            // and Requirement all reject every other type.
+            return (type == SpindleRunInType.NORMAL);
         }
 
         /// <summary>
@@ -768,7 +768,7 @@ namespace VPDWX.Models
         /// <returns>成否</returns>
         public override bool BeginSpindleRunIn(SpindleRunInType type)
         {
-            if (type != SpindleRunInType.NO_LOAD)
+            if (type != SpindleRunInType.NORMAL)
             {
                 return false;
             }
@@ -798,7 +798,7 @@ namespace VPDWX.Models
         /// <returns>成否</returns>
         public override bool GetSpindleRunInRequireTime(SpindleRunInType type, out uint sec)
         {
-            if (type != SpindleRunInType.NO_LOAD)
+            if (type != SpindleRunInType.NORMAL)
             {
                 sec = 0;
                 return false;
@@ -843,7 +843,7 @@ namespace VPDWX.Models
         public override bool GetSpindleRunInRequirement(SpindleRunInType type, out bool bRequired)
         {
             bRequired = false;
-            if (type != SpindleRunInType.NO_LOAD)
+            if (type != SpindleRunInType.NORMAL)
             {
                 return false;
             }

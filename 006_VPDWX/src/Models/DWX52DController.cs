@@ -556,7 +556,7 @@ namespace VPDWX.Models
         /// <summary>
         /// キュー内ジョブ情報を取得する
         /// </summary>
-        /// <param name="index">1から指定（指定値よりもキューにあるジョブ数が少ない場合は取得失敗を返す）</param>
+        /// <param name="index">0から指定（指定値よりもキューにあるジョブ数が少ない場合は取得失敗を返す）</param>
         /// <param name="jobInfo">ジョブ情報</param>
         /// <returns>trueの場合、完了</returns>
         public override bool GetProcessingJobInfo(uint index, out JobInfo jobInfo)
@@ -572,7 +572,7 @@ namespace VPDWX.Models
             // is returned.
             jobInfo = new JobInfo();
 
-            // index counts from 1; asking beyond the number of queued jobs makes the call fail.
+            // index counts from 0; asking beyond the number of queued jobs makes the call fail.
             if (_controller.GetProcessingJobInfo(index, ref id, ref tmpState, ref name, ref estimatedSec, ref remainigSec) == false)
                 return false;
 
@@ -602,11 +602,11 @@ namespace VPDWX.Models
         /// <summary>
         /// 現在選択されているジョブのキュー内インデックスを取得する
         /// </summary>
-        /// <param name="index">キュー内インデックス（1から取得される。加工中以外は常に１）</param>
-        /// <returns>trueの場合、完了（0の場合はoffline）</returns>
+        /// <param name="index">キュー内インデックス（0から取得される。実行中のジョブがなければ-1）</param>
+        /// <returns>trueの場合、完了</returns>
         public override bool GetCurrentJobIndex(out int index)
         {
-            // Counts from 1 when a job is selected; a value of 0 is reported while offline.
+            // Counts from 0 when a job is in progress; -1 is reported when none is.
             index = 0;
             return _controller.GetCurrentJobIndex(ref index);
         }
@@ -615,13 +615,11 @@ namespace VPDWX.Models
         /// <summary>
         /// キュー内のジョブを削除する
         /// </summary>
-        /// <param name="index">削除対象のキュー内インデックス(1) Nc, Convert, Rot, JobDataCore, DustAmountCore
-        /// 削除対象のインデックスを-1する必要はあります</param>
+        /// <param name="index">削除対象のキュー内インデックス(0から) Nc, Convert, Rot, JobDataCore, DustAmountCore</param>
         /// <returns></returns>
         public override bool DeleteProcessingJob(uint index)
         {
-            // index counts from 1 and is passed unchanged; callers keeping 0-based lists of
-            // related job data must subtract 1 for their own lists.
+            // index counts from 0 and is passed unchanged.
             return _controller.DeleteProcessingJob(index);
         }
 
@@ -629,12 +627,12 @@ namespace VPDWX.Models
         /// <summary>
         /// キュー内の加工ジョブ順番を変更する
         /// </summary>
-        /// <param name="srcIndex">移動元のキュー内インデックス(1)</param>
-        /// <param name="dstIndex">移動先のキュー内インデックス(1)</param>
+        /// <param name="srcIndex">移動元のキュー内インデックス(0から)</param>
+        /// <param name="dstIndex">移動先のキュー内インデックス(0から)</param>
         /// <returns>trueの場合、完了</returns>
         public override bool ChangeJobOrder(uint srcIndex, uint dstIndex)
         {
-            // Both indexes count from 1.
+            // Both indexes count from 0.
             return _controller.ChangeJobOrder(srcIndex, dstIndex);
         }
 
@@ -885,10 +883,10 @@ namespace VPDWX.Models
         /// <returns>trueの場合、有効</returns>
         public override bool IsEnableSpindleRunInType(SpindleRunInType type)
         {
-            // LONG is the only run-in type this model accepts; BeginSpindleRunIn,
+            // NORMAL is the only run-in type this model accepts; BeginSpindleRunIn,
             // GetSpindleRunInRequireTime and GetSpindleRunInRequirement apply the same check, so
             // change them together.
-            if (type != SpindleRunInType.LONG) return false;
+            if (type != SpindleRunInType.NORMAL) return false;
             return true;
         }
 
@@ -900,9 +898,9 @@ namespace VPDWX.Models
         /// <returns>trueの場合、完了</returns>
         public override bool BeginSpindleRunIn(SpindleRunInType type)
         {
-            // The library call takes no type, so the type is checked here and anything but LONG is
+            // The library call takes no type, so the type is checked here and anything but NORMAL is
             // refused without contacting the controller.
-            if (type != SpindleRunInType.LONG) return false;
+            if (type != SpindleRunInType.NORMAL) return false;
             return _controller.BeginSpindleRunIn();
         }
 
@@ -930,13 +928,13 @@ namespace VPDWX.Models
         /// <returns>trueの場合、完了</returns>
         public override bool GetSpindleRunInRequireTime(SpindleRunInType type, out uint sec)
         {
-            if (type != SpindleRunInType.LONG)
+            if (type != SpindleRunInType.NORMAL)
             {
                 sec = 0;
                 return false;
             }
 
-            // Fixed duration for the LONG run-in: 1 * 60 * 60 = 3600 seconds. Other types already
+            // Fixed duration for the NORMAL run-in: 1 * 60 * 60 = 3600 seconds. Other types already
             // returned false with zero seconds.
             sec = 1 * 60 * 60;
             return true;
@@ -983,9 +981,9 @@ namespace VPDWX.Models
         public override bool GetSpindleRunInRequirement(SpindleRunInType type, out bool bRequired)
         {
             bRequired = false;
-            // bRequired is already false when a non-LONG type is rejected, so callers see "not
+            // bRequired is already false when a non-NORMAL type is rejected, so callers see "not
             // required" together with a failed call.
-            if (type != SpindleRunInType.LONG) return false;
+            if (type != SpindleRunInType.NORMAL) return false;
             return _controller.GetSpindleRunInRequirement(ref bRequired);
         }
 
@@ -1695,10 +1693,10 @@ namespace VPDWX.Models
         public override bool GetFirmwareVersion(TargetCPU target, out string version)
         {
             version = string.Empty;
-            // Only the HMI target is read from the controller. For any other target this returns
+            // Only the MAIN target is read from the controller. For any other target this returns
             // true with an empty version, so an empty string with success means the target is not
             // reported, not a read failure.
-            if (target != TargetCPU.HMI) return true;
+            if (target != TargetCPU.MAIN) return true;
             return _controller.GetFirmwareVersion(ref version);
         }
 

@@ -1,0 +1,74 @@
+using System;
+using VPDWX.Models;
+using Xunit;
+
+namespace VPDWX.Tests
+{
+    /// <summary>
+    /// The 52D, 52DC and 52DCi chains as the program joins them: each model's ControlAPI opens
+    /// "Simulator" and that model's own controller maps the machine's answers into the program's types.
+    /// </summary>
+    public class DWX52ControllerTests
+    {
+        private static void PollUntil(RemoteController controller, Func<bool> done)
+        {
+            for (int polls = 0; !done() && polls < 10; polls++)
+                Assert.True(controller.GetUpdateCount(out _));
+        }
+
+        [Theory]
+        [InlineData(typeof(DWX52DControlAPI))]
+        [InlineData(typeof(DWX52DCControlAPI))]
+        [InlineData(typeof(DWX52DCiControlAPI))]
+        public void JobRunsToCompleteAndTheDryModelsRunInToSuccess(Type apiType)
+        {
+            var api = (ControllerAPI)Activator.CreateInstance(apiType);
+            var controller = api.CreateController("Simulator");
+
+            Assert.True(controller.OutputFile(@"C:\jobs\crown.nc"));
+            JobInfo job = null;
+            PollUntil(controller, () => controller.GetProcessingJobInfo(0, out job) && job.JobState == JobState.COMPLETE);
+            Assert.Equal(JobState.COMPLETE, job.JobState);
+            Assert.Equal("crown.nc", job.JobName);
+
+            // The dry models' callers ask for and begin the NORMAL run-in.
+            Assert.True(controller.GetSpindleRunInRequirement(SpindleRunInType.NORMAL, out _));
+            Assert.True(controller.BeginSpindleRunIn(SpindleRunInType.NORMAL));
+            var result = MaintenanceResult.NOT_COMPLETED;
+            PollUntil(controller, () => controller.GetLastSpindleRunInResult(out result) && result != MaintenanceResult.NOT_COMPLETED);
+            Assert.Equal(MaintenanceResult.SUCCESS, result);
+            Assert.True(controller.GetCurrentSequence(out MaintenanceId id, out MaintenanceState state));
+            Assert.Equal(MaintenanceId.SPINDLE_RUN_IN, id);
+            Assert.Equal(MaintenanceState.COMPLETED, state);
+            Assert.True(api.DeleteController(controller));
+        }
+
+        [Theory]
+        [InlineData(typeof(DWX52DCControlAPI))]
+        [InlineData(typeof(DWX52DCiControlAPI))]
+        public void EmptyChangerShowsNoAdapterInAnySlot(Type apiType)
+        {
+            var api = (ControllerAPI)Activator.CreateInstance(apiType);
+            var controller = (DiscChangerDryModelRemoteController)api.CreateController("Simulator");
+
+            Assert.True(controller.GetAdapterInfo(out AdapterInfo info));
+            Assert.Equal(-1, info.MainClampHomeStockerIndex);
+            Assert.Equal("-", info.MainClampId);
+            Assert.Equal(6, info.AdapterIds.Count);
+            Assert.All(info.AdapterIds, adapterId => Assert.Equal("-", adapterId));
+            Assert.False(info.NumberOfAdaptersMoreThanPermitted);
+        }
+
+        [Fact]
+        public void DataBufferingShowsOnlyTheEnableBitOnceEnabled()
+        {
+            var controller = (DWX52DCController)new DWX52DCControlAPI().CreateController("Simulator");
+
+            Assert.True(controller.GetEnableDataBuffering(out DataBufferingEnableState state));
+            Assert.Equal(DataBufferingEnableState.NONE, state);
+            Assert.True(controller.SetEnableDataBuffering(true));
+            Assert.True(controller.GetEnableDataBuffering(out state));
+            Assert.Equal(DataBufferingEnableState.ENABLE_BIT, state);
+        }
+    }
+}
