@@ -5,7 +5,7 @@ using System;
 
 namespace CYNEVIA.DWX42W
 {
-    public class CControllerWrapper : IDisposable
+    public partial class CControllerWrapper : IDisposable
     {
         internal unsafe IDWX42WController* pController;
 

@@ -9,6 +9,14 @@ namespace CYNEVIA.DWX42W
     }
 }
 
+namespace CYNEVIA.DWX42Wi
+{
+    public struct IDWX42WiController
+    {
+        public int Handle;
+    }
+}
+
 namespace BrivaVo.DWX52DC
 {
     public struct IDWX52DCController

@@ -477,5 +477,103 @@ namespace NativeControllers
         }
 
         #endregion
+
+        #region Walks: sequences whose steps wait for the program
+
+        // A walk is a begun sequence that goes through the steps its wrapper lists, one a status
+        // poll, and stays at each step that waits for the program (a go-ahead, a confirmation)
+        // until the program answers it (Proceed); after its last step it completes with SUCCESS.
+        // It is the running sequence of Begin, so Sequence, Result, Cancel and the statuses answer
+        // for it as for any other. Advance counts _step on as ever: a walk reads its progress from
+        // that count, and sets the count so that Advance ends it only once no step waits ahead.
+        private string _walkOf;
+        private Enum[] _walk;
+        private Enum[] _waits;
+        private int _walkFrom;
+        private int _walkBase;
+
+        /// <summary>Begins the sequence as a walk through steps that stays at each of waits until answered.</summary>
+        public bool Begin(Enum sequence, Enum[] steps, params Enum[] waits)
+        {
+            lock (_gate)
+            {
+                if (!Begin(sequence))
+                    return false;
+                _walkOf = _sequence;
+                _walk = steps;
+                _waits = waits;
+                WalkFrom(0);
+            }
+            return true;
+        }
+
+        /// <summary>The step a running walk stands at, by name into the model's step enum; as Step otherwise.</summary>
+        public bool WalkStep<T>(Enum sequence, ref T step) where T : struct, Enum
+        {
+            lock (_gate)
+                return IsWalking(sequence) ? Answer(_walk[Walked].ToString(), ref step) : Step(sequence, ref step);
+        }
+
+        /// <summary>Moves a walk on from the step at; false unless the walk stands there.</summary>
+        public bool Proceed(Enum sequence, Enum at)
+        {
+            lock (_gate)
+            {
+                if (!IsWalking(sequence) || !_walk[Walked].Equals(at))
+                    return false;
+                WalkFrom(Walked + 1);
+                _updateCount++;
+            }
+            return true;
+        }
+
+        /// <summary>Completes the running sequence with SUCCESS now, as when the program ends an operation the machine waits on.</summary>
+        public bool Finish(Enum sequence)
+        {
+            lock (_gate)
+            {
+                if (!IsRunning(sequence))
+                    return false;
+                End("SUCCESS");
+            }
+            return true;
+        }
+
+        private bool IsWalking(Enum sequence)
+        {
+            return IsRunning(sequence) && _walkOf == _sequence;
+        }
+
+        /// <summary>The index walked to: one step a poll since the walk last moved on, up to the next step that waits.</summary>
+        private int Walked
+        {
+            get
+            {
+                int waiting = WaitingFrom(_walkFrom);
+                int reached = _walkFrom + (_step - _walkBase);
+                return waiting < 0 ? reached : Math.Min(reached, waiting);
+            }
+        }
+
+        private int WaitingFrom(int index)
+        {
+            return Array.FindIndex(_walk, index, step => _waits.Contains(step));
+        }
+
+        /// <summary>
+        /// Moves the walk to the step at index from, or completes it past the last. With a step
+        /// that waits ahead, _step starts far below SequenceSteps; else where Advance passes
+        /// SequenceSteps just as the walk passes its last step.
+        /// </summary>
+        private void WalkFrom(int from)
+        {
+            _walkFrom = from;
+            if (from == _walk.Length)
+                End("SUCCESS");
+            else
+                _step = _walkBase = WaitingFrom(from) < 0 ? SequenceSteps - (_walk.Length - 1 - from) : int.MinValue;
+        }
+
+        #endregion
     }
 }

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using JalreTra.Cloud.Azure;
 using JalreTra.Utilities;
-using DWX42WControllerWrapper;
+using DWX42WControllerWrapper = CYNEVIA.DWX42W;
 
 namespace VPDWX.Models {
 	public abstract class WetModelMillingMachine : MillingMachine {
