@@ -9,6 +9,7 @@ namespace VPDWX.Tests
     /// The 53DC chain as the program joins it: DWX53DCControlAPI opens "Simulator" and the
     /// DWX53DCController maps the machine's answers into the program's own types.
     /// </summary>
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class DWX53DCControllerTests
     {
         private readonly DWX53DCControlAPI _api = new DWX53DCControlAPI();

@@ -1,4 +1,3 @@
-using DGSCM.Shared.V1;
 using JalreTra.Cloud.Azure;
 using JalreTra.Utilities;
 using OpenCvSharp;

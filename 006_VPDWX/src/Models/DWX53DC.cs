@@ -316,7 +316,7 @@ namespace VPDWX.Models
         public override bool CanResume
         {
             // Resuming needs a paused state of some kind and no recoverable error pending.
-            get { return (_machineStatus.PauseStatus != PauseStatus.NOT_PAUSE) && (ErrorInformation.Type != ErrorType.RECOVERABLE); }
+            get { return (_machineStatus.PauseStatus != PauseStatus.NONE) && (ErrorInformation.Type != ErrorType.RECOVERABLE); }
         }
 
         /// <summary>

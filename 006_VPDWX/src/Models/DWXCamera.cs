@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 
 using RALTEMEX;
 using JalreTra.Cloud.Azure;
-using JalreTra.Cloud.Azure.IotDeviceExtension;
 using JalreTra.Utilities;
 
 using Livet;
@@ -568,7 +567,7 @@ namespace VPDWX.Models
             var fourCC = cameraResolution?.FourCC;
 
             CurrentCameraResolution = cameraResolution;
-            Task.Run(() => _camera.Open(fps: fps, width: width, height: height, fourCC: fourCC)).Wait();
+            Task.Run(() => _camera.Open(fps: fps, width: width, height: height, fourcc: fourCC)).Wait();
 
             return true;
         }
@@ -806,7 +805,7 @@ namespace VPDWX.Models
             {
                 _camera.FlipType = flipType;
 
-                if (flipType == FlipType.Normal)
+                if (flipType == FlipType.None)
                 {
                     await _camera.StopFlipImage();
                 }
@@ -863,7 +862,7 @@ namespace VPDWX.Models
 
             if (Model.CameraFlipHistory?.ContainsKey(deviceId) ?? false)
             {
-                Model.CameraFlipHistory[deviceId] = (int)FlipType.Normal;
+                Model.CameraFlipHistory[deviceId] = (int)FlipType.None;
             }
         }
 

@@ -1,5 +1,4 @@
 using JalreTra.Cloud.Azure;
-using JalreTra.Printer;
 using JalreTra.Utilities;
 using DWX53DCControllerWrapper = CYNEVIA.DWX53DC;
 using Livet;

@@ -21,6 +21,7 @@ using Newtonsoft.Json;
 using OpenCvSharp;
 
 using JalreTra.Cloud.Azure;
+using JalreTra.Cloud.Azure.IoTHub;
 using JalreTra.Utilities;
 
 

@@ -8,6 +8,10 @@ namespace VPDWX.Models
         NONE,
         RESUMABLE,
         RECOVERABLE,
-        FATAL
+        FATAL,
+        /// <summary>
+        /// An error of the machine's debug functions, which the program does not report.
+        /// </summary>
+        DEBUG_ERROR
     }
 }

@@ -305,7 +305,7 @@ namespace VPDWX.Utilities
                 case MaintenanceResult.SUCCESS:
                     return StringTable.Get("StatusTable", "Status_MaintenanceFinished");
                 case MaintenanceResult.CANCELED:
-                case MaintenanceResult.PAUSE:
+                case MaintenanceResult.ABORTED:
                     return StringTable.Get("StatusTable", "Status_MaintenanceAborted");
                 default:
                     return StringTable.Get("StatusTable", "Status_MaintenanceFailed");

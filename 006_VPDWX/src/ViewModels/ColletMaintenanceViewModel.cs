@@ -114,7 +114,7 @@ namespace VPDWX.ViewModels
                 return;
             }
             VPDWX.Models.MaintenanceResult result = machine.LastColletMaintenanceResult;
-            if (result == MaintenanceResult.NONE)
+            if (result == MaintenanceResult.NOT_COMPLETED)
             {
                 return;
             }

@@ -110,7 +110,7 @@ namespace VPDWX.ViewModels
             VPDWX.Models.MaintenanceResult result = machine.LastForcedToolReleaseResult;
             // NONE means no result yet, so the dialog keeps showing the step message and the
             // buttons stay as they are.
-            if (result == MaintenanceResult.NONE)
+            if (result == MaintenanceResult.NOT_COMPLETED)
             {
                 return;
             }

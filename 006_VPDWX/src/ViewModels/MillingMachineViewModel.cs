@@ -1037,7 +1037,7 @@ namespace VPDWX.ViewModels
         protected void UpdateMaintenanceString()
         {
             // No maintenance in progress means no maintenance text.
-            if (_millingMachine.MaintenanceStatus.State == MaintenanceState.NONE)
+            if (_millingMachine.MaintenanceStatus.State == MaintenanceState.NOT_STARTED)
             {
                 StatusMaintenance = string.Empty;   // 実行していない場合は表示しない。
                 return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalreTra.Utilities.Machine;
 using VPDWX.Utilities;
 using JalreTra.Cloud.Azure;
 
