@@ -134,7 +134,7 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// Closes the opened controller, if any.
+        /// Closes the opened controller, if any, and the machine's cloud connection.
         /// </summary>
         public void DeleteController()
         {
@@ -143,6 +143,7 @@ namespace VPDWX.Models
                 return;
             }
             IotDeviceClient?.CloseDevice();
+            EnabledIoTFunction = false;
             _controlAPI.DeleteController(RemoteController);
             RemoteController = null;
         }
@@ -792,11 +793,12 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// Records how the job ended and clears the last ending, so the next one is announced anew.
+        /// Records how the job ended (with Error when errors stopped it) and clears the last ending,
+        /// so the next one is announced anew.
         /// </summary>
         private void EndJob(Job job, MillingDataInfo.JobResultEnum result)
         {
-            job.JobResult = job.IsError ? result | MillingDataInfo.JobResultEnum.Error : result;
+            job.JobResult = job.ErrorList.Count > 0 ? result | MillingDataInfo.JobResultEnum.Error : result;
             IsMillingFinished = false;
             IsMillingCanceled = false;
         }

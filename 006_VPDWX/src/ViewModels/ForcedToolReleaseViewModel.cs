@@ -108,8 +108,8 @@ namespace VPDWX.ViewModels
                 return;
             }
             VPDWX.Models.MaintenanceResult result = machine.LastForcedToolReleaseResult;
-            // NONE means no result yet, so the dialog keeps showing the step message and the
-            // buttons stay as they are.
+            // NOT_COMPLETED means no result yet, so the dialog keeps showing the step message and
+            // the buttons stay as they are.
             if (result == MaintenanceResult.NOT_COMPLETED)
             {
                 return;

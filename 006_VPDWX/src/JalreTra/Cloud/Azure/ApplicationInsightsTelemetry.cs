@@ -81,7 +81,7 @@ namespace JalreTra.Cloud.Azure
       }
     }
 
-    public static void TrackTrace(string message, SeverityLevel severityLevel)
+    public static void TrackTrace(string message, SeverityLevel severityLevel = SeverityLevel.Information)
     {
       if (Enabled)
       {
