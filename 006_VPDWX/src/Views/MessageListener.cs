@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Livet;
+using Livet.Messaging;
+using Livet.Messaging.IO;
+using Livet.Messaging.Windows;
+using Microsoft.Win32;
+
+namespace VPDWX.Views
+{
+    /// <summary>
+    /// The view side of the messages a window's view model raises on its Livet messenger: a
+    /// TransitionMessage opens the window that its key names, over the message's view model, as a
+    /// modal dialog (Raise returns once it is closed); a WindowActionMessage closes the window; a
+    /// file selection message asks with a file dialog and answers the chosen paths (null when
+    /// cancelled). A window listens by calling Listen(this) in its constructor.
+    /// </summary>
+    public static class MessageListener
+    {
+        /// <summary>The window that each message key opens.</summary>
+        private static readonly Dictionary<string, Func<Window>> Windows = new Dictionary<string, Func<Window>>
+        {
+        };
+
+        public static void Listen(Window window)
+        {
+            InteractionMessenger messenger = null;
+            EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
+            Action attach = () =>
+            {
+                if (messenger != null)
+                {
+                    messenger.Raised -= raised;
+                }
+                messenger = (window.DataContext as ViewModel)?.Messenger;
+                if (messenger != null)
+                {
+                    messenger.Raised += raised;
+                }
+            };
+            window.DataContextChanged += (sender, e) => attach();
+            window.Closed += (sender, e) =>
+            {
+                if (messenger != null)
+                {
+                    messenger.Raised -= raised;
+                }
+            };
+            attach();
+        }
+
+        private static void Handle(Window window, InteractionMessage message)
+        {
+            if (!window.Dispatcher.CheckAccess())
+            {
+                window.Dispatcher.Invoke(new Action(() => Handle(window, message)));
+                return;
+            }
+
+            Func<Window> create;
+            if (message is TransitionMessage transition && Windows.TryGetValue(message.MessageKey, out create))
+            {
+                var opened = create();
+                opened.DataContext = transition.TransitionViewModel;
+                opened.Owner = window.IsLoaded ? window : null;
+                opened.ShowDialog();
+            }
+            else if (message is WindowActionMessage action && action.Action == WindowAction.Close)
+            {
+                window.Close();
+            }
+            else if (message is OpeningFileSelectionMessage open)
+            {
+                var dialog = new OpenFileDialog { Filter = open.Filter ?? string.Empty, InitialDirectory = open.InitialDirectory ?? string.Empty, Multiselect = open.MultiSelect };
+                open.Response = dialog.ShowDialog(window) == true ? dialog.FileNames : null;
+            }
+            else if (message is SavingFileSelectionMessage save)
+            {
+                var dialog = new SaveFileDialog { Filter = save.Filter ?? string.Empty, InitialDirectory = save.InitialDirectory ?? string.Empty, FileName = save.FileName ?? string.Empty };
+                save.Response = dialog.ShowDialog(window) == true ? dialog.FileNames : null;
+            }
+        }
+    }
+}
