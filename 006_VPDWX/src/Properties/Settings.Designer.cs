@@ -405,5 +405,17 @@ namespace VPDWX.Properties {
                 this["ProxyUserPassword"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://dwindex-functions.example/api/")]
+        public string DwindexFunctionsUrl {
+            get {
+                return ((string)(this["DwindexFunctionsUrl"]));
+            }
+            set {
+                this["DwindexFunctionsUrl"] = value;
+            }
+        }
     }
 }
