@@ -69,6 +69,8 @@ namespace VPDWX.Models
                     JobList.Move(at, index);
                 }
             }
+            // The shown job rows follow the jobs' states, which change in place above.
+            RaisePropertyChanged(nameof(JobList));
             return true;
         }
 

@@ -239,6 +239,7 @@ namespace VPDWX.Models
                 {
                     IsMaintenanceEnd = true;
                 }
+                RaisePropertyChanged(nameof(LastResult));
             }
 
             public void ClearMaintenanceEnd()

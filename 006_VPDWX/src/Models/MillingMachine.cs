@@ -872,15 +872,39 @@ namespace VPDWX.Models
         {
             try
             {
-                string logDirectory = string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX) ? DwindexLogHelper.DefaultLogDirectory : Settings.Default.LogDirectoryDWINDEX;
-                string path = Path.Combine(logDirectory, ModelName, ProductSerialNumber, "VPanelMaintenanceLogs");
-                Directory.CreateDirectory(path);
+                string path = CreateMachineLogDirectory("VPanelMaintenanceLogs");
                 new CsvLogger($"Maintenance_{DateTime.Now:yyyyMM}.txt", path).Write(new[] { DateTime.Now.ToString("O"), id.ToString(), result.ToString(), detail1, detail2, detail3 });
             }
             catch (Exception ex)
             {
                 ApplicationInsightsTelemetry.TrackException(ex);
             }
+        }
+
+        /// <summary>
+        /// Appends an error's line (ErrorInformation.GetErrorRecordingCsvString) to the machine's
+        /// error history, &lt;log folder&gt;/&lt;model&gt;/&lt;serial&gt;/VpanelErrorLogs, a CSV file a month: the
+        /// folder whose newest file the cloud device uploads (UploadVPanelErrorFile).
+        /// </summary>
+        public void OutputErrorHistoryLog(string errorRecordLine)
+        {
+            try
+            {
+                string path = CreateMachineLogDirectory("VpanelErrorLogs");
+                new Logger($"ErrorHistory_{DateTime.Now:yyyyMM}.csv", path).Write(errorRecordLine);
+            }
+            catch (Exception ex)
+            {
+                ApplicationInsightsTelemetry.TrackException(ex);
+            }
+        }
+
+        private string CreateMachineLogDirectory(string folderName)
+        {
+            string logDirectory = string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX) ? DwindexLogHelper.DefaultLogDirectory : Settings.Default.LogDirectoryDWINDEX;
+            string path = Path.Combine(logDirectory, ModelName, ProductSerialNumber, folderName);
+            Directory.CreateDirectory(path);
+            return path;
         }
 
         #endregion

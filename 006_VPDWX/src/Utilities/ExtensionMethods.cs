@@ -68,6 +68,15 @@ namespace VPDWX.Utilities
         }
 
         /// <summary>
+        /// A remaining time as whole minutes and seconds: 3725 with "D2", "D2", "m", "s" gives "62m05s".
+        /// </summary>
+        public static string ToStringSecToMinuteSecond(this uint seconds, string minuteFormat, string secondFormat, string minuteUnit, string secondUnit)
+        {
+            return (seconds / SecondsPerMinute).ToString(minuteFormat) + minuteUnit
+                + (seconds % SecondsPerMinute).ToString(secondFormat) + secondUnit;
+        }
+
+        /// <summary>
         /// 90000 with "D3", "D2", "d", "h" gives "001d01h".
         /// </summary>
         public static string ToStringSecToDayHour(this uint seconds, string dayFormat, string hourFormat, string dayUnit, string hourUnit)

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Livet;
 using Livet.Commands;
+using Livet.EventListeners;
 using Livet.Messaging;
 using Livet.Messaging.Windows;
 using VPDWX.Models;
@@ -94,6 +95,25 @@ namespace VPDWX.ViewModels
 
         public DiscChangerDryModelViewModel(MillingMachine millingMachine) : base(millingMachine)
         {
+        }
+
+        public override void InitializeEventListener(MillingMachine millingMachine)
+        {
+            base.InitializeEventListener(millingMachine);
+
+            var machine = (DiscChangerDryModelMillingMachine)millingMachine;
+            CompositeDisposable.Add(new PropertyChangedEventListener(machine)
+            {
+                { () => machine.EmergencyAdapterReleaseState, OnEmergencyAdapterReleaseStateChanged },
+                { () => machine.IsEnableDiscChanger, OnIsEnableDiscChangerChanged },
+            });
+            CompositeDisposable.Add(new PropertyChangedEventListener(machine.AdapterInfo)
+            {
+                { () => machine.AdapterInfo.MainClampId, OnMainClampAdapterIdChanged },
+                { () => machine.AdapterInfo.NumberOfAdaptersMoreThanPermitted, OnNumberOfAdaptersMoreThanPermittedChanged },
+            });
+            CompositeDisposable.Add(new CollectionChangedEventListener(machine.AdapterInfo.AdapterIds) { OnDiscAdapterIdsCollectionChanged });
+            CompositeDisposable.Add(new CollectionChangedEventListener(machine.AdapterInfo.JobStatus) { OnDiscAdapterJobStatusCollectionChanged });
         }
 
         /// <summary>

@@ -429,6 +429,25 @@ namespace VPDWX.ViewModels
         }
 
         /// <summary>
+        /// While another computer holds the shown machine (BLOCKING), says so once; the notice may
+        /// come again after the machine has been free.
+        /// </summary>
+        private void ShowConnectionLimitReachedMessage()
+        {
+            if (_millingMachine.ConnectingState != ConnectingState.BLOCKING)
+            {
+                _bShowingConnectionLimitReachedMessage = false;
+                return;
+            }
+            if (_bShowingConnectionLimitReachedMessage)
+            {
+                return;
+            }
+            _bShowingConnectionLimitReachedMessage = true;
+            ShowMessageUtility.ShowWarningMessage(StringTable.Get("MainTable", "Main_ConnectionLimitReached"), _millingMachine.PrinterName, Application.Current.MainWindow);
+        }
+
+        /// <summary>
         /// Recompute all five maintenance circles, then raise change notifications for every
         /// dependent text and command. Each circle object is changed in place, so the property must
         /// be raised by name for bindings to refresh.
