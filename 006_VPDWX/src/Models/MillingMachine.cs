@@ -872,8 +872,7 @@ namespace VPDWX.Models
         {
             try
             {
-                string path = CreateMachineLogDirectory("VPanelMaintenanceLogs");
-                new CsvLogger($"Maintenance_{DateTime.Now:yyyyMM}.txt", path).Write(new[] { DateTime.Now.ToString("O"), id.ToString(), result.ToString(), detail1, detail2, detail3 });
+                new CsvLogger($"Maintenance_{DateTime.Now:yyyyMM}.txt", CreateLogFolder("VPanelMaintenanceLogs")).Write(new[] { DateTime.Now.ToString("O"), id.ToString(), result.ToString(), detail1, detail2, detail3 });
             }
             catch (Exception ex)
             {
@@ -882,16 +881,15 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// Appends an error's line (ErrorInformation.GetErrorRecordingCsvString) to the machine's
-        /// error history, &lt;log folder&gt;/&lt;model&gt;/&lt;serial&gt;/VpanelErrorLogs, a CSV file a month: the
-        /// folder whose newest file the cloud device uploads (UploadVPanelErrorFile).
+        /// Appends an error's record (ErrorInformation.GetErrorRecordingCsvString) to the machine's
+        /// error history log, &lt;log folder&gt;/&lt;model&gt;/&lt;serial&gt;/VpanelErrorLogs, a file a month:
+        /// the folder whose newest .csv the cloud device uploads (UploadVPanelErrorFile).
         /// </summary>
         public void OutputErrorHistoryLog(string errorRecordLine)
         {
             try
             {
-                string path = CreateMachineLogDirectory("VpanelErrorLogs");
-                new Logger($"ErrorHistory_{DateTime.Now:yyyyMM}.csv", path).Write(errorRecordLine);
+                new Logger($"ErrorHistory_{DateTime.Now:yyyyMM}.csv", CreateLogFolder("VpanelErrorLogs")).Write(errorRecordLine);
             }
             catch (Exception ex)
             {
@@ -899,12 +897,14 @@ namespace VPDWX.Models
             }
         }
 
-        private string CreateMachineLogDirectory(string folderName)
+        /// <summary>
+        /// The machine's folder of the named log under the log folder setting (the DWINDEX folder when
+        /// none is set), created when missing.
+        /// </summary>
+        private string CreateLogFolder(string name)
         {
             string logDirectory = string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX) ? DwindexLogHelper.DefaultLogDirectory : Settings.Default.LogDirectoryDWINDEX;
-            string path = Path.Combine(logDirectory, ModelName, ProductSerialNumber, folderName);
-            Directory.CreateDirectory(path);
-            return path;
+            return Directory.CreateDirectory(Path.Combine(logDirectory, ModelName, ProductSerialNumber, name)).FullName;
         }
 
         #endregion
