@@ -991,6 +991,15 @@ namespace RALTEMEX
             await SendAsync("GET ALL_PROP");
         }
 
+        /// <summary>
+        /// Reads the resolutions this camera supports again from the USB layer, into the list that
+        /// its CameraInfo.Resolutions gives.
+        /// </summary>
+        public void CalcResolutionList()
+        {
+            CameraManager.CalcResolutionList(Id);
+        }
+
         T GetPropertyValueById<T>(PropertyId id, PropertyData property)
         {
             double val = 0;

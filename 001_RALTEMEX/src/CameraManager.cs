@@ -108,6 +108,22 @@ namespace RALTEMEX
       return camera_info_list_.Values;
     }
 
+    /// <summary>
+    /// Fills the resolution list of the listed camera with the id anew from the USB layer; every
+    /// copy of its CameraInfo gives that one list.
+    /// </summary>
+    internal static void CalcResolutionList(string cameraId)
+    {
+      var camera_info = camera_info_list_[cameraId];
+      var index = int.Parse(camera_info.Index);
+      var resolutions = (List<ICameraResolution>)camera_info.Resolutions;
+      resolutions.Clear();
+      foreach (var resolution in api_preference_ == ApiPreference.DSHOW ? uvc_camera_.GetSupportResolutionsDS(index) : uvc_camera_.GetSupportResolutions((uint)index))
+      {
+        resolutions.Add(new CameraResolution(resolution));
+      }
+    }
+
     public void SetApiPreference(ApiPreference api)
     {
       api_preference_ = api;

@@ -95,5 +95,6 @@ namespace RALTEMEX
     Task FlipImage();
     Task StopFlipImage();
     Task UpdateProperty();
+    void CalcResolutionList();
   }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the milling machines' native controller library (a device, not rebuilt): one
 // simulated machine, shared by every model's CControllerWrapper. It opens for "Simulator" and for
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
-// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. It keeps what is set and
+// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
+// serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
 // answers it back, and on each status poll it moves its queued jobs through their states to
 // COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
@@ -86,6 +87,7 @@ namespace NativeControllers
             {
                 *(int*)native = ++_lastHandle;
                 Opened[_lastHandle] = new SimulatedMachine(model);
+                Opened[_lastHandle].Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
             }
             return native;
         }
@@ -196,12 +198,12 @@ namespace NativeControllers
 
         public bool SimpleStatus<T>(ref T status) where T : struct, Enum
         {
-            lock (_gate) return Answer(_paused ? "PAUSE" : _running || Milling ? "BUSY" : "READY", ref status);
+            lock (_gate) return Answer(_paused ? "PAUSE" : Failed ? "ERROR" : _running || Milling ? "BUSY" : "READY", ref status);
         }
 
         public bool OperationStatus<T>(ref T status) where T : struct, Enum
         {
-            lock (_gate) return Answer(_paused ? "PAUSE" : _running ? "MAINTENANCE" : Milling ? "MILLING" : "READY", ref status);
+            lock (_gate) return Answer(_paused ? "PAUSE" : Failed ? "ERROR" : _running ? "MAINTENANCE" : Milling ? "MILLING" : "READY", ref status);
         }
 
         public bool PauseStatus<T>(ref T status) where T : struct, Enum
@@ -256,7 +258,7 @@ namespace NativeControllers
         private void Advance()
         {
             var current = Current;
-            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running)))
+            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running && !Failed)))
             {
                 job.Stage++;
                 _updateCount++;
@@ -267,6 +269,21 @@ namespace NativeControllers
             if (++_step > SequenceSteps)
                 End("SUCCESS");
         }
+
+        /// <summary>
+        /// Stops the machine of the model opened last on the error given (id, parameter and the
+        /// model's ErrorType value), as a fault stops a real one: its statuses answer ERROR and its
+        /// job stands still until the program resets the machine's condition (an error id of 0).
+        /// </summary>
+        public static bool Fail(string model, ushort id, ushort param, Enum type)
+        {
+            SimulatedMachine machine;
+            lock (Opened)
+                machine = Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
+            return machine != null && machine.Set("Error", id, param, type);
+        }
+
+        private bool Failed => _values.TryGetValue("Error", out var error) && (ushort)error[0] != 0;
 
         #endregion
 

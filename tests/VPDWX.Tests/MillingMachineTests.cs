@@ -16,7 +16,7 @@ namespace VPDWX.Tests
     [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class MillingMachineTests
     {
-        private static MillingMachine Simulated(Type model)
+        internal static MillingMachine Simulated(Type model)
         {
             var machine = (MillingMachine)Activator.CreateInstance(model);
             Assert.True(machine.CreateController(true));
@@ -24,7 +24,7 @@ namespace VPDWX.Tests
             return machine;
         }
 
-        private static void UpdateUntil(MillingMachine machine, Func<bool> done)
+        internal static void UpdateUntil(MillingMachine machine, Func<bool> done)
         {
             for (int polls = 0; !done() && polls < 12; polls++)
                 Assert.True(machine.Update());

@@ -150,22 +150,6 @@ namespace RALTEMEX.Utilities
       return ret;
     }
 
-    //  昇格プロセス動作確認
-    static private bool PerformElevationCheck()
-    {
-      AppDomain domain = Thread.GetDomain();
-      domain.SetPrincipalPolicy(PrincipalPolicy.WindowsPrincipal);
-
-      WindowsPrincipal principal = (WindowsPrincipal)Thread.CurrentPrincipal;
-      bool ret = false;
-      if (!principal.IsInRole(WindowsBuiltInRole.Administrator))
-      {
-        ret = true;
-      }
-      return ret;
-    }
-
-
     //  外部プロセス起動 - OpenH264dllReplacer.exe
     static private bool RunExternalApplication(
       string externalApplication)

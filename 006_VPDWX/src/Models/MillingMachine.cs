@@ -872,15 +872,38 @@ namespace VPDWX.Models
         {
             try
             {
-                string logDirectory = string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX) ? DwindexLogHelper.DefaultLogDirectory : Settings.Default.LogDirectoryDWINDEX;
-                string path = Path.Combine(logDirectory, ModelName, ProductSerialNumber, "VPanelMaintenanceLogs");
-                Directory.CreateDirectory(path);
-                new CsvLogger($"Maintenance_{DateTime.Now:yyyyMM}.txt", path).Write(new[] { DateTime.Now.ToString("O"), id.ToString(), result.ToString(), detail1, detail2, detail3 });
+                new CsvLogger($"Maintenance_{DateTime.Now:yyyyMM}.txt", CreateLogFolder("VPanelMaintenanceLogs")).Write(new[] { DateTime.Now.ToString("O"), id.ToString(), result.ToString(), detail1, detail2, detail3 });
             }
             catch (Exception ex)
             {
                 ApplicationInsightsTelemetry.TrackException(ex);
             }
+        }
+
+        /// <summary>
+        /// Appends an error's record (ErrorInformation.GetErrorRecordingCsvString) to the machine's
+        /// error history log, &lt;log folder&gt;/&lt;model&gt;/&lt;serial&gt;/ErrorHistoryLogs, a file a month.
+        /// </summary>
+        public void OutputErrorHistoryLog(string errorRecordLine)
+        {
+            try
+            {
+                new Logger($"ErrorHistory_{DateTime.Now:yyyyMM}.csv", CreateLogFolder("ErrorHistoryLogs")).Write(errorRecordLine);
+            }
+            catch (Exception ex)
+            {
+                ApplicationInsightsTelemetry.TrackException(ex);
+            }
+        }
+
+        /// <summary>
+        /// The machine's folder of the named log under the log folder setting (the DWINDEX folder when
+        /// none is set), created when missing.
+        /// </summary>
+        private string CreateLogFolder(string name)
+        {
+            string logDirectory = string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX) ? DwindexLogHelper.DefaultLogDirectory : Settings.Default.LogDirectoryDWINDEX;
+            return Directory.CreateDirectory(Path.Combine(logDirectory, ModelName, ProductSerialNumber, name)).FullName;
         }
 
         #endregion

@@ -112,6 +112,11 @@ namespace VPDWX.ViewModels
         private DWXCameraResolution _SelectedResolution = null;
 
         /// <summary>
+        /// Whether the device list has been loaded (SetDeviceList has run).
+        /// </summary>
+        public bool IsCompletedLoadingDeviceList { get; private set; }
+
+        /// <summary>
         /// カメラの設定を変更できる状態か
         /// </summary>
         public bool CanSelectCameraSetting
@@ -190,7 +195,9 @@ namespace VPDWX.ViewModels
         {
             if (this.SelectedCameraInfo?.Name == null) return;
 
-            CameraManager.Instance.Camera(SelectedCameraInfo);
+            CameraManager.Instance.Camera(SelectedCameraInfo).CalcResolutionList();
+            // The chosen camera's resolutions are offered, as InitializeAsync offers the current one's.
+            this.SetResolutionList(this.GetTargetCameraResolutionList(this.SelectedCameraInfo));
             ICameraResolution selectedCameraResolution = this.SelectedResolution?.CameraResolution;  // CameraSelectionChanged() が同時に複数回呼び出された時のため
             ICameraResolution cameraResolution = this.Camera?.CurrentCameraResolution;
             // A device counts as the same when its SymbolicLink matches. A resolution counts as
@@ -401,6 +408,7 @@ namespace VPDWX.ViewModels
 
             // Raised after the list is filled, because CanSelectCameraSetting depends on
             // IsCompletedLoadingDeviceList.
+            this.IsCompletedLoadingDeviceList = true;
             this.RaisePropertyChanged(nameof(this.IsCompletedLoadingDeviceList));
             this.RaisePropertyChanged(nameof(this.CanSelectCameraSetting));
         }
@@ -548,6 +556,7 @@ namespace VPDWX.ViewModels
             _ = CameraManager.Instance;
             var machine = Model.MillingMachineList[selectedMachineIndex];
             this._camera = machine.Camera;
+            this._camera.PropertyChanged += this.OnCameraStatusChanged;
 
             var windowTitle = StringTable.Get("CameraFunction", "CameraFunction_Title");
             this.Title = $"{windowTitle} - {machine.PrinterName}";

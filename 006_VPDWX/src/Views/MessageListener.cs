@@ -12,7 +12,8 @@ namespace VPDWX.Views
     /// <summary>
     /// The view side of the messages a window's view model raises on its Livet messenger: a
     /// TransitionMessage opens the window that its key names, over the message's view model, as a
-    /// modal dialog (Raise returns once it is closed); a WindowActionMessage closes the window; a
+    /// modal dialog (Raise returns once it is closed), or beside its owner for a key in Modeless;
+    /// a WindowActionMessage closes the window; a
     /// file selection message asks with a file dialog and answers the chosen paths (null when
     /// cancelled). A window listens by calling Listen(this) in its constructor.
     /// </summary>
@@ -21,7 +22,11 @@ namespace VPDWX.Views
         /// <summary>The window that each message key opens.</summary>
         private static readonly Dictionary<string, Func<Window>> Windows = new Dictionary<string, Func<Window>>
         {
+            { "OpenCameraWindow", () => new Camera.CameraWindow() },
         };
+
+        /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
+        private static readonly HashSet<string> Modeless = new HashSet<string> { "OpenCameraWindow" };
 
         public static void Listen(Window window)
         {
@@ -64,7 +69,14 @@ namespace VPDWX.Views
                 var opened = create();
                 opened.DataContext = transition.TransitionViewModel;
                 opened.Owner = window.IsLoaded ? window : null;
-                opened.ShowDialog();
+                if (Modeless.Contains(message.MessageKey))
+                {
+                    opened.Show();
+                }
+                else
+                {
+                    opened.ShowDialog();
+                }
             }
             else if (message is WindowActionMessage action && action.Action == WindowAction.Close)
             {
