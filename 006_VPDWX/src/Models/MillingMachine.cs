@@ -920,15 +920,42 @@ namespace VPDWX.Models
                 return false;
             }
             IotDeviceClient?.CloseDevice();
-            IotDeviceClient = new DwxIoTHubDevice(ModelName, ProductSerialNumber)
-            {
-                GetMachineInfoFunc = GetDeviceMachineInfo,
-                JobSkipFunc = () => JobManager.Skip(),
-                UploadDmsFileFunc = UploadMachineInfoFileAsync,
-            };
+            return await ConnectIoTDevice(new DwxIoTHubDevice(ModelName, ProductSerialNumber));
+        }
+
+        /// <summary>
+        /// Hands the machine's direct method functions to its cloud device and connects it.
+        /// </summary>
+        internal async Task<bool> ConnectIoTDevice(DwxIoTHubDevice device)
+        {
+            IotDeviceClient = device;
+            device.GetMachineInfoFunc = GetDeviceMachineInfo;
+            device.JobSkipFunc = () => JobManager.Skip();
+            device.UploadDmsFileFunc = UploadMachineInfoFileAsync;
+            device.UploadAllSupportFilesFunc = UploadAllSupportFilesAsync;
+            device.GetMillingImageFunc = UploadMillingImageAsync;
             RegisterAdditionalDirectMethodFunction();
             EnabledIoTFunction = await Task.Run(() => IotDeviceClient.OpenDevice());
             return EnabledIoTFunction;
+        }
+
+        /// <summary>
+        /// Uploads the controller's log and system report files from its support folder.
+        /// </summary>
+        private Task<bool> UploadAllSupportFilesAsync()
+        {
+            string path = null;
+            return RemoteController?.GetSupportFileDirectoryPath(out path) == true ? IotDeviceClient.UploadSupportFiles(path, DwxIoTHubDevice.SupportFileType.ALL) : Task.FromResult(false);
+        }
+
+        /// <summary>
+        /// Takes a picture with the machine's camera and answers the address it is uploaded to (empty
+        /// when there is none).
+        /// </summary>
+        private async Task<string> UploadMillingImageAsync()
+        {
+            string imagePath = await Camera.GetMillingImage();
+            return string.IsNullOrEmpty(imagePath) ? string.Empty : await IotDeviceClient.UploadMillingImageAsync(imagePath);
         }
 
         /// <summary>

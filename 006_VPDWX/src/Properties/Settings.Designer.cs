@@ -417,5 +417,89 @@ namespace VPDWX.Properties {
                 this["DwindexFunctionsUrl"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://update.vendor.example/apps/latest")]
+        public string AppUpdateInformationUrl {
+            get {
+                return ((string)(this["AppUpdateInformationUrl"]));
+            }
+            set {
+                this["AppUpdateInformationUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://ifconfig.co/json")]
+        public string GeoLocationUrl {
+            get {
+                return ((string)(this["GeoLocationUrl"]));
+            }
+            set {
+                this["GeoLocationUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://{tenantname}.b2clogin.com/tfp/{tenant}/{policy}")]
+        public string SignInAuthority {
+            get {
+                return ((string)(this["SignInAuthority"]));
+            }
+            set {
+                this["SignInAuthority"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://{tenantname}.b2clogin.cn/tfp/{tenant}/{policy}")]
+        public string SignInAuthorityChina {
+            get {
+                return ((string)(this["SignInAuthorityChina"]));
+            }
+            set {
+                this["SignInAuthorityChina"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("HostName=example-iothub.azure-devices.net;SharedAccessKeyName=iothubowner;SharedAccessKey=<iot-hub-key>")]
+        public string IoTHubConnectionString {
+            get {
+                return ((string)(this["IoTHubConnectionString"]));
+            }
+            set {
+                this["IoTHubConnectionString"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("DefaultEndpointsProtocol=https;AccountName=examplestorage;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net")]
+        public string StorageAccountConnectionString {
+            get {
+                return ((string)(this["StorageAccountConnectionString"]));
+            }
+            set {
+                this["StorageAccountConnectionString"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("DefaultEndpointsProtocol=https;AccountName=examplestoragecn;AccountKey=<storage-account-key-cn>;EndpointSuffix=core.chinacloudapi.cn")]
+        public string StorageAccountConnectionStringChina {
+            get {
+                return ((string)(this["StorageAccountConnectionStringChina"]));
+            }
+            set {
+                this["StorageAccountConnectionStringChina"] = value;
+            }
+        }
     }
 }

@@ -2,7 +2,6 @@ using Livet.Messaging;
 using Livet.Commands;
 
 using JalreTra.Utilities;
-using JalreTra.Controller.DWX;
 using JalreTra.Cloud.Azure;
 
 using System;

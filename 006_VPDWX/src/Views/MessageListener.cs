@@ -21,6 +21,7 @@ namespace VPDWX.Views
         /// <summary>The window that each message key opens.</summary>
         private static readonly Dictionary<string, Func<Window>> Windows = new Dictionary<string, Func<Window>>
         {
+            { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
         };
 
         public static void Listen(Window window)

@@ -54,7 +54,7 @@ namespace VPDWX.SelbeRa.Utilities
 
         private async Task<GeoLocationData> GetLocationFromIfconfig()
         {
-            string url = "https://ifconfig.co/json";
+            string url = Properties.Settings.Default.GeoLocationUrl;
             var request = WebRequest.CreateHttp(url);
             // Timeout is in milliseconds: 30000 is 30 seconds.
             request.Timeout = 30000;

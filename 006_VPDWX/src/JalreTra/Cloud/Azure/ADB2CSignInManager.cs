@@ -18,8 +18,8 @@ namespace JalreTra.Cloud.Azure
   public static class ADB2CSignInManager
   {
     private const string Tag = "ADB2CSignInManager";
-    private static readonly string _authorityBaseAzureCloud = "https://{tenantname}.b2clogin.com/tfp/{tenant}/{policy}";
-    private static readonly string _authorityBaseAzureChinaCloud = "https://{tenantname}.b2clogin.cn/tfp/{tenant}/{policy}";
+    private static string _authorityBaseAzureCloud => VPDWX.Properties.Settings.Default.SignInAuthority;
+    private static string _authorityBaseAzureChinaCloud => VPDWX.Properties.Settings.Default.SignInAuthorityChina;
 
     /// <summary>
     /// Chosen on every read, so a change to the region setting takes effect on the next client

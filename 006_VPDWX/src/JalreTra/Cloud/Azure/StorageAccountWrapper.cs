@@ -19,8 +19,8 @@ namespace JalreTra.Cloud.Azure
         private const string TAG = nameof(StorageAccountWrapper);
 
         //enq.cloud.storageのauthに記載の接続先
-        private const string _StorageAccountConnectionString_AzureCloud = "DefaultEndpointsProtocol=https;AccountName=examplestorage;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net";
-        private const string _StorageAccountConnectionString_AzureChinaCloud = "DefaultEndpointsProtocol=https;AccountName=examplestoragecn;AccountKey=<storage-account-key-cn>;EndpointSuffix=core.chinacloudapi.cn";
+        private static string _StorageAccountConnectionString_AzureCloud => VPDWX.Properties.Settings.Default.StorageAccountConnectionString;
+        private static string _StorageAccountConnectionString_AzureChinaCloud => VPDWX.Properties.Settings.Default.StorageAccountConnectionStringChina;
 
         private static string StorageAccountConnectionString
         {

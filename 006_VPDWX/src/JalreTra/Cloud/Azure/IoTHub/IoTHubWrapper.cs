@@ -10,13 +10,10 @@ namespace JalreTra.Cloud.Azure.IoTHub
     /// </summary>
     public class IoTHubWrapper
     {
-        private const string _IoTHubConnString_AzureCloud = "HostName=example-iothub.azure-devices.net;SharedAccessKeyName=iothubowner;SharedAccessKey=<iot-hub-key>";
-        private const string _IoTHubConnString_AzureChinaCloud = "HostName=example-iothub-cn.azure-devices.cn;SharedAccessKeyName=iothubowner;SharedAccessKey=<iot-hub-key-cn>";
-
         /// <summary>
-        /// Chosen by the system region on each access, as the storage account is.
+        /// The hub's service connection string, the IoTHubConnectionString setting.
         /// </summary>
-        public static string IoTHubConnString => Utilities.WindowsSystemRegionSettings.IsSystemRegionChina ? _IoTHubConnString_AzureChinaCloud : _IoTHubConnString_AzureCloud;
+        public static string IoTHubConnString => VPDWX.Properties.Settings.Default.IoTHubConnectionString;
 
         /// <summary>
         /// Connects as the device on the hub, with the hub's host and key.

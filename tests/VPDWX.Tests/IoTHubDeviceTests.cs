@@ -1,0 +1,95 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Threading;
+using JalreTra.Cloud.Azure.IoTHub;
+using Microsoft.Azure.Devices.Client;
+using Newtonsoft.Json.Linq;
+using VPDWX.Models;
+using Xunit;
+
+namespace VPDWX.Tests
+{
+    /// <summary>
+    /// A simulated machine's cloud device (DwxIoTHubDevice) on the in-process hub, as the machine
+    /// connects it after sign-in. The device's heartbeat timer is made on
+    /// Application.Current.Dispatcher, so the device is made without its constructor, with the
+    /// fields that the constructor sets.
+    /// </summary>
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
+    public class IoTHubDeviceTests
+    {
+        private static async Task<MillingMachine> Connected(Type model)
+        {
+            var machine = (MillingMachine)Activator.CreateInstance(model);
+            Assert.True(machine.CreateController(true));
+            machine.Initialize();
+            Assert.True(machine.Update());
+            var device = Uninitialized.Create<DwxIoTHubDevice>(
+                ("_modelName", machine.ModelName), ("_serialNumber", machine.ProductSerialNumber),
+                ("_azureIoTHubWrapper", new IoTHubWrapper()), ("_heartbeatTimer", new DispatcherTimer()), ("closeLockObject", new object()));
+            Assert.True(await machine.ConnectIoTDevice(device));
+            return machine;
+        }
+
+        private static async Task<JObject> Invoke(MillingMachine machine, string method)
+        {
+            var response = await InProcessIoTHub.InvokeMethodAsync(machine.DeviceID, method, "{}");
+            Assert.Equal(200, response.Status);
+            return JObject.Parse(Encoding.UTF8.GetString(response.Result));
+        }
+
+        [Fact]
+        public async Task GetMachineInfoAnswersTheMachineAndItsJobs()
+        {
+            var machine = await Connected(typeof(DWX53DC));
+            machine.RemoteController.OutputFile(@"C:\jobs\crown.nc");
+            Assert.True(machine.Update());
+
+            var info = await Invoke(machine, "GetMachineInfo");
+
+            Assert.Equal(machine.DeviceID, (string)info["DeviceId"]);
+            Assert.Equal("DWX-53DC", (string)info["ModelName"]);
+            Assert.Equal((int)machine.OperationStatus, (int)info["MachineStatus"]);
+            var job = machine.JobManager.JobList.Single();
+            var reportedJob = (JObject)Assert.Single(info["JobInfoList"]);
+            Assert.Equal("crown.nc", (string)reportedJob["JobName"]);
+            Assert.Equal(job.ID, (long)reportedJob["Id"]);
+            Assert.Equal((int)job.State, (int)reportedJob["JobStatus"]);
+        }
+
+        [Fact]
+        public async Task OverrideSettingIsReadAndResetToFullSpeed()
+        {
+            var machine = (DryModelMillingMachine)await Connected(typeof(DWX52D));
+            Assert.True(machine.SetMoveOverrideSpeed(60));
+            Assert.True(machine.SetSpindleOverrideSpeed(80));
+
+            var setting = await Invoke(machine, "GetOverrideSetting");
+            Assert.Equal(60, (int)setting["MoveOverrideSpeed"]);
+            Assert.Equal(80, (int)setting["SpindleOverrideSpeed"]);
+
+            Assert.True((bool)(await Invoke(machine, "ResetOverrideSetting"))["IsResetSuccess"]);
+            setting = await Invoke(machine, "GetOverrideSetting");
+            Assert.Equal(100, (int)setting["MoveOverrideSpeed"]);
+            Assert.Equal(100, (int)setting["SpindleOverrideSpeed"]);
+        }
+
+        [Fact]
+        public async Task AWetMachineReportsItsCoolantValues()
+        {
+            var machine = (WetModelMillingMachine)await Connected(typeof(DWX42W));
+            machine.SetCoolantSetting(360000, 720000);
+            Assert.True(machine.Update());
+
+            await machine.UpdateDeviceTwinReportedProperties();
+
+            var reported = InProcessIoTHub.GetReportedProperties(machine.DeviceID);
+            Assert.Equal(360000u, machine.CoolantFilterLifeTime);
+            Assert.Equal(machine.CoolantFilterLifeTime, (uint)reported["CoolantFilterLifeTimeSec"]);
+            Assert.Equal(machine.CoolantLifeTime, (uint)reported["CoolantMaintenanceIntervalSec"]);
+            Assert.Equal(machine.CoolantFilterWorkTime, (uint)reported["CoolantFilterWorkTimeSec"]);
+        }
+    }
+}
