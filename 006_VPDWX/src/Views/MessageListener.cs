@@ -23,6 +23,7 @@ namespace VPDWX.Views
         private static readonly Dictionary<string, Func<Window>> Windows = new Dictionary<string, Func<Window>>
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
+            { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
