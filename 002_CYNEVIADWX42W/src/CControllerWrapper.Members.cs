@@ -326,7 +326,7 @@ namespace CYNEVIA.DWX42W
 
         public bool GetSystemReport(ref string report) => Machine.Get("SystemReport", ref report);
 
-        public bool UpdateSystemReport(string appName, string version) => Machine.Set("SystemReport", appName + " " + version);
+        public bool UpdateSystemReport(string appName, string version) => Machine.UpdateSystemReport(appName, version);
 
         public bool GetErrorLog(uint index, ref DateTime time, ref ushort id, ref ushort param) => Machine.Get("ErrorLog" + index, ref time, ref id, ref param);
 

@@ -280,7 +280,7 @@ namespace NativeControllers
             SimulatedMachine machine;
             lock (Opened)
                 machine = Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
-            return machine != null && machine.Set("Error", id, param, type);
+            return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param);
         }
 
         private bool Failed => _values.TryGetValue("Error", out var error) && (ushort)error[0] != 0;
@@ -589,6 +589,44 @@ namespace NativeControllers
                 End("SUCCESS");
             else
                 _step = _walkBase = WaitingFrom(from) < 0 ? SequenceSteps - (_walk.Length - 1 - from) : int.MinValue;
+        }
+
+        #endregion
+
+        #region Error log and system report
+
+        // The machine keeps the errors it stopped on, the newest first with their UTC time, and
+        // answers them under the keys its wrappers read (ErrorLogCount, ErrorLog<index>). Its error
+        // log and its system report, renewed with the program's name and version, are also the
+        // files errorlog.txt and systemreport.txt of the model's support folder.
+        private readonly List<object[]> _errorLog = new List<object[]>();
+
+        private bool KeepError(ushort id, ushort param)
+        {
+            lock (_gate)
+            {
+                _errorLog.Insert(0, new object[] { DateTime.UtcNow, id, param });
+                for (int index = 0; index < _errorLog.Count; index++)
+                    Set("ErrorLog" + index, _errorLog[index]);
+                Set("ErrorLogCount", (uint)_errorLog.Count);
+                return WriteSupportFile("errorlog.txt", _errorLog.Select(error => $"{error[0]:yyyy/MM/dd HH:mm:ss} {error[1]:X4}-{error[2]:X4}"));
+            }
+        }
+
+        public bool UpdateSystemReport(string appName, string version)
+        {
+            string serialNumber = null;
+            Get("ProductSerialNumber", ref serialNumber);
+            var report = new[] { appName + " " + version, "Model: " + _model, "Serial number: " + serialNumber };
+            return Set("SystemReport", string.Join("\r\n", report)) && WriteSupportFile("systemreport.txt", report);
+        }
+
+        private bool WriteSupportFile(string name, IEnumerable<string> lines)
+        {
+            string folder = null;
+            Folder("Support", ref folder);
+            File.WriteAllLines(Path.Combine(folder, name), lines);
+            return true;
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace VPDWX.Tests
     [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class IoTHubDeviceTests
     {
-        private static async Task<MillingMachine> Connected(Type model)
+        internal static async Task<MillingMachine> Connected(Type model)
         {
             var machine = (MillingMachine)Activator.CreateInstance(model);
             Assert.True(machine.CreateController(true));

@@ -1,3 +1,4 @@
+using JalreTra.Cloud.Azure;
 using JalreTra.Utilities;
 using Livet;
 using Livet.Commands;
@@ -366,22 +367,20 @@ namespace VPDWX.ViewModels
         {
             try
             {
-                foreach (var x in VPDWX.Models.MachineInfoInstaller.InstalledMachines)
+                foreach (var x in Models.Model.EnumInstalledMachines())
                 {
-                    if (x.Name == info.MachineName)
+                    if (x.Info.MachineName == info.MachineName)
                     {
                         var api = x.API;
-                        RemoteController con = new RemoteController();
-                        con.Controller = x;
-                        // A machine counts as online only if it connects, and also if selecting
-                        // device 0 then disconnecting takes under 1500 ms; a slower round still
+                        // The model's API opens the machine by its name, and reading its update
+                        // count selects it. A machine counts as online only if it answers, and
+                        // also if closing it then takes under 1500 ms; a slower round still
                         // reports offline.
-                        if (con.Connect(info.IP_Port))
+                        RemoteController con = api.CreateController(x.Info.MachineName);
+                        if (con.GetUpdateCount(out uint machine_id))
                         {
-                            uint machine_id = 0;
-                            con.SelectDevice(machine_id);
                             var now = DateTime.Now;
-                            con.Disconnect();
+                            api.DeleteController(con);
                             if ((int)(DateTime.Now - now).TotalMilliseconds < 1500)
                             {
                                 return true;
@@ -396,7 +395,7 @@ namespace VPDWX.ViewModels
             catch (Exception e)
             {
                 // Any failure during the check is logged and treated as offline.
-                NLogHelper.Logger.Exception(e);
+                ApplicationInsightsTelemetry.TrackException(e);
             }
             return false;
         }

@@ -24,6 +24,13 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "setNCCodeCalculationType", () => new NCCodeCalculationTypeWindow() },
+            { "setPortID", () => new PortIDWindow() },
+            { "setLAN", () => new LANWindow() },
+            { "setIP", () => new IPWindow() },
+            { "editNickname", () => new NicknameWindow() },
+            { "report", () => new ReportWindow() },
+            { "cleaningAdapterMode", () => new CleaningAdapterModeWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
