@@ -1,12 +1,27 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
+using Livet;
+using VPDWX.Models;
+using VPDWX.Properties;
+using VPDWX.ViewModels;
+using VPDWX.Views;
 
 namespace VPDWX
 {
     /// <summary>
-    /// The program's start.
+    /// The program's start: with the start argument /simulate it first asks which model one slot
+    /// simulates; without a simulated machine it waits until a machine's driver is installed;
+    /// then it creates the chosen machines and opens the main window. Its end closes the machines.
     /// </summary>
     public partial class App : Application
     {
+        /// <summary>
+        /// The start argument that asks for a simulated machine.
+        /// </summary>
+        public const string SimulateArgument = "/simulate";
+
         /// <summary>
         /// Whether one slot shows a simulated machine instead of a chosen one.
         /// </summary>
@@ -26,5 +41,59 @@ namespace VPDWX
         /// Set while the program shuts down, so no more messages are shown.
         /// </summary>
         public static bool IsTerminating { get; set; }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            DispatcherHelper.UIDispatcher = Dispatcher;
+            // The main window hides in the tray when closed; the tray's Exit ends the program.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+
+            if (e.Args.Contains(SimulateArgument, StringComparer.OrdinalIgnoreCase))
+            {
+                var simulateSelect = new VmSimulateSelect();
+                new SimulateSelectWindow { DataContext = simulateSelect }.ShowDialog();
+                if (simulateSelect.IsOK && simulateSelect.SelectedSimulatorModel != VmSimulateSelect.SimulateNone)
+                {
+                    IsEnableSimulate = true;
+                    SimulateModel = simulateSelect.SelectedSimulatorModel;
+                    // The simulator takes the slot after the chosen machines, so none of them is
+                    // left out (the last slot when four are chosen).
+                    SimulateModelIndex = Math.Min(Settings.Default.ChosenMachines.Count, 3);
+                }
+            }
+
+            if (!IsEnableSimulate && Model.EnumMachines() <= 0)
+            {
+                var waitDriverInstall = new VmWaitDriverInstallWindow();
+                new WaitDriverInstallWindow { DataContext = waitDriverInstall }.ShowDialog();
+                if (waitDriverInstall.Result != 1)
+                {
+                    Shutdown();
+                    return;
+                }
+            }
+
+            Model.CreateController(Settings.Default.ChosenMachines);
+            ShowMainWindow();
+        }
+
+        /// <summary>
+        /// Opens the main window over its VmMainWindow with the tray icon (App.MainWindow.cs).
+        /// </summary>
+        partial void ShowMainWindow();
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            IsTerminating = true;
+            // Off the UI thread, so a camera that answers through it cannot hold the end.
+            Task.Run(Model.CloseAllCameras).Wait(TimeSpan.FromSeconds(5));
+            foreach (MillingMachine machine in Model.MillingMachineList)
+            {
+                machine.DeleteController();
+            }
+            Settings.Default.Save();
+            base.OnExit(e);
+        }
     }
 }

@@ -15,11 +15,12 @@ namespace VPDWX.Models
         public DWX52D() { }
 
         /// <summary>
-        /// The finalizer assumes _jobManager was created. The unsubscriptions must match those in
-        /// CreateJobManager.
+        /// The unsubscriptions must match those in CreateJobManager; a machine never initialized
+        /// (the main window's placeholder panels) has no job manager.
         /// </summary>
         ~DWX52D()
         {
+            if (_jobManager == null) { return; }
             _jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;       //加工ジョブで使用するプレビュー画像が抽出された時のイベント
             _jobManager.JobEndEvent -= OnEndJob;                                        //加工終了イベント
             _jobManager.JobCancelEvent -= OnCancelJob;                                  //加工中断（加工ジョブ中断）イベント

@@ -20,11 +20,12 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// The finalizer assumes _jobManager exists. The removals mirror the subscriptions in
-        /// CreateJobManager.
+        /// The removals mirror the subscriptions in CreateJobManager; a machine never initialized
+        /// has no job manager.
         /// </summary>
         ~DWX52DC()
         {
+            if (_jobManager == null) { return; }
             _jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;       //加工ジョブで使用するプレビュー画像が抽出された時のイベント
             _jobManager.JobEndEvent -= OnEndJob;                                        //加工終了イベント
             _jobManager.JobCancelEvent -= OnCancelJob;                                  //加工中断（加工ジョブ中断）イベント

@@ -23,6 +23,7 @@ namespace VPDWX.Models
 		/// </summary>
 		~DWX52DCi()
         {
+            if (_jobManager == null) { return; }
             _jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;
             _jobManager.JobEndEvent -= OnEndJob;
             _jobManager.JobCancelEvent -= OnCancelJob;

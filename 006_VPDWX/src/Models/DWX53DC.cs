@@ -408,11 +408,12 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// The finalizer detaches the four handlers that CreateJobManager attached. It assumes
-        /// _jobManager is not null.
+        /// The finalizer detaches the four handlers that CreateJobManager attached, if a job
+        /// manager was made.
         /// </summary>
         ~DWX53DC()
         {
+            if (_jobManager == null) { return; }
             _jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;
             _jobManager.JobEndEvent -= OnEndJob;
             _jobManager.JobCancelEvent -= OnCancelJob;

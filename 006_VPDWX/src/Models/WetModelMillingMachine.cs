@@ -84,6 +84,7 @@ namespace VPDWX.Models {
 
 		// ジョブイベント除外
 		protected void RemoveJobEvent() {
+			if (_jobManager == null) { return; }
 			_jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;	// 加工情報入手
 			_jobManager.JobEndEvent -= OnEndJob;									// ジョブ終了
 			_jobManager.JobCancelEvent -= OnCancelJob;								// ジョブキャンセル

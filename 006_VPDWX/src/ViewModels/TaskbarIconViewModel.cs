@@ -10,7 +10,6 @@ using VPDWX.Common;
 using VPDWX.Models;
 using VPDWX.Utilities;
 using VPDWX.Views;
-using VPDWX.Views.VisibleMessageBoxEx;
 
 namespace VPDWX.ViewModels
 {

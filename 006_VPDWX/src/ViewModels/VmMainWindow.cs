@@ -1293,7 +1293,7 @@ namespace VPDWX.ViewModels
 
         private void OpenExternalLink()
         {
-            Process.Start("https://www.cloud-portal.example/cloud-dental/");
+            Process.Start(Properties.Settings.Default.ExternalLinkUrl);
         }
 
         /// <summary>
@@ -1982,7 +1982,7 @@ namespace VPDWX.ViewModels
 
         private void ShowFeedbackForm()
         {
-            Process.Start("https://forms.office.com/r/FEEDBACK_FORM_ID");
+            Process.Start(Properties.Settings.Default.FeedbackFormUrl);
         }
 
         #endregion

@@ -24,6 +24,7 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "about", () => new AboutWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
@@ -54,6 +55,17 @@ namespace VPDWX.Views
                 }
             };
             attach();
+        }
+
+        /// <summary>
+        /// Also handles, while the window is open, the messages of a view model that a part of the
+        /// window shows (a machine panel of the main window).
+        /// </summary>
+        public static void Listen(Window window, ViewModel viewModel)
+        {
+            EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
+            viewModel.Messenger.Raised += raised;
+            window.Closed += (sender, e) => viewModel.Messenger.Raised -= raised;
         }
 
         private static void Handle(Window window, InteractionMessage message)
