@@ -31,6 +31,7 @@ namespace VPDWX.Views
             { "editNickname", () => new NicknameWindow() },
             { "report", () => new ReportWindow() },
             { "cleaningAdapterMode", () => new CleaningAdapterModeWindow() },
+            { "about", () => new AboutWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
@@ -61,6 +62,17 @@ namespace VPDWX.Views
                 }
             };
             attach();
+        }
+
+        /// <summary>
+        /// Also handles, while the window is open, the messages of a view model that a part of the
+        /// window shows (a machine panel of the main window).
+        /// </summary>
+        public static void Listen(Window window, ViewModel viewModel)
+        {
+            EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
+            viewModel.Messenger.Raised += raised;
+            window.Closed += (sender, e) => viewModel.Messenger.Raised -= raised;
         }
 
         private static void Handle(Window window, InteractionMessage message)
