@@ -2,12 +2,13 @@
 // simulated machine, shared by every model's CControllerWrapper. It opens for "Simulator" and for
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
 // ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
-// serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
-// answers it back, and on each status poll it moves its queued jobs through their states to
-// COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
-// steps and results are handed over by name, into each model's own enums. Its API is small so
-// that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
-// CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
+// serial number (SIM00001, ...), stops on the error that Fail gives it and reports the unexpected
+// power-off that LosePower gives it. It keeps what is set and answers it back, and on each status
+// poll it moves its queued jobs through their states to COMPLETE and a begun sequence through its
+// steps to COMPLETED with the result SUCCESS. States, steps and results are handed over by name,
+// into each model's own enums. Its API is small so that each wrapper member forwards in one line:
+// keyed values (Set/Get), a job queue (Queue, Job, CurrentJob, EndJob, ...) and a sequence runner
+// (Begin, Step, Result, Sequence, Cancel).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -285,6 +286,18 @@ namespace NativeControllers
 
         private bool Failed => _values.TryGetValue("Error", out var error) && (ushort)error[0] != 0;
 
+        /// <summary>
+        /// Gives the opened machine of the serial number given an unexpected power-off, as a power
+        /// failure while it ran: it reports the power-off's flag until the program clears it.
+        /// </summary>
+        public static bool LosePower(string serialNumber)
+        {
+            SimulatedMachine machine;
+            lock (Opened)
+                machine = Opened.Values.FirstOrDefault(opened => (string)opened.Values("ProductSerialNumber")[0] == serialNumber);
+            return machine != null && machine.Set("UnexpectedPowerOffFlag", true);
+        }
+
         #endregion
 
         #region Jobs
@@ -469,13 +482,13 @@ namespace NativeControllers
             return true;
         }
 
-        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs); left as given if it never ran.</summary>
+        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs, until a walk stands at its last step); left as given if it never ran.</summary>
         public bool Result<T>(Enum sequence, ref T result) where T : struct, Enum
         {
             lock (_gate)
             {
                 if (_results.TryGetValue(sequence.ToString(), out var name))
-                    Answer(name, ref result);
+                    Answer(AtWalksEnd(sequence) ? "SUCCESS" : name, ref result);
             }
             return true;
         }
@@ -499,7 +512,9 @@ namespace NativeControllers
 
         // A walk is a begun sequence that goes through the steps its wrapper lists, one a status
         // poll, and stays at each step that waits for the program (a go-ahead, a confirmation)
-        // until the program answers it (Proceed); after its last step it completes with SUCCESS.
+        // until the program answers it (Proceed); at its last step it reports SUCCESS, as the
+        // program waits for that result there without polling the status, and it completes at the
+        // next poll.
         // It is the running sequence of Begin, so Sequence, Result, Cancel and the statuses answer
         // for it as for any other. Advance counts _step on as ever: a walk reads its progress from
         // that count, and sets the count so that Advance ends it only once no step waits ahead.
@@ -559,6 +574,12 @@ namespace NativeControllers
         private bool IsWalking(Enum sequence)
         {
             return IsRunning(sequence) && _walkOf == _sequence;
+        }
+
+        /// <summary>Whether a walk stands at its last step, one that waits for nothing.</summary>
+        private bool AtWalksEnd(Enum sequence)
+        {
+            return IsWalking(sequence) && Walked == _walk.Length - 1 && !_waits.Contains(_walk[Walked]);
         }
 
         /// <summary>The index walked to: one step a poll since the walk last moved on, up to the next step that waits.</summary>

@@ -24,6 +24,8 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "coolantFlowCheck", () => new CoolantFlowCheckWindow() },
+            { "setCoolantReplacement", () => new CoolantReplacementSettingWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
