@@ -8,7 +8,7 @@ packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages:
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results=tests/VPDWX.Tests/bin/TestResults.xml
 rm -f "$results"
-mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -xml "$results"
+mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -parallel none -xml "$results"
 [ -f "$results" ] || { echo "0 passed, 1 failed"; exit 1; }
 total=$(grep -o '<assembly [^>]*' "$results" | grep -o ' total="[0-9]*"' | grep -o '[0-9]*')
 failed=$(grep -o '<assembly [^>]*' "$results" | grep -o ' failed="[0-9]*"' | grep -o '[0-9]*')
