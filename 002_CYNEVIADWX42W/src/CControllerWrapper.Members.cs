@@ -100,7 +100,7 @@ namespace CYNEVIA.DWX42W
 
         public bool GetJobPreprocessStatus(ref PreprocessStatus status) => Machine.PreprocessStatus(ref status);
 
-        public bool GetJobPreprocessError(ref PreprocessError id, ref uint param, ref string filePath) => Machine.Get("JobPreprocessError", ref id, ref param, ref filePath);
+        public bool GetJobPreprocessError(ref PreprocessError id, ref uint param, ref string filePath) => Machine.PreprocessError(ref id, ref filePath);
 
         #endregion
 

@@ -46,7 +46,18 @@ namespace CYNEVIA.DWX53DC
 
         #region Jobs
 
-        public bool OutputFile(string filePath) => Machine.Queue(filePath);
+        /// <summary>
+        /// The machine reads the file as it takes it: a missing or empty one is refused, and
+        /// GetOutputFileError tells why, numbered as the program's OutputFileErrorType is.
+        /// </summary>
+        public bool OutputFile(string filePath)
+        {
+            string refusal = SimulatedMachine.Refusal(filePath);
+            Machine.Set("OutputFileError", refusal == null ? 0u : (uint)(OutputFileError)Enum.Parse(typeof(OutputFileError), refusal), 0u, 0u);
+            return refusal == null && Machine.Queue(filePath);
+        }
+
+        private enum OutputFileError : uint { NONE, NO_FILE_PATH, LONG_FILE_NAME, FILE_NOT_EXIST, EMPTY_FILE }
 
         public bool GetOutputFileError(ref uint errorType, ref uint outputFileIndex, ref uint errorParam) => Machine.Get("OutputFileError", ref errorType, ref outputFileIndex, ref errorParam);
 

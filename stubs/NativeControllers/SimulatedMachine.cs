@@ -4,7 +4,8 @@
 // ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
 // serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
 // answers it back, and on each status poll it moves its queued jobs through their states to
-// COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
+// COMPLETE (a job whose milling file is missing fails its preprocessing and leaves the queue) and a
+// begun sequence through its steps to COMPLETED with the result SUCCESS. States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
 // that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
 // CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
@@ -37,6 +38,7 @@ namespace NativeControllers
         private readonly Dictionary<string, string> _results = new Dictionary<string, string>();
         private uint _updateCount = 1;
         private uint _lastJobId;
+        private string _unreadFile;
         private bool _paused;
         private string _sequence;
         private bool _running;
@@ -222,7 +224,7 @@ namespace NativeControllers
             lock (_gate)
             {
                 Advance();
-                busy = _jobs.Any(job => !job.Done && job.Stage < Preprocessed);
+                busy = Preprocessing;
             }
             return true;
         }
@@ -258,10 +260,15 @@ namespace NativeControllers
         private void Advance()
         {
             var current = Current;
-            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running && !Failed)))
+            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running && !Failed)).ToList())
             {
                 job.Stage++;
                 _updateCount++;
+                if (job.Stage == Preprocessed && !File.Exists(job.FilePath))
+                {
+                    _unreadFile = _unreadFile ?? job.FilePath;
+                    _jobs.Remove(job);
+                }
             }
             if (!_running)
                 return;
@@ -277,10 +284,15 @@ namespace NativeControllers
         /// </summary>
         public static bool Fail(string model, ushort id, ushort param, Enum type)
         {
-            SimulatedMachine machine;
-            lock (Opened)
-                machine = Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
+            var machine = LastOpened(model);
             return machine != null && machine.Set("Error", id, param, type);
+        }
+
+        /// <summary>The machine of the model opened last; null when none is open.</summary>
+        public static SimulatedMachine LastOpened(string model)
+        {
+            lock (Opened)
+                return Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
         }
 
         private bool Failed => _values.TryGetValue("Error", out var error) && (ushort)error[0] != 0;
@@ -293,6 +305,7 @@ namespace NativeControllers
         {
             public uint Id;
             public string Name;
+            public string FilePath;
             public int Stage;
             public string Ended;
             public bool Done => Ended != null || Stage == JobFlow.Length - 1;
@@ -304,14 +317,41 @@ namespace NativeControllers
 
         private bool Milling => Current?.Stage >= Outputting;
 
+        private bool Preprocessing => _jobs.Any(job => !job.Done && job.Stage < Preprocessed);
+
+        /// <summary>
+        /// Why a machine that reads a milling file as it takes it (the 53DC) refuses it:
+        /// "FILE_NOT_EXIST" or "EMPTY_FILE"; null when it takes it.
+        /// </summary>
+        public static string Refusal(string filePath)
+        {
+            return !File.Exists(filePath) ? "FILE_NOT_EXIST" : new FileInfo(filePath).Length == 0 ? "EMPTY_FILE" : null;
+        }
+
+        /// <summary>
+        /// Queues the job of a milling file, which the machine reads as it preprocesses the job. A
+        /// file given while no job preprocesses begins a new output, whose preprocess error is clear.
+        /// </summary>
         public bool Queue(string filePath)
         {
             lock (_gate)
             {
-                _jobs.Add(new QueuedJob { Id = ++_lastJobId, Name = Path.GetFileName(filePath) });
+                if (!Preprocessing)
+                    _unreadFile = null;
+                _jobs.Add(new QueuedJob { Id = ++_lastJobId, Name = Path.GetFileName(filePath), FilePath = filePath });
                 _updateCount++;
             }
             return true;
+        }
+
+        /// <summary>The output's preprocess error: FILE_OPEN and the first file that could not be read, else NONE.</summary>
+        public bool PreprocessError<T>(ref T error, ref string filePath) where T : struct, Enum
+        {
+            lock (_gate)
+            {
+                filePath = _unreadFile ?? string.Empty;
+                return Answer(_unreadFile == null ? "NONE" : "FILE_OPEN", ref error);
+            }
         }
 
         public bool JobCount(ref uint count)

@@ -25,7 +25,7 @@ namespace VPDWX.Tests
             var api = (ControllerAPI)Activator.CreateInstance(apiType);
             var controller = api.CreateController("Simulator");
 
-            Assert.True(controller.OutputFile(@"C:\jobs\crown.nc"));
+            Assert.True(controller.OutputFile(MillingMachineTests.MillingFile("crown.nc")));
             JobInfo job = null;
             PollUntil(controller, () => controller.GetProcessingJobInfo(0, out job) && job.JobState == JobState.COMPLETE);
             Assert.Equal(JobState.COMPLETE, job.JobState);

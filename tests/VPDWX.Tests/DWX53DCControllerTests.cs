@@ -33,7 +33,7 @@ namespace VPDWX.Tests
             Assert.Equal(SimpleStatus.READY, simple);
             Assert.Equal(OperationStatus.READY, operation);
 
-            _controller.OutputFile(@"C:\jobs\crown.nc");
+            _controller.OutputFile(MillingMachineTests.MillingFile("crown.nc"));
             for (int i = 0; i < 3; i++)
                 Poll();
             Assert.True(_controller.GetMachineStatus(out MachineStatus status));
@@ -53,7 +53,7 @@ namespace VPDWX.Tests
         [Fact]
         public void OutputJobPreprocessesThenRunsToComplete()
         {
-            Assert.True(_controller.OutputFile(@"C:\jobs\bridge.nc"));
+            Assert.True(_controller.OutputFile(MillingMachineTests.MillingFile("bridge.nc")));
             bool isCompleted;
             while (_controller.GetIsPreprocessCompleted(out isCompleted) && !isCompleted) { }
             Assert.True(_controller.GetProcessingJobInfo(0, out JobInfo job));
@@ -118,7 +118,7 @@ namespace VPDWX.Tests
         [Fact]
         public void JobIndexPastTheQueueFails()
         {
-            _controller.OutputFile(@"C:\jobs\inlay.nc");
+            _controller.OutputFile(MillingMachineTests.MillingFile("inlay.nc"));
 
             Assert.False(_controller.GetProcessingJobInfo(1, out JobInfo job));
             Assert.NotNull(job);

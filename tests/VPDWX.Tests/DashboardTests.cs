@@ -45,8 +45,8 @@ namespace VPDWX.Tests
                 { () => machine.JobManager.JobList, (sender, e) => { notices++; JobRows.Update(rows, machine.JobManager.JobList); } },
             })
             {
-                machine.RemoteController.OutputFile(@"C:\jobs\a.nc");
-                machine.RemoteController.OutputFile(@"C:\jobs\b.nc");
+                machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("a.nc"));
+                machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("b.nc"));
                 UpdateUntil(machine, () => rows.FirstOrDefault()?.State == JobState.MILLING);
 
                 Assert.Equal(new[] { "a.nc", "b.nc" }, rows.Select(row => row.Name));
@@ -72,8 +72,8 @@ namespace VPDWX.Tests
         {
             var machine = Simulated();
             var rows = new List<Row>();
-            machine.RemoteController.OutputFile(@"C:\jobs\a.nc");
-            machine.RemoteController.OutputFile(@"C:\jobs\b.nc");
+            machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("a.nc"));
+            machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("b.nc"));
             UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
             JobRows.Update(rows, machine.JobManager.JobList);
             Assert.False(JobRows.CanSkip(rows));

@@ -44,7 +44,7 @@ namespace VPDWX.Tests
         public async Task GetMachineInfoAnswersTheMachineAndItsJobs()
         {
             var machine = await Connected(typeof(DWX53DC));
-            machine.RemoteController.OutputFile(@"C:\jobs\crown.nc");
+            machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("crown.nc"));
             Assert.True(machine.Update());
 
             var info = await Invoke(machine, "GetMachineInfo");

@@ -30,10 +30,20 @@ namespace VPDWX.Tests
                 Assert.True(machine.Update());
         }
 
+        /// <summary>
+        /// A milling file of the name, in a folder of its own, as the output file window lists it.
+        /// </summary>
+        internal static string MillingFile(string name, string text = "G0 X0 Y0 Z0\n")
+        {
+            string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "VPDWX.Tests", Guid.NewGuid().ToString())).FullName, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
         [Theory]
         [InlineData(typeof(DWX53DC), "DWX-53DC", "CYNEVIA DWX-53DC")]
         [InlineData(typeof(DWX52D), "DWX-52D", "CYNEVIA DWX-52D")]
-        public async Task UpdateShowsTheSimulatedMachineAndItsJobToComplete(Type model, string modelName, string name)
+        public async Task UpdateShowsTheSimulatedMachineAndTheJobsOfTheFilesOutputToIt(Type model, string modelName, string name)
         {
             var machine = Simulated(model);
             int finishedNotices = 0;
@@ -52,25 +62,33 @@ namespace VPDWX.Tests
             Assert.Equal(name, machine.PrinterName);
             Assert.True(machine.IsReadyForMaintenance);
 
-            Assert.True(machine.RemoteController.OutputFile(@"C:\jobs\crown.nc"));
+            // As the output file window's command hands its list to the job manager (V2 on the
+            // 53DC, V1 on the 52D), which reads each file's milling information first.
+            var files = new List<string>
+            {
+                MillingFile("crown.nc", "(#MillingInfo:{\"MillingId\":\"crown-7\"}#MillingInfo)\nG0 X0 Y0 Z0\n"),
+                MillingFile("bridge.rml", ";;^IN\n"),
+            };
+            Assert.Equal(OutputError.None, machine.JobManager.Output(files, out _, out _));
             var states = new List<OperationStatus>();
+            var jobs = machine.JobManager.JobList;
             UpdateUntil(machine, () =>
             {
                 states.Add(machine.OperationStatus);
-                return machine.JobManager.JobList.FirstOrDefault()?.State == JobState.COMPLETE;
+                return jobs.Count == 2 && jobs.All(job => job.State == JobState.COMPLETE);
             });
-            var job = Assert.Single(machine.JobManager.JobList);
-            Assert.Equal("crown.nc", job.Name);
-            Assert.Equal(JobState.COMPLETE, job.State);
-            Assert.True(job.IsStarted);
+            Assert.Equal(new[] { "crown.nc", "bridge.rml" }, jobs.Select(job => job.Name));
+            Assert.Equal(files, jobs.Select(job => job.MillingFile));
+            Assert.Equal("crown-7", jobs[0].MillingId);
+            Assert.All(jobs, job => Assert.True(job.IsStarted));
             Assert.Contains(OperationStatus.MILLING, states);
-            Assert.Single(machine.GetCompletedJobs());
+            Assert.Equal(2, machine.GetCompletedJobs().Count);
 
-            // The job manager reports the end a moment after the job completes.
-            for (int waits = 0; finishedNotices == 0 && waits < 100; waits++)
+            // The job manager reports each end a moment after its job completes.
+            for (int waits = 0; jobs.Any(job => job.JobResult == MillingDataInfo.JobResultEnum.None) && waits < 100; waits++)
                 await Task.Delay(50);
-            Assert.Equal(1, finishedNotices);
-            Assert.Equal(MillingDataInfo.JobResultEnum.Succeeded, job.JobResult);
+            Assert.All(jobs, job => Assert.Equal(MillingDataInfo.JobResultEnum.Succeeded, job.JobResult));
+            Assert.True(finishedNotices > 0);
         }
 
         [Fact]
@@ -78,7 +96,7 @@ namespace VPDWX.Tests
         {
             var machine = Simulated(typeof(DWX53DC));
             foreach (var file in new[] { "a.nc", "b.nc", "c.nc" })
-                machine.RemoteController.OutputFile(@"C:\jobs\" + file);
+                machine.RemoteController.OutputFile(MillingFile(file));
             UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
             Assert.Equal(new[] { "a.nc", "b.nc", "c.nc" }, machine.JobManager.JobList.Select(job => job.Name));
 
@@ -99,7 +117,7 @@ namespace VPDWX.Tests
         public void DWX53DCPausesAndResumesTheMillingJob()
         {
             var machine = Simulated(typeof(DWX53DC));
-            machine.RemoteController.OutputFile(@"C:\jobs\crown.nc");
+            machine.RemoteController.OutputFile(MillingFile("crown.nc"));
             UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
             Assert.True(machine.CanPauseJob);
             Assert.False(machine.CanResume);

@@ -34,7 +34,7 @@ namespace VPDWX.Tests
 
         private static void RunJobToComplete(RemoteController controller)
         {
-            Assert.True(controller.OutputFile(@"C:\jobs\crown.nc"));
+            Assert.True(controller.OutputFile(MillingMachineTests.MillingFile("crown.nc")));
             var states = new List<JobState>();
             JobInfo job;
             do

@@ -109,6 +109,7 @@ namespace VPDWX.Models
                 if (!UpdateJobInformation()) { return false; }
                 if (!UpdateOperationStatus()) { return false; }
                 if (!UpdateMaintenanceInformation()) { return false; }
+                if (!UpdateMaintenanceRequirement()) { return false; }
                 // Stocker and spindle reads need an online machine. Offline still counts as
                 // success.
                 if (IsSimpleStatusOffline) { return true; }

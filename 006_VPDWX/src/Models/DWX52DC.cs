@@ -114,6 +114,7 @@ namespace VPDWX.Models
                 if (!UpdateJobInformation()) { return false; }
                 if (!UpdateOperationStatus()) { return false; }
                 if (!UpdateMaintenanceInformation()) { return false; }
+                if (!UpdateMaintenanceRequirement()) { return false; }
                 // Adapter, buffering, stocker and spindle reads run only online. Offline returns
                 // true.
                 if (IsSimpleStatusOffline) { return true; }

@@ -127,6 +127,11 @@ namespace VPDWX.Models
                     return false;
                 }
 
+                if (!this.UpdateMaintenanceRequirement())
+                {
+                    return false;
+                }
+
                 // Once the status is offline, the changer, buffering, adapter, tool and spindle
                 // queries are skipped; the earlier steps still run so the offline state itself is
                 // recorded.

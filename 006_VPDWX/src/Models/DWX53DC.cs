@@ -578,6 +578,9 @@ namespace VPDWX.Models
                 if(!UpdateMaintenanceInformation())
                     return false;
 
+                if(!UpdateMaintenanceRequirement())
+                    return false;
+
                 // While offline, only status, job, operation and maintenance data are refreshed.
                 // Adapter, tool, stocker and spindle queries are skipped.
                 if(IsSimpleStatusOffline)

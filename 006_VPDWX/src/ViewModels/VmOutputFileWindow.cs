@@ -422,6 +422,21 @@ namespace VPDWX.ViewModels
         private ViewModelCommand _priorityOutputCommand;
 
         /// <summary>
+        /// 優先出力: no model's controller has a call that outputs files ahead of the queue, so the
+        /// command is never enabled and the window shows no button for it; run, it reports the
+        /// unknown error.
+        /// </summary>
+        private void PriorityOutput()
+        {
+            this.PriorityOutputError();
+        }
+
+        private bool CanPriorityOutput()
+        {
+            return false;
+        }
+
+        /// <summary>
         /// 出力ファイルリストで優先出力ボタンが押下された場合の処理 エラー。
         /// </summary>
         private void PriorityOutputError()
