@@ -24,6 +24,7 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "outputfile", () => new OutputFileWindow() },
             { "about", () => new AboutWindow() },
         };
 
