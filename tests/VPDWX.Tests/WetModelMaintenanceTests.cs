@@ -212,7 +212,7 @@ namespace VPDWX.Tests
         {
             var machine = Online(typeof(DWX42Wi));
             var controller = Controller(machine);
-            Assert.True(controller.OutputFile(@"C:\jobs\crown.nc"));
+            Assert.True(controller.OutputFile(MillingMachineTests.MillingFile("crown.nc")));
             PollUntil(machine, (out OperationStatus status) => { status = machine.OperationStatus; return true; }, status => status == OperationStatus.MILLING);
             Assert.False(machine.IsReadyForMaintenance);
 
@@ -232,8 +232,7 @@ namespace VPDWX.Tests
         {
             var machine = (WetModelMillingMachine)MillingMachineTests.Simulated(typeof(DWX42W));
             var controller = Controller(machine);
-            Assert.True(controller.GetProductSerialNumber(out string serial));
-            Assert.True(SimulatedMachine.LosePower(serial));
+            Assert.True(SimulatedMachine.LastOpened("DWX-42W").Set("UnexpectedPowerOffFlag", true));
 
             Assert.True(machine.Update());
             Assert.True(machine.IsUnexpectedPowerOff);
