@@ -417,5 +417,17 @@ namespace VPDWX.Properties {
                 this["DwindexFunctionsUrl"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://mail-functions.example/api/")]
+        public string MailFunctionsUrl {
+            get {
+                return ((string)(this["MailFunctionsUrl"]));
+            }
+            set {
+                this["MailFunctionsUrl"] = value;
+            }
+        }
     }
 }

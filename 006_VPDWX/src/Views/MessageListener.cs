@@ -21,9 +21,20 @@ namespace VPDWX.Views
         /// <summary>The window that each message key opens.</summary>
         private static readonly Dictionary<string, Func<Window>> Windows = new Dictionary<string, Func<Window>>
         {
+            { "vpanelsettings", () => new VPanelSettingsWindow() },
+            { "addOrEditEmailAddress", () => new EditEmailAddress() },
         };
 
         public static void Listen(Window window)
+        {
+            Listen(window, window);
+        }
+
+        /// <summary>
+        /// Handles for the window the messages of the view model that a part of it is bound to (a
+        /// view model that the window's own view model holds).
+        /// </summary>
+        public static void Listen(Window window, FrameworkElement part)
         {
             InteractionMessenger messenger = null;
             EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
@@ -33,13 +44,13 @@ namespace VPDWX.Views
                 {
                     messenger.Raised -= raised;
                 }
-                messenger = (window.DataContext as ViewModel)?.Messenger;
+                messenger = (part.DataContext as ViewModel)?.Messenger;
                 if (messenger != null)
                 {
                     messenger.Raised += raised;
                 }
             };
-            window.DataContextChanged += (sender, e) => attach();
+            part.DataContextChanged += (sender, e) => attach();
             window.Closed += (sender, e) =>
             {
                 if (messenger != null)

@@ -126,7 +126,7 @@ namespace VPDWX.Models.MailServices
             await smtpClient.SendAsync(new MimeKit.MimeMessage(
                                         new MailboxAddress[] { new MailboxAddress(string.Empty, fromAddress) },
                                         toAddressList,
-                                        subject, null,
+                                        subject,
                                         new TextPart("plain") { Text = body }
                                         ));
             await smtpClient.DisconnectAsync(true);

@@ -22,7 +22,7 @@ namespace VPDWX.Models.MailServices
     /// </summary>
     public static class MailV2Sender
     {
-        private static readonly string _functionsBaseUrl = "https://mail-functions.example/api/";
+        private static string _functionsBaseUrl => Properties.Settings.Default.MailFunctionsUrl;
         private static readonly string _functionsKey = "<FUNCTIONS_KEY>";
         
         /// <summary>
