@@ -26,12 +26,23 @@ namespace VPDWX.Views
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
             { "outputfile", () => new OutputFileWindow() },
             { "about", () => new AboutWindow() },
+            { "vpanelsettings", () => new VPanelSettingsWindow() },
+            { "addOrEditEmailAddress", () => new EditEmailAddress() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
         private static readonly HashSet<string> Modeless = new HashSet<string> { "OpenCameraWindow" };
 
         public static void Listen(Window window)
+        {
+            Listen(window, window);
+        }
+
+        /// <summary>
+        /// Handles for the window the messages of the view model that a part of it is bound to (a
+        /// view model that the window's own view model holds).
+        /// </summary>
+        public static void Listen(Window window, FrameworkElement part)
         {
             InteractionMessenger messenger = null;
             EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
@@ -41,13 +52,13 @@ namespace VPDWX.Views
                 {
                     messenger.Raised -= raised;
                 }
-                messenger = (window.DataContext as ViewModel)?.Messenger;
+                messenger = (part.DataContext as ViewModel)?.Messenger;
                 if (messenger != null)
                 {
                     messenger.Raised += raised;
                 }
             };
-            window.DataContextChanged += (sender, e) => attach();
+            part.DataContextChanged += (sender, e) => attach();
             window.Closed += (sender, e) =>
             {
                 if (messenger != null)
