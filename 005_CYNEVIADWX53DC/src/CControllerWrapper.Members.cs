@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using NativeControllers;
 
 namespace CYNEVIA.DWX53DC
@@ -214,22 +213,13 @@ namespace CYNEVIA.DWX53DC
             return Machine.Get("ToolWorkTime" + typeNumber, ref lifeTime, ref workTime);
         }
 
-        public bool GetOverToolLifeTime(out bool[][] bOver)
-        {
-            bOver = NewToolTable();
-            return Machine.Get("OverToolLifeTime", ref bOver);
-        }
-
-        public bool GetNearToolLifeTime(out bool[][] bNear)
-        {
-            bNear = NewToolTable();
-            return Machine.Get("NearToolLifeTime", ref bNear);
-        }
-
         /// <summary>
-        /// One row a tool type, one flag a tool of that type.
+        /// The machine decides the life flags from the tool work times set: over once a tool has
+        /// worked its type's life time, near from nine tenths of it.
         /// </summary>
-        private static bool[][] NewToolTable() => Enumerable.Range(0, TOOL_TYPE_SIZE).Select(type => new bool[SAME_TOOL_TYPE_SIZE]).ToArray();
+        public bool GetOverToolLifeTime(out bool[][] bOver) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 1.0, out bOver);
+
+        public bool GetNearToolLifeTime(out bool[][] bNear) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 0.9, out bNear);
 
         public bool SetInsertedTool(uint stockerNumber, uint typeNumber, uint subIndex) => Machine.Set("InsertedTool" + stockerNumber, typeNumber, subIndex);
 

@@ -3,8 +3,9 @@
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
 // ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
 // serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
-// answers it back, and on each status poll it moves its queued jobs through their states to
-// COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
+// answers it back (and decides the tool life flags from the tool work times set), and on each
+// status poll it moves its queued jobs through their states to COMPLETE and a begun sequence
+// through its steps to COMPLETED with the result SUCCESS. States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
 // that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
 // CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
@@ -179,6 +180,28 @@ namespace NativeControllers
         private static object Copy(object value)
         {
             return value is Array array ? array.Clone() : value;
+        }
+
+        /// <summary>
+        /// The tool life flags, one row a tool type, one flag a tool of that type: set where the
+        /// tool's work time (ToolWorkTime1, ... as set) has reached the share given of its type's
+        /// life time; none for a type without a life time.
+        /// </summary>
+        public bool ToolLife(int types, int sameTypes, double share, out bool[][] flags)
+        {
+            flags = new bool[types][];
+            for (int type = 0; type < types; type++)
+            {
+                flags[type] = new bool[sameTypes];
+                var times = Values("ToolWorkTime" + (type + 1));
+                if (times == null)
+                    continue;
+                int lifeTime = (int)times[0];
+                var workTime = (int[])times[1];
+                for (int tool = 0; tool < sameTypes && tool < workTime.Length; tool++)
+                    flags[type][tool] = lifeTime > 0 && workTime[tool] >= lifeTime * share;
+            }
+            return true;
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using Livet;
 using Livet.Commands;
+using Livet.EventListeners;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -129,6 +130,29 @@ namespace VPDWX.ViewModels
         {
             _machine = machine;
             Title = StringTable.Get("MaterialEditTable", "MaterialEdit_Title") + " - " + machine.PrinterName;
+        }
+
+        /// <summary>
+        /// Called by the window once it is shown: lists the disc adapters A to Z (the IDs whose
+        /// names the dashboard looks up) with the names the machine holds, and follows the
+        /// machine's status and the edited name.
+        /// </summary>
+        public void Initialize()
+        {
+            for (char id = 'A'; id <= 'Z'; id++)
+            {
+                string name = string.Empty;
+                ((DiscChangerDryModelMillingMachine)_machine).GetDiscAdapterName(id.ToString(), ref name);
+                Materials.Add(new Material(id.ToString(), name));
+            }
+            CompositeDisposable.Add(new PropertyChangedEventListener(_machine)
+            {
+                { () => _machine.OperationStatus, Material_PropertyChanged },
+            });
+            CompositeDisposable.Add(new PropertyChangedEventListener(this)
+            {
+                { () => MaterialName, MaterialEditWindow_PropertyChanged },
+            });
         }
 
         private void Material_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -451,7 +451,7 @@ namespace VPDWX.ViewModels
                 _selectedMachine.RemoteController.GetOverToolLifeTime(out over);
                 for (int index = 0; index < _availableItcToolCount; index++)
                 {
-                    if (over.Length <= index)
+                    if (index < over[typeNumber - 1].Length)
                     {
                         miburInfo.IsNearLifeTime[index] = near[typeNumber - 1][index];
                         miburInfo.IsOverLifeTime[index] = over[typeNumber - 1][index];
@@ -554,7 +554,7 @@ namespace VPDWX.ViewModels
             for (int index = 0; index < _availableItcToolCount; index++)
             {
                 burInfo.WorkTime[index] = workTimes[index];
-                if (over.Length <= index)
+                if (index < over[typeNumber - 1].Length)
                 {
                     burInfo.IsNearLifeTime[index] = near[typeNumber - 1][index];
                     burInfo.IsOverLifeTime[index] = over[typeNumber - 1][index];

@@ -73,6 +73,23 @@ namespace VPDWX.ViewModels
         }
 
         /// <summary>
+        /// On OK the stocker takes the logical number of another stocker that holds the chosen bur,
+        /// so that the two share a tool number, or else its own number.
+        /// </summary>
+        protected override void OnPostOK()
+        {
+            if (SelectedMillingbur == null)
+            {
+                return;
+            }
+            uint stockerNumber = (uint)_stockerIndex + 1;
+            var sameBur = _atcMagazineInfoManager.MillingBurStockerInformations
+                .Where((stocker, index) => index != _stockerIndex && SelectedMillingbur.TypeNumber != 0 && stocker.TypeNumber == SelectedMillingbur.TypeNumber)
+                .FirstOrDefault();
+            SetLogicalStockerNumber(stockerNumber, sameBur?.ToolNumber ?? stockerNumber);
+        }
+
+        /// <summary>
         /// 指定されたストッカ番号に論理ストッカ番号を設定する処理切替を行います。
         /// </summary>
         /// <param name="stockerNumber">ストッカ番号</param>

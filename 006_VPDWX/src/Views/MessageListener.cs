@@ -24,6 +24,12 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "millingburmanage", () => new MillingburManageWindow() },
+            { "millingburmanage_6bur", () => new MillingburManageWindow() },
+            { "millingburedit", () => new MillingburEditWindow() },
+            { "millingburselect", () => new MillingburSelectWindow() },
+            { "MillingburChangeTest", () => new MillingburChangeTestWindow() },
+            { "openMaterialEditWindow", () => new MaterialEditWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
