@@ -8,10 +8,10 @@ packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages:
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results=tests/VPDWX.Tests/bin/TestResults.xml
 rm -f "$results"
-# The user settings that tests save go to a folder of this run, not the user's (shared by every run).
-settings_home=$(mktemp -d)
-XDG_DATA_HOME="$settings_home" mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -parallel none -xml "$results"
-rm -rf "$settings_home"
+# The tests run with a home of their own, so the settings and registry values they write start afresh.
+home=$(mktemp -d)
+HOME="$home" XDG_DATA_HOME= XDG_CONFIG_HOME= mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -parallel none -xml "$results"
+rm -rf "$home"
 [ -f "$results" ] || { echo "0 passed, 1 failed"; exit 1; }
 total=$(grep -o '<assembly [^>]*' "$results" | grep -o ' total="[0-9]*"' | grep -o '[0-9]*')
 failed=$(grep -o '<assembly [^>]*' "$results" | grep -o ' failed="[0-9]*"' | grep -o '[0-9]*')

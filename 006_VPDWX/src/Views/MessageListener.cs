@@ -25,7 +25,15 @@ namespace VPDWX.Views
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
             { "outputfile", () => new OutputFileWindow() },
+            { "millingburmanage", () => new MillingburManageWindow() },
+            { "millingburmanage_6bur", () => new MillingburManageWindow() },
+            { "millingburedit", () => new MillingburEditWindow() },
+            { "millingburselect", () => new MillingburSelectWindow() },
+            { "MillingburChangeTest", () => new MillingburChangeTestWindow() },
+            { "openMaterialEditWindow", () => new MaterialEditWindow() },
             { "about", () => new AboutWindow() },
+            { "vpanelsettings", () => new VPanelSettingsWindow() },
+            { "addOrEditEmailAddress", () => new EditEmailAddress() },
             { "coolantFlowCheck", () => new CoolantFlowCheckWindow() },
             { "setCoolantReplacement", () => new CoolantReplacementSettingWindow() },
         };
@@ -35,6 +43,15 @@ namespace VPDWX.Views
 
         public static void Listen(Window window)
         {
+            Listen(window, window);
+        }
+
+        /// <summary>
+        /// Handles for the window the messages of the view model that a part of it is bound to (a
+        /// view model that the window's own view model holds).
+        /// </summary>
+        public static void Listen(Window window, FrameworkElement part)
+        {
             InteractionMessenger messenger = null;
             EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
             Action attach = () =>
@@ -43,13 +60,13 @@ namespace VPDWX.Views
                 {
                     messenger.Raised -= raised;
                 }
-                messenger = (window.DataContext as ViewModel)?.Messenger;
+                messenger = (part.DataContext as ViewModel)?.Messenger;
                 if (messenger != null)
                 {
                     messenger.Raised += raised;
                 }
             };
-            window.DataContextChanged += (sender, e) => attach();
+            part.DataContextChanged += (sender, e) => attach();
             window.Closed += (sender, e) =>
             {
                 if (messenger != null)
