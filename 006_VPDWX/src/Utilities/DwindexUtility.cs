@@ -43,7 +43,7 @@ namespace VPDWX.Utilities
 			try
 			{
 				// 成功した時はDBに送る
-				if (MillingDataInformation.JobResult == JobResults.Succeeded)
+				if (MillingDataInformation.JobResult == MillingDataInfo.JobResultEnum.Succeeded)
 				{
 					// This changes the job's own MillingDataInformation object before it is
 					// serialized, so the caller sees the new DeviceId, UserId, JobResult and
