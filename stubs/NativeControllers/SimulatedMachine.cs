@@ -3,8 +3,10 @@
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
 // ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
 // serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
-// answers it back, and on each status poll it moves its queued jobs through their states to
-// COMPLETE and a begun sequence through its steps to COMPLETED with the result SUCCESS. States,
+// answers it back (and decides the tool life flags from the tool work times set), and on each
+// status poll it moves its queued jobs through their states to COMPLETE (a job whose milling file
+// is missing fails its preprocessing and leaves the queue) and a begun sequence through its steps
+// to COMPLETED with the result SUCCESS. States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
 // that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
 // CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
@@ -37,6 +39,7 @@ namespace NativeControllers
         private readonly Dictionary<string, string> _results = new Dictionary<string, string>();
         private uint _updateCount = 1;
         private uint _lastJobId;
+        private string _unreadFile;
         private bool _paused;
         private string _sequence;
         private bool _running;
@@ -181,6 +184,28 @@ namespace NativeControllers
             return value is Array array ? array.Clone() : value;
         }
 
+        /// <summary>
+        /// The tool life flags, one row a tool type, one flag a tool of that type: set where the
+        /// tool's work time (ToolWorkTime1, ... as set) has reached the share given of its type's
+        /// life time; none for a type without a life time.
+        /// </summary>
+        public bool ToolLife(int types, int sameTypes, double share, out bool[][] flags)
+        {
+            flags = new bool[types][];
+            for (int type = 0; type < types; type++)
+            {
+                flags[type] = new bool[sameTypes];
+                var times = Values("ToolWorkTime" + (type + 1));
+                if (times == null)
+                    continue;
+                int lifeTime = (int)times[0];
+                var workTime = (int[])times[1];
+                for (int tool = 0; tool < sameTypes && tool < workTime.Length; tool++)
+                    flags[type][tool] = lifeTime > 0 && workTime[tool] >= lifeTime * share;
+            }
+            return true;
+        }
+
         #endregion
 
         #region Status
@@ -222,7 +247,7 @@ namespace NativeControllers
             lock (_gate)
             {
                 Advance();
-                busy = _jobs.Any(job => !job.Done && job.Stage < Preprocessed);
+                busy = Preprocessing;
             }
             return true;
         }
@@ -258,10 +283,15 @@ namespace NativeControllers
         private void Advance()
         {
             var current = Current;
-            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running && !Failed)))
+            foreach (var job in _jobs.Where(job => !job.Done && (job.Stage < Preprocessed || job == current && !_paused && !_running && !Failed)).ToList())
             {
                 job.Stage++;
                 _updateCount++;
+                if (job.Stage == Preprocessed && !File.Exists(job.FilePath))
+                {
+                    _unreadFile = _unreadFile ?? job.FilePath;
+                    _jobs.Remove(job);
+                }
             }
             if (!_running)
                 return;
@@ -277,10 +307,15 @@ namespace NativeControllers
         /// </summary>
         public static bool Fail(string model, ushort id, ushort param, Enum type)
         {
-            SimulatedMachine machine;
-            lock (Opened)
-                machine = Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
+            var machine = LastOpened(model);
             return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param);
+        }
+
+        /// <summary>The machine of the model opened last; null when none is open.</summary>
+        public static SimulatedMachine LastOpened(string model)
+        {
+            lock (Opened)
+                return Opened.Where(opened => opened.Value._model == model).OrderBy(opened => opened.Key).LastOrDefault().Value;
         }
 
         private bool Failed => _values.TryGetValue("Error", out var error) && (ushort)error[0] != 0;
@@ -293,6 +328,7 @@ namespace NativeControllers
         {
             public uint Id;
             public string Name;
+            public string FilePath;
             public int Stage;
             public string Ended;
             public bool Done => Ended != null || Stage == JobFlow.Length - 1;
@@ -304,14 +340,41 @@ namespace NativeControllers
 
         private bool Milling => Current?.Stage >= Outputting;
 
+        private bool Preprocessing => _jobs.Any(job => !job.Done && job.Stage < Preprocessed);
+
+        /// <summary>
+        /// Why a machine that reads a milling file as it takes it (the 53DC) refuses it:
+        /// "FILE_NOT_EXIST" or "EMPTY_FILE"; null when it takes it.
+        /// </summary>
+        public static string Refusal(string filePath)
+        {
+            return !File.Exists(filePath) ? "FILE_NOT_EXIST" : new FileInfo(filePath).Length == 0 ? "EMPTY_FILE" : null;
+        }
+
+        /// <summary>
+        /// Queues the job of a milling file, which the machine reads as it preprocesses the job. A
+        /// file given while no job preprocesses begins a new output, whose preprocess error is clear.
+        /// </summary>
         public bool Queue(string filePath)
         {
             lock (_gate)
             {
-                _jobs.Add(new QueuedJob { Id = ++_lastJobId, Name = Path.GetFileName(filePath) });
+                if (!Preprocessing)
+                    _unreadFile = null;
+                _jobs.Add(new QueuedJob { Id = ++_lastJobId, Name = Path.GetFileName(filePath), FilePath = filePath });
                 _updateCount++;
             }
             return true;
+        }
+
+        /// <summary>The output's preprocess error: FILE_OPEN and the first file that could not be read, else NONE.</summary>
+        public bool PreprocessError<T>(ref T error, ref string filePath) where T : struct, Enum
+        {
+            lock (_gate)
+            {
+                filePath = _unreadFile ?? string.Empty;
+                return Answer(_unreadFile == null ? "NONE" : "FILE_OPEN", ref error);
+            }
         }
 
         public bool JobCount(ref uint count)
@@ -469,13 +532,13 @@ namespace NativeControllers
             return true;
         }
 
-        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs); left as given if it never ran.</summary>
+        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs, until a walk stands at its last step); left as given if it never ran.</summary>
         public bool Result<T>(Enum sequence, ref T result) where T : struct, Enum
         {
             lock (_gate)
             {
                 if (_results.TryGetValue(sequence.ToString(), out var name))
-                    Answer(name, ref result);
+                    Answer(AtWalksEnd(sequence) ? "SUCCESS" : name, ref result);
             }
             return true;
         }
@@ -499,7 +562,9 @@ namespace NativeControllers
 
         // A walk is a begun sequence that goes through the steps its wrapper lists, one a status
         // poll, and stays at each step that waits for the program (a go-ahead, a confirmation)
-        // until the program answers it (Proceed); after its last step it completes with SUCCESS.
+        // until the program answers it (Proceed); at its last step it reports SUCCESS, as the
+        // program waits for that result there without polling the status, and it completes at the
+        // next poll.
         // It is the running sequence of Begin, so Sequence, Result, Cancel and the statuses answer
         // for it as for any other. Advance counts _step on as ever: a walk reads its progress from
         // that count, and sets the count so that Advance ends it only once no step waits ahead.
@@ -559,6 +624,12 @@ namespace NativeControllers
         private bool IsWalking(Enum sequence)
         {
             return IsRunning(sequence) && _walkOf == _sequence;
+        }
+
+        /// <summary>Whether a walk stands at its last step, one that waits for nothing.</summary>
+        private bool AtWalksEnd(Enum sequence)
+        {
+            return IsWalking(sequence) && Walked == _walk.Length - 1 && !_waits.Contains(_walk[Walked]);
         }
 
         /// <summary>The index walked to: one step a poll since the walk last moved on, up to the next step that waits.</summary>
