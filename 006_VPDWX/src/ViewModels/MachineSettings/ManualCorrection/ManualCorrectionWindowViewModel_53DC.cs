@@ -372,6 +372,15 @@ namespace VPDWX.ViewModels.MachineSettings.ManualCorrection
             }
         }
 
+        /// <summary>
+        /// The milling data name the adapter to mill in on their SH line ("SH" and an adapter id);
+        /// the id the operator typed takes its place.
+        /// </summary>
+        private string ReplaceSHCommand(string buffer, string adapterId)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(buffer, @"^SH\d*", "SH" + adapterId, System.Text.RegularExpressions.RegexOptions.Multiline);
+        }
+
         private bool ApplyXYZAxisCorrection()
         {
             if (!this._manualCorrectionBlock53DC.LeftBlockDimension.IsValidAll)
