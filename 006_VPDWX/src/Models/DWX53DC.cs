@@ -408,11 +408,12 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// The finalizer detaches the four handlers that CreateJobManager attached. It assumes
-        /// _jobManager is not null.
+        /// The finalizer detaches the four handlers that CreateJobManager attached, if a job
+        /// manager was made.
         /// </summary>
         ~DWX53DC()
         {
+            if (_jobManager == null) { return; }
             _jobManager.MillingInfoExtractedEvent -= OnMillingInfoExtractedEvent;
             _jobManager.JobEndEvent -= OnEndJob;
             _jobManager.JobCancelEvent -= OnCancelJob;
@@ -576,6 +577,9 @@ namespace VPDWX.Models
 
                 // メンテナンス情報は機械が起動中じゃなくても更新可能なのでここで更新
                 if(!UpdateMaintenanceInformation())
+                    return false;
+
+                if(!UpdateMaintenanceRequirement())
                     return false;
 
                 // While offline, only status, job, operation and maintenance data are refreshed.

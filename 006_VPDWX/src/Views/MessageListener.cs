@@ -24,12 +24,31 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "outputfile", () => new OutputFileWindow() },
+            { "millingburmanage", () => new MillingburManageWindow() },
+            { "millingburmanage_6bur", () => new MillingburManageWindow() },
+            { "millingburedit", () => new MillingburEditWindow() },
+            { "millingburselect", () => new MillingburSelectWindow() },
+            { "MillingburChangeTest", () => new MillingburChangeTestWindow() },
+            { "openMaterialEditWindow", () => new MaterialEditWindow() },
+            { "about", () => new AboutWindow() },
+            { "vpanelsettings", () => new VPanelSettingsWindow() },
+            { "addOrEditEmailAddress", () => new EditEmailAddress() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
         private static readonly HashSet<string> Modeless = new HashSet<string> { "OpenCameraWindow" };
 
         public static void Listen(Window window)
+        {
+            Listen(window, window);
+        }
+
+        /// <summary>
+        /// Handles for the window the messages of the view model that a part of it is bound to (a
+        /// view model that the window's own view model holds).
+        /// </summary>
+        public static void Listen(Window window, FrameworkElement part)
         {
             InteractionMessenger messenger = null;
             EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
@@ -39,13 +58,13 @@ namespace VPDWX.Views
                 {
                     messenger.Raised -= raised;
                 }
-                messenger = (window.DataContext as ViewModel)?.Messenger;
+                messenger = (part.DataContext as ViewModel)?.Messenger;
                 if (messenger != null)
                 {
                     messenger.Raised += raised;
                 }
             };
-            window.DataContextChanged += (sender, e) => attach();
+            part.DataContextChanged += (sender, e) => attach();
             window.Closed += (sender, e) =>
             {
                 if (messenger != null)
@@ -54,6 +73,17 @@ namespace VPDWX.Views
                 }
             };
             attach();
+        }
+
+        /// <summary>
+        /// Also handles, while the window is open, the messages of a view model that a part of the
+        /// window shows (a machine panel of the main window).
+        /// </summary>
+        public static void Listen(Window window, ViewModel viewModel)
+        {
+            EventHandler<InteractionMessageRaisedEventArgs> raised = (sender, e) => Handle(window, e.Message);
+            viewModel.Messenger.Raised += raised;
+            window.Closed += (sender, e) => viewModel.Messenger.Raised -= raised;
         }
 
         private static void Handle(Window window, InteractionMessage message)
