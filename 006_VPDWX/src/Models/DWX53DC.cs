@@ -88,6 +88,11 @@ namespace VPDWX.Models
         private MaintenanceResult _lastColletMaintenanceResult;
 
         /// <summary>
+        /// The result of the last move to a cleaning position
+        /// </summary>
+        private MaintenanceResult _lastMoveToCleaningPositionResult;
+
+        /// <summary>
         /// 簡易自動補正で使用するオプションリスト
         /// </summary>
         private SimpleAutomaticCorrectionOption_53DC _simpleAutomaticCorrectionOptionList;
@@ -299,6 +304,19 @@ namespace VPDWX.Models
 
                 _lastColletMaintenanceResult = value;
                 RaisePropertyChanged(nameof(LastColletMaintenanceResult));
+            }
+        }
+
+        public MaintenanceResult LastMoveToCleaningPositionResult
+        {
+            get { return _lastMoveToCleaningPositionResult; }
+            set
+            {
+                if (_lastMoveToCleaningPositionResult == value)
+                    return;
+
+                _lastMoveToCleaningPositionResult = value;
+                RaisePropertyChanged(nameof(LastMoveToCleaningPositionResult));
             }
         }
 
@@ -1274,6 +1292,55 @@ namespace VPDWX.Models
         public bool RetightenCollet()
         {
             return (RemoteController as DWX53DCController)?.AdvanceToRetighteningInColletMaintenance() ?? false;
+        }
+
+        /// <summary>
+        /// Begins the move to the cleaning position and waits for its result; false when the machine
+        /// refuses it or a read fails.
+        /// </summary>
+        public async Task<bool> ExecuteMoveToCleaningPositionProcessAsync(CleaningPosID position)
+        {
+            // Cleared before starting, so the result of an earlier move is not taken for this one.
+            LastMoveToCleaningPositionResult = MaintenanceResult.NOT_COMPLETED;
+
+            if (!(RemoteController?.BeginMoveToCleaningPosition(position) ?? false))
+                return false;
+
+            return await WaitForLastMoveResultAsync(RemoteController.GetLastMoveToCleaningPositionResult, result => LastMoveToCleaningPositionResult = result);
+        }
+
+        /// <summary>
+        /// Begins the move to the view position and waits for its result; false when the machine
+        /// refuses it or a read fails.
+        /// </summary>
+        public async Task<bool> ExecuteMoveToViewPositionProcessAsync()
+        {
+            if (!(RemoteController?.BeginMoveToView() ?? false))
+                return false;
+
+            return await WaitForLastMoveResultAsync(RemoteController.GetLastMoveToViewResult, result => { });
+        }
+
+        private delegate bool LastMoveResultGetter(out MaintenanceResult result);
+
+        /// <summary>
+        /// Waits one interval after the start command, then polls the move's result, handing each
+        /// read to store, until it is no longer NOT_COMPLETED; false on a failed read.
+        /// </summary>
+        private async Task<bool> WaitForLastMoveResultAsync(LastMoveResultGetter getLastResult, Action<MaintenanceResult> store)
+        {
+            while (true)
+            {
+                await Task.Delay(COMMUNICATION_INTERVAL_FOR_CONTROL_API);
+
+                if (!getLastResult(out MaintenanceResult result))
+                    return false;
+
+                store(result);
+
+                if (result != MaintenanceResult.NOT_COMPLETED)
+                    return true;
+            }
         }
 
         /// <summary>

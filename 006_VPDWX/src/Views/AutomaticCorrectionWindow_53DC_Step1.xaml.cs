@@ -31,6 +31,7 @@ namespace VPDWX.Views
         {
             this.InitializeComponent();
             this.Initialize(viewModel);
+            viewModel.Initialize();
         }
         /// <summary>
         /// Owner is taken from the one active window; SingleOrDefault throws if more than one

@@ -31,6 +31,7 @@ namespace VPDWX.Views
         {
             this.InitializeComponent();
             this.Initialize(viewModel);
+            viewModel.Initialize();
         }
 
         /// <summary>

@@ -34,6 +34,14 @@ namespace VPDWX.Views
             { "about", () => new AboutWindow() },
             { "vpanelsettings", () => new VPanelSettingsWindow() },
             { "addOrEditEmailAddress", () => new EditEmailAddress() },
+            { "autoCorrection", () => new AutoCorrectionWindow() },
+            { "autoCorrectionForDWX52D", () => new AutoCorrectionWindow() },
+            { "autoCorrectionForDWX42W", () => new AutoCorrectionWindow() },
+            { "autoCorrectionWindow_53DC", () => new AutoCorrectionWindow() },
+            { "temperatureChangeCorrection", () => new TemperatureChangeCorrectionWindow() },
+            { "manualCorrection53dc", () => new ManualCorrectionWindow_53DC() },
+            { "customAdjustment", () => new CustomAdjustmentWindow() },
+            { "customAdjustment53DC", () => new CustomAdjustmentWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
