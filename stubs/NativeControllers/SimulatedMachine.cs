@@ -532,13 +532,13 @@ namespace NativeControllers
             return true;
         }
 
-        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs); left as given if it never ran.</summary>
+        /// <summary>The result of the sequence's last run (NOT_COMPLETED while it runs, until a walk stands at its last step); left as given if it never ran.</summary>
         public bool Result<T>(Enum sequence, ref T result) where T : struct, Enum
         {
             lock (_gate)
             {
                 if (_results.TryGetValue(sequence.ToString(), out var name))
-                    Answer(name, ref result);
+                    Answer(AtWalksEnd(sequence) ? "SUCCESS" : name, ref result);
             }
             return true;
         }
@@ -562,7 +562,9 @@ namespace NativeControllers
 
         // A walk is a begun sequence that goes through the steps its wrapper lists, one a status
         // poll, and stays at each step that waits for the program (a go-ahead, a confirmation)
-        // until the program answers it (Proceed); after its last step it completes with SUCCESS.
+        // until the program answers it (Proceed); at its last step it reports SUCCESS, as the
+        // program waits for that result there without polling the status, and it completes at the
+        // next poll.
         // It is the running sequence of Begin, so Sequence, Result, Cancel and the statuses answer
         // for it as for any other. Advance counts _step on as ever: a walk reads its progress from
         // that count, and sets the count so that Advance ends it only once no step waits ahead.
@@ -622,6 +624,12 @@ namespace NativeControllers
         private bool IsWalking(Enum sequence)
         {
             return IsRunning(sequence) && _walkOf == _sequence;
+        }
+
+        /// <summary>Whether a walk stands at its last step, one that waits for nothing.</summary>
+        private bool AtWalksEnd(Enum sequence)
+        {
+            return IsWalking(sequence) && Walked == _walk.Length - 1 && !_waits.Contains(_walk[Walked]);
         }
 
         /// <summary>The index walked to: one step a poll since the walk last moved on, up to the next step that waits.</summary>

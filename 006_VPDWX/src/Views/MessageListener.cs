@@ -42,6 +42,8 @@ namespace VPDWX.Views
             { "manualCorrection53dc", () => new ManualCorrectionWindow_53DC() },
             { "customAdjustment", () => new CustomAdjustmentWindow() },
             { "customAdjustment53DC", () => new CustomAdjustmentWindow() },
+            { "coolantFlowCheck", () => new CoolantFlowCheckWindow() },
+            { "setCoolantReplacement", () => new CoolantReplacementSettingWindow() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
