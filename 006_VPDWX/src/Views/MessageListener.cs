@@ -24,6 +24,15 @@ namespace VPDWX.Views
         {
             { "OpenCameraWindow", () => new Camera.CameraWindow() },
             { "softwareupdatedlg", () => new SoftwareUpdateNotificationWindow() },
+            { "cleaningSupport", () => new CleaningSupportWindow() },
+            { "cleaningSupport_53DC", () => new CleaningSupportWindow_53DC() },
+            { "cleaningToolSetting", () => new CleaningToolSettingWindow() },
+            { "colletMaintenance", () => new ColletMaintenanceWindow() },
+            { "colletMaintenance_53dc", () => new ColletMaintenanceWindow_53DC() },
+            { "emergencyToolRelease", () => new EmergencyToolReleaseWindow() },
+            { "forcedToolRelease", () => new ForcedToolReleaseWindow() },
+            { "forceadapterrelease", () => new EmergencyAdapterReleaseWindow() },
+            { "emergencyAdapterRelease_53DC", () => new EmergencyAdapterReleaseWindow_53DC() },
         };
 
         /// <summary>The keys whose window stays open beside its owner, which it doesn't block.</summary>
