@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using NativeControllers;
 
 namespace CYNEVIA.DWX53DC
@@ -46,7 +45,18 @@ namespace CYNEVIA.DWX53DC
 
         #region Jobs
 
-        public bool OutputFile(string filePath) => Machine.Queue(filePath);
+        /// <summary>
+        /// The machine reads the file as it takes it: a missing or empty one is refused, and
+        /// GetOutputFileError tells why, numbered as the program's OutputFileErrorType is.
+        /// </summary>
+        public bool OutputFile(string filePath)
+        {
+            string refusal = SimulatedMachine.Refusal(filePath);
+            Machine.Set("OutputFileError", refusal == null ? 0u : (uint)(OutputFileError)Enum.Parse(typeof(OutputFileError), refusal), 0u, 0u);
+            return refusal == null && Machine.Queue(filePath);
+        }
+
+        private enum OutputFileError : uint { NONE, NO_FILE_PATH, LONG_FILE_NAME, FILE_NOT_EXIST, EMPTY_FILE }
 
         public bool GetOutputFileError(ref uint errorType, ref uint outputFileIndex, ref uint errorParam) => Machine.Get("OutputFileError", ref errorType, ref outputFileIndex, ref errorParam);
 
@@ -214,22 +224,13 @@ namespace CYNEVIA.DWX53DC
             return Machine.Get("ToolWorkTime" + typeNumber, ref lifeTime, ref workTime);
         }
 
-        public bool GetOverToolLifeTime(out bool[][] bOver)
-        {
-            bOver = NewToolTable();
-            return Machine.Get("OverToolLifeTime", ref bOver);
-        }
-
-        public bool GetNearToolLifeTime(out bool[][] bNear)
-        {
-            bNear = NewToolTable();
-            return Machine.Get("NearToolLifeTime", ref bNear);
-        }
-
         /// <summary>
-        /// One row a tool type, one flag a tool of that type.
+        /// The machine decides the life flags from the tool work times set: over once a tool has
+        /// worked its type's life time, near from nine tenths of it.
         /// </summary>
-        private static bool[][] NewToolTable() => Enumerable.Range(0, TOOL_TYPE_SIZE).Select(type => new bool[SAME_TOOL_TYPE_SIZE]).ToArray();
+        public bool GetOverToolLifeTime(out bool[][] bOver) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 1.0, out bOver);
+
+        public bool GetNearToolLifeTime(out bool[][] bNear) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 0.9, out bNear);
 
         public bool SetInsertedTool(uint stockerNumber, uint typeNumber, uint subIndex) => Machine.Set("InsertedTool" + stockerNumber, typeNumber, subIndex);
 

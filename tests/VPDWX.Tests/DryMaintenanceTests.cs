@@ -77,8 +77,9 @@ namespace VPDWX.Tests
         public void ARunInIsRefusedWhileAJobMillsAndEndsInTheMaintenanceStatus(Type model, MaintenanceId id, Func<MillingMachine, bool> begin)
         {
             var machine = Simulated(model);
-            machine.RemoteController.OutputFile(@"C:\jobs\crown.nc");
+            Assert.True(machine.RemoteController.OutputFile(MillingFile("crown.nc")));
             UpdateUntil(machine, () => machine.IsOperationStatusMilling);
+            Assert.True(machine.IsOperationStatusMilling);
             Assert.False(machine.IsReadyForMaintenance);
             Assert.False(begin(machine));
 
