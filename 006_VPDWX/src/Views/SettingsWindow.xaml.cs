@@ -1,0 +1,31 @@
+using System.Windows;
+using VPDWX.ViewModels;
+
+namespace VPDWX.Views
+{
+    /// <summary>
+    /// The machine settings over a VmSettingsWindow: the settings ViewModel of the machine's model,
+    /// whose members the model lacks not shown; it also opens the windows that ViewModel's
+    /// messages name, and starts its listeners once it shows.
+    /// </summary>
+    public partial class SettingsWindow : Window
+    {
+        public SettingsWindow()
+        {
+            InitializeComponent();
+            MessageListener.Listen(this);
+            DataContextChanged += (sender, e) =>
+            {
+                var viewModel = (VmSettingsWindow)e.NewValue;
+                foreach (SettingsViewModel machineSettings in new SettingsViewModel[] { viewModel.DWX52DCSettingsViewModel, viewModel.DWX52DSettingsViewModel, viewModel.DWX42WSettingsViewModel, viewModel.DWX42WiSettingsViewModel, viewModel.DWX53DCSettingsViewModel })
+                {
+                    if (machineSettings != null)
+                    {
+                        MessageListener.Listen(this, machineSettings);
+                    }
+                }
+            };
+            Loaded += (sender, e) => ((VmSettingsWindow)DataContext).Initialize();
+        }
+    }
+}
