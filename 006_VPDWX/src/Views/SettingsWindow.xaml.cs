@@ -5,8 +5,8 @@ namespace VPDWX.Views
 {
     /// <summary>
     /// The machine settings over a VmSettingsWindow: the settings ViewModel of the machine's model,
-    /// whose members the model lacks not shown; it also opens the windows that ViewModel's
-    /// messages name, and starts its listeners once it shows.
+    /// with only the controls whose members that ViewModel has; it also opens the windows that
+    /// ViewModel's messages name, and starts its listeners once it shows.
     /// </summary>
     public partial class SettingsWindow : Window
     {
@@ -16,7 +16,10 @@ namespace VPDWX.Views
             MessageListener.Listen(this);
             DataContextChanged += (sender, e) =>
             {
-                var viewModel = (VmSettingsWindow)e.NewValue;
+                if (!(e.NewValue is VmSettingsWindow viewModel))
+                {
+                    return;
+                }
                 foreach (SettingsViewModel machineSettings in new SettingsViewModel[] { viewModel.DWX52DCSettingsViewModel, viewModel.DWX52DSettingsViewModel, viewModel.DWX42WSettingsViewModel, viewModel.DWX42WiSettingsViewModel, viewModel.DWX53DCSettingsViewModel })
                 {
                     if (machineSettings != null)
@@ -25,7 +28,7 @@ namespace VPDWX.Views
                     }
                 }
             };
-            Loaded += (sender, e) => ((VmSettingsWindow)DataContext).Initialize();
+            Loaded += (sender, e) => (DataContext as VmSettingsWindow)?.Initialize();
         }
     }
 }
