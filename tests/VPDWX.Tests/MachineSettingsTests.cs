@@ -54,8 +54,8 @@ namespace VPDWX.Tests
                 selection.SelectedMachineList[1].IsSelection = true;
                 selection.MovePrevCommand.Execute();
 
-                // What OK saves as ChosenMachines (not run here: under Mono, saving the settings
-                // blanks each setting's value in the user's settings file).
+                // What OK saves as ChosenMachines (OK is not run here: under Mono, saving the settings
+                // writes a blank value for every setting, which the next Reload reads back).
                 Assert.Equal(new[] { "Lab 1", "Wet Lab" }, selection.ChoicesMachineInfo.Select(machine => machine.MachineName));
                 Assert.Equal(Model.EConnectionType.LAN, selection.ChoicesMachineInfo[1].ConnectionType);
             }
