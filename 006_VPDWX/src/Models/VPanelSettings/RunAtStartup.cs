@@ -1,7 +1,7 @@
 using System.Reflection;
 using Microsoft.Win32;
 
-namespace JalreTra.Utilities
+namespace VPDWX.Models.VPanelSettings
 {
     /// <summary>
     /// Starts the program when the user signs in to Windows: a value named after the program under

@@ -5,7 +5,7 @@ using Livet.Commands;
 using Livet.Messaging;
 using VPDWX.Properties;
 
-namespace VPDWX.ViewModels
+namespace VPDWX.ViewModels.VPanelSettings
 {
     /// <summary>
     /// The e-mail (V2) part of the program settings: its switches and the recipients that
