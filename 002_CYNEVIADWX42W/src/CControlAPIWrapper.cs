@@ -1,14 +1,26 @@
 using NativeControllers;
 
+// The 42W's entry point; CYNEVIA.DWX42Wi links this file in and defines DWX42Wi, which picks its
+// namespace, model and native controller.
+#if DWX42Wi
+namespace CYNEVIA.DWX42Wi
+#else
 namespace CYNEVIA.DWX42W
+#endif
 {
     /// <summary>
-    /// Entry point of the 42W controller library: lists the attached machines of this model and
+    /// Entry point of the model's controller library: lists the attached machines of this model and
     /// opens and closes their controllers. One instance serves the whole process.
     /// </summary>
     public unsafe class CControlAPIWrapper
     {
+#if DWX42Wi
+        private const string MODEL_NAME = "DWX-42Wi";
+        private static IDWX42WiController* Open(string name) => SimulatedMachine.Open<IDWX42WiController>(MODEL_NAME, name);
+#else
         private const string MODEL_NAME = "DWX-42W";
+        private static IDWX42WController* Open(string name) => SimulatedMachine.Open<IDWX42WController>(MODEL_NAME, name);
+#endif
 
         public static CControlAPIWrapper Instance { get; } = new CControlAPIWrapper();
 
@@ -27,7 +39,7 @@ namespace CYNEVIA.DWX42W
         /// </summary>
         public CControllerWrapper CreateController(string name)
         {
-            var native = SimulatedMachine.Open<IDWX42WController>(MODEL_NAME, name);
+            var native = Open(name);
             return native == null ? null : new CControllerWrapper(native);
         }
 
