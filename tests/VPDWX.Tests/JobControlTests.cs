@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using JalreTra.Cloud.Azure;
-using Microsoft.Win32;
 using NativeControllers;
 using VPDWX.Models;
 using Xunit;
@@ -21,16 +19,6 @@ namespace VPDWX.Tests
     [Collection(SimulatedMachine.Setting)]
     public class JobControlTests
     {
-        public JobControlTests()
-        {
-            // The job manager tracks the fault of a file it can't read; the telemetry takes its key
-            // from the Windows region (a registry value every Windows user has, which Mono lacks)
-            // and sends nothing from the tests.
-            if (Registry.CurrentUser.OpenSubKey(@"Control Panel\International\Geo") == null)
-                Registry.CurrentUser.CreateSubKey(@"Control Panel\International\Geo").SetValue("Nation", "244");
-            ApplicationInsightsTelemetry.Enabled = false;
-        }
-
         [Theory]
         // V2: the 53DC refuses the file as it is given, and the index names it in the list.
         [InlineData(typeof(DWX53DC), "", OutputError.EmptyFile, 1u)]
