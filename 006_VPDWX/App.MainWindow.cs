@@ -13,7 +13,7 @@ namespace VPDWX
         /// for, takes dropped milling files, and hides in the tray when closed; the tray icon shows
         /// the machines' state and balloons. Initialize starts the dashboard once the window shows.
         /// </summary>
-        partial void ShowMainWindow()
+        private void ShowMainWindow()
         {
             var viewModel = new VmMainWindow();
             var window = new MainWindow { DataContext = viewModel };

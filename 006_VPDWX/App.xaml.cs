@@ -78,11 +78,6 @@ namespace VPDWX
             ShowMainWindow();
         }
 
-        /// <summary>
-        /// Opens the main window over its VmMainWindow with the tray icon (App.MainWindow.cs).
-        /// </summary>
-        partial void ShowMainWindow();
-
         protected override void OnExit(ExitEventArgs e)
         {
             IsTerminating = true;
