@@ -88,18 +88,6 @@ namespace VPDWX.ViewModels
         }
 
         /// <summary>
-        /// The panel that shows a machine of this model, as GetSelectedMachineViewModel picks it.
-        /// </summary>
-        private MillingMachineViewModel GetMachineViewModel(MillingMachine machine)
-        {
-            if (machine is DWX52D) { return DWX52DMachineViewModel; }
-            if (machine is DWX42W) { return DWX42WMachineViewModel; }
-            if (machine is DWX42Wi) { return DWX42WiMachineViewModel; }
-            if (machine is DWX53DC) { return DWX53DCMachineViewModel; }
-            return DWX52DCMachineViewModel;
-        }
-
-        /// <summary>
         /// Machines on USB are told apart by their port IDs; when two of them answer with the same
         /// one, the user is asked to give one of them another.
         /// </summary>

@@ -1543,7 +1543,7 @@ namespace VPDWX.ViewModels
             Application.Current.MainWindow.Activate();
 
             await Task.Delay(100);
-            GetSelectedMachineViewModel().ShowOnApplicationActiveFront();
+            GetMachineViewModel(Model.MillingMachineList[_selectedMachineIndex]).ShowOnApplicationActiveFront();
             // Errors and maintenance requests are re-shown for the selected machine when the
             // window is restored from the tray.
             ShowMessageUtility.ShowError(Model.MillingMachineList[_selectedMachineIndex]);
@@ -1554,10 +1554,8 @@ namespace VPDWX.ViewModels
         /// Unrecognized models fall back to the DWX52DC view model here, which is not the same
         /// default that GetPanelLayoutType uses.
         /// </summary>
-        private MillingMachineViewModel GetSelectedMachineViewModel()
+        private MillingMachineViewModel GetMachineViewModel(MillingMachine selectedMachine)
         {
-            MillingMachine selectedMachine = Model.MillingMachineList[_selectedMachineIndex];
-
             if (selectedMachine is DWX52DC || selectedMachine is DWX52DCi)
             {
                 return DWX52DCMachineViewModel;
