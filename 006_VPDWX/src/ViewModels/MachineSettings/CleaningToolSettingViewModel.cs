@@ -30,10 +30,6 @@ namespace VPDWX.ViewModels.MachineSettings
             _lifeTimeM = _cleaningTool.LifeTime.ToStringSecToMinutes("D2");
         }
 
-        public void Initialize()
-        {
-        }
-
         public string PrinterName
         {
             get { return _machine.PrinterName; }
