@@ -1,4 +1,5 @@
 using System.Windows;
+using VPDWX.ViewModels;
 
 namespace VPDWX.Views
 {
@@ -14,7 +15,7 @@ namespace VPDWX.Views
             InitializeComponent();
             MessageListener.Listen(this);
             MessageListener.Listen(this, EmailV2Settings);
-            Loaded += (sender, e) => ((dynamic)DataContext).Initialize();
+            Loaded += (sender, e) => (DataContext as VPanelSettingsWindowViewModel)?.Initialize();
         }
     }
 }
