@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using RALTEMEX;
 using Livet;
 using Livet.Commands;
+using Livet.EventListeners;
 using Livet.Messaging;
 using Livet.Messaging.IO;
 using VPDWX.Models;
@@ -556,7 +557,11 @@ namespace VPDWX.ViewModels
             _ = CameraManager.Instance;
             var machine = Model.MillingMachineList[selectedMachineIndex];
             this._camera = machine.Camera;
-            this._camera.PropertyChanged += this.OnCameraStatusChanged;
+            // Ends with the view model, which the window disposes when it closes.
+            this.CompositeDisposable.Add(new PropertyChangedEventListener(this._camera)
+            {
+                { () => this._camera.CameraStatus, this.OnCameraStatusChanged },
+            });
 
             var windowTitle = StringTable.Get("CameraFunction", "CameraFunction_Title");
             this.Title = $"{windowTitle} - {machine.PrinterName}";

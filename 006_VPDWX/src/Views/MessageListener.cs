@@ -12,7 +12,8 @@ namespace VPDWX.Views
     /// <summary>
     /// The view side of the messages a window's view model raises on its Livet messenger: a
     /// TransitionMessage opens the window that its key names, over the message's view model, as a
-    /// modal dialog (Raise returns once it is closed), or beside its owner for a key in Modeless;
+    /// modal dialog (Raise returns once it is closed), or beside its owner for a key in Modeless,
+    /// disposing the view model when it closes;
     /// a WindowActionMessage closes the window; a
     /// file selection message asks with a file dialog and answers the chosen paths (null when
     /// cancelled). A window listens by calling Listen(this) in its constructor.
@@ -129,6 +130,8 @@ namespace VPDWX.Views
                 opened.Owner = window.IsLoaded ? window : null;
                 if (Modeless.Contains(message.MessageKey))
                 {
+                    // No raiser waits to dispose the view model of a window that stays open.
+                    opened.Closed += (sender, e) => (transition.TransitionViewModel as IDisposable)?.Dispose();
                     opened.Show();
                 }
                 else
