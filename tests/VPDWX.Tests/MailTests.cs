@@ -35,7 +35,7 @@ namespace VPDWX.Tests
             Settings.Default.MailEnable = true;
             Settings.Default.MailHost = "127.0.0.1";
             Settings.Default.MailPort = Smtp.Port.ToString();
-            Settings.Default.MailFrom = "vpanel@example.com";
+            Settings.Default.MailFrom = "dashboard@example.com";
             Settings.Default.MailTo = "lab@example.com;;office@example.com;";
             Settings.Default.MailEnableSSL = false;
             Settings.Default.MailEnableAuth = false;
@@ -54,7 +54,7 @@ namespace VPDWX.Tests
             // On a worker thread, as the error handler sends (the send goes on after Send returns).
             Task.Run(() => MailSender.Instance.Send("DWX-53DC Lab(A1234) Finished", "The following jobs have finished:\n- crown.nc\n"));
             var finished = Receive("lab@example.com", "office@example.com");
-            Assert.Equal("vpanel@example.com", Assert.Single(finished.From.Mailboxes).Address);
+            Assert.Equal("dashboard@example.com", Assert.Single(finished.From.Mailboxes).Address);
             Assert.Equal("DWX-53DC Lab(A1234) Finished", finished.Subject);
             Assert.Contains("- crown.nc", finished.TextBody);
 
