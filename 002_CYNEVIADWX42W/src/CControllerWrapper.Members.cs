@@ -180,7 +180,7 @@ namespace CYNEVIA.DWX42W
 
         public bool BeginColletMaintenance() => Machine.Begin(SeqID.COLLET_MAINTENANCE, Steps(ColletMaintenanceStep.MAINTENANCE_END), ColletMaintenanceStep.WAIT_START_COOLANT_VISUAL_TEST, ColletMaintenanceStep.WAIT_END_COOLANT_VISUAL_TEST);
 
-        public bool GetColletMaintenanceStep(ref ColletMaintenanceStep step) => Machine.WalkStep(SeqID.COLLET_MAINTENANCE, ref step);
+        public bool GetColletMaintenanceStep(ref ColletMaintenanceStep step) => Machine.Step(SeqID.COLLET_MAINTENANCE, ref step);
 
         public bool AdvanceToCoolantVisualTestInColletMaintenance() => Machine.Proceed(SeqID.COLLET_MAINTENANCE, ColletMaintenanceStep.WAIT_START_COOLANT_VISUAL_TEST);
 
@@ -196,7 +196,7 @@ namespace CYNEVIA.DWX42W
 
         public bool BeginCoolantFilterReplacement() => Machine.Begin(SeqID.COOLANT_FILTER_REPLACEMENT, Steps(CoolantFilterReplacementStep.MAINTENANCE_END), CoolantFilterReplacementStep.WAIT_START_COOLANT_VISUAL_TEST, CoolantFilterReplacementStep.WAIT_END_COOLANT_VISUAL_TEST);
 
-        public bool GetCoolantFilterReplacementStep(ref CoolantFilterReplacementStep step) => Machine.WalkStep(SeqID.COOLANT_FILTER_REPLACEMENT, ref step);
+        public bool GetCoolantFilterReplacementStep(ref CoolantFilterReplacementStep step) => Machine.Step(SeqID.COOLANT_FILTER_REPLACEMENT, ref step);
 
         public bool AdvanceToCoolantVisualTestInCoolantFilterReplacement() => Machine.Proceed(SeqID.COOLANT_FILTER_REPLACEMENT, CoolantFilterReplacementStep.WAIT_START_COOLANT_VISUAL_TEST);
 
@@ -206,13 +206,13 @@ namespace CYNEVIA.DWX42W
 
         public bool BeginCoolantFlowCheck() => Machine.Begin(SeqID.COOLANT_FLOW_CHECK, Steps(CoolantFlowCheckStep.MAINTENANCE_END), CoolantFlowCheckStep.WAIT_END);
 
-        public bool GetCoolantFlowCheckStep(ref CoolantFlowCheckStep step) => Machine.WalkStep(SeqID.COOLANT_FLOW_CHECK, ref step);
+        public bool GetCoolantFlowCheckStep(ref CoolantFlowCheckStep step) => Machine.Step(SeqID.COOLANT_FLOW_CHECK, ref step);
 
         public bool ConfirmCoolantFlowCheck(bool bOk) => Machine.Proceed(SeqID.COOLANT_FLOW_CHECK, CoolantFlowCheckStep.WAIT_END);
 
         public bool GetLastCoolantFlowCheckResult(ref SeqResult result) => Machine.Result(SeqID.COOLANT_FLOW_CHECK, ref result);
 
-        public bool GetCoolantReplacementStep(ref CoolantReplacementStep step) => Machine.WalkStep(SeqID.COOLANT_REPLACEMENT, ref step);
+        public bool GetCoolantReplacementStep(ref CoolantReplacementStep step) => Machine.Step(SeqID.COOLANT_REPLACEMENT, ref step);
 
         public bool GetLastCoolantReplacementResult(ref SeqResult result) => Machine.Result(SeqID.COOLANT_REPLACEMENT, ref result);
 

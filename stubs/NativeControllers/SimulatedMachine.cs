@@ -22,8 +22,8 @@ namespace NativeControllers
     {
         public const string Setting = "VPDWX_ATTACHED_MACHINES";
         public const string SimulatorName = "Simulator";
-        /// <summary>Polls that a begun sequence runs before it completes.</summary>
-        public const int SequenceSteps = 3;
+        /// <summary>Polls that a begun sequence (other than a walk) runs before it completes.</summary>
+        private const int SequenceSteps = 3;
 
         private static readonly string[] JobFlow = { "INITIAL", "PREPROCESSING", "PREPROCESSED", "OUTPUTTING", "OUTPUTTED", "MILLING", "COMPLETE" };
         private const int Preprocessed = 2;
@@ -296,7 +296,7 @@ namespace NativeControllers
             if (!_running)
                 return;
             _updateCount++;
-            if (++_step > SequenceSteps)
+            if (!Waiting && ++_step > LastStep)
                 End("SUCCESS");
         }
 
@@ -479,6 +479,7 @@ namespace NativeControllers
                 _results[_sequence] = "NOT_COMPLETED";
                 _running = true;
                 _step = 1;
+                _walk = null;
                 _updateCount++;
             }
             return true;
@@ -508,11 +509,19 @@ namespace NativeControllers
             }
         }
 
-        /// <summary>The step of a running sequence as the n-th value of the model's step enum; its first value otherwise.</summary>
+        /// <summary>
+        /// The step of a running sequence: a walk's step by name into the model's step enum, another
+        /// sequence's as the n-th value of that enum; its first value when the sequence does not run.
+        /// </summary>
         public bool Step<T>(Enum sequence, ref T step) where T : struct, Enum
         {
             var steps = (T[])Enum.GetValues(typeof(T));
-            lock (_gate) step = steps[IsRunning(sequence) ? Math.Min(_step, steps.Length - 1) : 0];
+            lock (_gate)
+            {
+                if (IsWalking(sequence))
+                    return Answer(_walk[_step - 1].ToString(), ref step);
+                step = steps[IsRunning(sequence) ? Math.Min(_step, steps.Length - 1) : 0];
+            }
             return true;
         }
 
@@ -561,18 +570,13 @@ namespace NativeControllers
         #region Walks: sequences whose steps wait for the program
 
         // A walk is a begun sequence that goes through the steps its wrapper lists, one a status
-        // poll, and stays at each step that waits for the program (a go-ahead, a confirmation)
-        // until the program answers it (Proceed); at its last step it reports SUCCESS, as the
-        // program waits for that result there without polling the status, and it completes at the
-        // next poll.
-        // It is the running sequence of Begin, so Sequence, Result, Cancel and the statuses answer
-        // for it as for any other. Advance counts _step on as ever: a walk reads its progress from
-        // that count, and sets the count so that Advance ends it only once no step waits ahead.
-        private string _walkOf;
+        // poll (_step counts them from 1), and stays at each step that waits for the program (a
+        // go-ahead, a confirmation) until the program answers it (Proceed); at its last step it
+        // reports SUCCESS, as the program waits for that result there without polling the status,
+        // and it completes at the next poll. It is the running sequence of Begin, so Sequence,
+        // Step, Result, Cancel and the statuses answer for it as for any other.
         private Enum[] _walk;
         private Enum[] _waits;
-        private int _walkFrom;
-        private int _walkBase;
 
         /// <summary>Begins the sequence as a walk through steps that stays at each of waits until answered.</summary>
         public bool Begin(Enum sequence, Enum[] steps, params Enum[] waits)
@@ -581,19 +585,10 @@ namespace NativeControllers
             {
                 if (!Begin(sequence))
                     return false;
-                _walkOf = _sequence;
                 _walk = steps;
                 _waits = waits;
-                WalkFrom(0);
             }
             return true;
-        }
-
-        /// <summary>The step a running walk stands at, by name into the model's step enum; as Step otherwise.</summary>
-        public bool WalkStep<T>(Enum sequence, ref T step) where T : struct, Enum
-        {
-            lock (_gate)
-                return IsWalking(sequence) ? Answer(_walk[Walked].ToString(), ref step) : Step(sequence, ref step);
         }
 
         /// <summary>Moves a walk on from the step at; false unless the walk stands there.</summary>
@@ -601,10 +596,11 @@ namespace NativeControllers
         {
             lock (_gate)
             {
-                if (!IsWalking(sequence) || !_walk[Walked].Equals(at))
+                if (!IsWalking(sequence) || !_walk[_step - 1].Equals(at))
                     return false;
-                WalkFrom(Walked + 1);
                 _updateCount++;
+                if (++_step > LastStep)
+                    End("SUCCESS");
             }
             return true;
         }
@@ -623,43 +619,19 @@ namespace NativeControllers
 
         private bool IsWalking(Enum sequence)
         {
-            return IsRunning(sequence) && _walkOf == _sequence;
+            return IsRunning(sequence) && _walk != null;
         }
+
+        /// <summary>The step a running sequence completes after: a walk's last step, else SequenceSteps.</summary>
+        private int LastStep => _walk?.Length ?? SequenceSteps;
+
+        /// <summary>Whether a walk stands at a step that waits for the program.</summary>
+        private bool Waiting => _walk != null && _waits.Contains(_walk[_step - 1]);
 
         /// <summary>Whether a walk stands at its last step, one that waits for nothing.</summary>
         private bool AtWalksEnd(Enum sequence)
         {
-            return IsWalking(sequence) && Walked == _walk.Length - 1 && !_waits.Contains(_walk[Walked]);
-        }
-
-        /// <summary>The index walked to: one step a poll since the walk last moved on, up to the next step that waits.</summary>
-        private int Walked
-        {
-            get
-            {
-                int waiting = WaitingFrom(_walkFrom);
-                int reached = _walkFrom + (_step - _walkBase);
-                return waiting < 0 ? reached : Math.Min(reached, waiting);
-            }
-        }
-
-        private int WaitingFrom(int index)
-        {
-            return Array.FindIndex(_walk, index, step => _waits.Contains(step));
-        }
-
-        /// <summary>
-        /// Moves the walk to the step at index from, or completes it past the last. With a step
-        /// that waits ahead, _step starts far below SequenceSteps; else where Advance passes
-        /// SequenceSteps just as the walk passes its last step.
-        /// </summary>
-        private void WalkFrom(int from)
-        {
-            _walkFrom = from;
-            if (from == _walk.Length)
-                End("SUCCESS");
-            else
-                _step = _walkBase = WaitingFrom(from) < 0 ? SequenceSteps - (_walk.Length - 1 - from) : int.MinValue;
+            return IsWalking(sequence) && _step == _walk.Length && !Waiting;
         }
 
         #endregion
