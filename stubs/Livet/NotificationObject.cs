@@ -39,12 +39,12 @@ namespace Livet
 
         public void Dispose()
         {
-            CompositeDisposable.Dispose();
+            CompositeDisposable.Clear();
         }
     }
 
     /// <summary>Holds subscriptions and disposes them together.</summary>
-    public sealed class CompositeDisposable : IDisposable
+    public sealed class CompositeDisposable
     {
         private readonly List<IDisposable> _items = new List<IDisposable>();
 
@@ -63,11 +63,6 @@ namespace Livet
                 _items.Clear();
             }
             foreach (var item in items) item.Dispose();
-        }
-
-        public void Dispose()
-        {
-            Clear();
         }
     }
 

@@ -22,15 +22,7 @@ namespace Nkf.Net
 
         private StreamReader Reader => _reader ?? (_reader = Open());
 
-        public override int Peek() => Reader.Peek();
-
-        public override int Read() => Reader.Read();
-
-        public override int Read(char[] buffer, int index, int count) => Reader.Read(buffer, index, count);
-
         public override string ReadLine() => Reader.ReadLine();
-
-        public override string ReadToEnd() => Reader.ReadToEnd();
 
         protected override void Dispose(bool disposing)
         {
