@@ -13,14 +13,11 @@ namespace Microsoft.Azure.Devices.Client
 {
     public enum ConnectionStatus
     {
-        Disconnected,
-        Connected,
         Disabled,
     }
 
     public enum ConnectionStatusChangeReason
     {
-        Connection_Ok,
         Client_Close,
     }
 
@@ -30,13 +27,10 @@ namespace Microsoft.Azure.Devices.Client
 
     public class MethodRequest
     {
-        public MethodRequest(string name, byte[] data)
+        public MethodRequest(byte[] data)
         {
-            Name = name;
             Data = data;
         }
-
-        public string Name { get; }
 
         public byte[] Data { get; }
 
@@ -135,7 +129,7 @@ namespace Microsoft.Azure.Devices.Client
             {
                 return Task.FromResult(new MethodResponse(new byte[0], 501));
             }
-            return handler.Item1(new MethodRequest(methodName, Encoding.UTF8.GetBytes(payloadJson ?? "{}")), handler.Item2);
+            return handler.Item1(new MethodRequest(Encoding.UTF8.GetBytes(payloadJson ?? "{}")), handler.Item2);
         }
     }
 }

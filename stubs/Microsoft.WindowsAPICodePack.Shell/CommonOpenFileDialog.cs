@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.WindowsAPICodePack's common file dialog (not served): the open dialog that
-// VPanelSettingsWindowViewModel uses as a folder picker, on the framework's Windows Forms dialogs.
+// VPanelSettingsWindowViewModel uses as a folder picker, on the framework's Windows Forms folder dialog.
 using System;
 using System.Windows.Forms;
 
@@ -7,7 +7,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 {
     public enum CommonFileDialogResult
     {
-        None,
         Ok,
         Cancel,
     }
@@ -18,21 +17,20 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public bool IsFolderPicker { get; set; }
 
-        /// <summary>The chosen folder (as a folder picker) or file.</summary>
+        /// <summary>The chosen folder.</summary>
         public string FileName { get; private set; }
 
+        /// <summary>Asks for a folder, as its one caller sets IsFolderPicker.</summary>
         public CommonFileDialogResult ShowDialog()
         {
-            var folderDialog = IsFolderPicker ? new FolderBrowserDialog { SelectedPath = InitialDirectory ?? string.Empty } : null;
-            var fileDialog = IsFolderPicker ? null : new OpenFileDialog { InitialDirectory = InitialDirectory ?? string.Empty };
-            using (CommonDialog dialog = (CommonDialog)folderDialog ?? fileDialog)
+            using (var dialog = new FolderBrowserDialog { SelectedPath = InitialDirectory ?? string.Empty })
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
                     return CommonFileDialogResult.Cancel;
                 }
+                FileName = dialog.SelectedPath;
             }
-            FileName = folderDialog?.SelectedPath ?? fileDialog.FileName;
             return CommonFileDialogResult.Ok;
         }
 
