@@ -16,8 +16,7 @@ namespace OpenH264dllReplacer
 
         public static string bz2LocalDownloadPath = Path.Combine(Path.GetTempPath(), "openh264-1.6.0-win32msvc.dll.bz2");
 
-        public static string bz2WebSourcePath = ConfigurationManager.AppSettings["OpenH264DownloadUrl"]
-            ?? "http://ciscobinary.openh264.org/openh264-1.6.0-win32msvc.dll.bz2";
+        public static string bz2WebSourcePath = ConfigurationManager.AppSettings["OpenH264DownloadUrl"];
 
         public static bool ExtractAndReplaceDll()
         {
