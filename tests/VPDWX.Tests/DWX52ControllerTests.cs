@@ -8,6 +8,7 @@ namespace VPDWX.Tests
     /// The 52D, 52DC and 52DCi chains as the program joins them: each model's ControlAPI opens
     /// "Simulator" and that model's own controller maps the machine's answers into the program's types.
     /// </summary>
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class DWX52ControllerTests
     {
         private static void PollUntil(RemoteController controller, Func<bool> done)

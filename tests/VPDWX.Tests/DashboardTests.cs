@@ -164,9 +164,9 @@ namespace VPDWX.Tests
         public void MachinePictureIsTheUsersWhileItsFileExistsElseTheModels()
         {
             string picture = Path.GetTempFileName();
+            Settings.Default.RegistLocalProperty("Bench 9");
             try
             {
-                Settings.Default.RegistLocalProperty("Bench 9");
                 Settings.Default["Bench 9"] = picture;
                 Assert.Equal(picture, MachineImageDictionary.GetListImagePath("Bench 9", "DWX-53DC"));
 
@@ -177,6 +177,7 @@ namespace VPDWX.Tests
             }
             finally
             {
+                Settings.Default["Bench 9"] = string.Empty;
                 File.Delete(picture);
             }
         }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using VPDWX.Properties;
 using VPDWX.SelbeRa.Utilities;
@@ -9,8 +12,18 @@ namespace VPDWX.Tests
     /// The geo-location that VmMainWindow.Initialize looks up, from a service on loopback that the
     /// GeoLocationUrl setting names.
     /// </summary>
-    public class GeoLocationTests
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
+    public class GeoLocationTests : IDisposable
     {
+        private readonly SettingsKept _settings = new SettingsKept(nameof(Settings.GeoLocationUrl));
+
+        /// <summary>The setting gets its value back, and the location found, kept for the program's life, is forgotten.</summary>
+        public void Dispose()
+        {
+            _settings.Dispose();
+            typeof(GeoLocation).GetField("_currentLocation", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         [Fact]
         public async Task TheLocationIsReadFromTheServiceAndKeptOnceFound()
         {
@@ -34,7 +47,7 @@ namespace VPDWX.Tests
                 Assert.Equal("137.7261", location.Longitude);
 
                 Assert.Same(location, await GeoLocation.Instance.GetLocation());
-                Assert.Equal(new[] { "/json" }, server.Requests);
+                Assert.Equal(new[] { "/json" }, server.Requests.Select(request => request.Path));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -8,13 +9,14 @@ using System.Threading.Tasks;
 namespace VPDWX.Tests
 {
     /// <summary>
-    /// An HTTP server on 127.0.0.1 that answers every request with one status and body, and keeps the
-    /// path and query of each request; a test points a server address setting at its Url.
+    /// An HTTP server on 127.0.0.1 that answers every request with one status and body, and keeps
+    /// each request's path and query, its x-functions-key header (a cloud function's key) and its
+    /// body; a test points a server address setting at its Url.
     /// </summary>
     internal sealed class LoopbackHttpServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly List<string> _requests = new List<string>();
+        private readonly List<(string Path, string FunctionsKey, string Body)> _requests = new List<(string, string, string)>();
 
         public LoopbackHttpServer(int status, string body)
         {
@@ -30,7 +32,7 @@ namespace VPDWX.Tests
 
         public string Url { get; }
 
-        public string[] Requests
+        public (string Path, string FunctionsKey, string Body)[] Requests
         {
             get { lock (_requests) return _requests.ToArray(); }
         }
@@ -48,7 +50,11 @@ namespace VPDWX.Tests
                 {
                     return;
                 }
-                lock (_requests) _requests.Add(context.Request.Url.PathAndQuery);
+                using (var reader = new StreamReader(context.Request.InputStream))
+                {
+                    var request = (context.Request.Url.PathAndQuery, context.Request.Headers["x-functions-key"], reader.ReadToEnd());
+                    lock (_requests) _requests.Add(request);
+                }
                 context.Response.StatusCode = status;
                 context.Response.ContentLength64 = body.Length;
                 context.Response.OutputStream.Write(body, 0, body.Length);

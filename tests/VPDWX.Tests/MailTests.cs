@@ -25,20 +25,35 @@ namespace VPDWX.Tests
     /// need WPF.
     /// </summary>
     [Collection(NativeControllers.SimulatedMachine.Setting)]
-    public class MailTests
+    public class MailTests : IDisposable
     {
         private static readonly LoopbackSmtpServer Smtp = new LoopbackSmtpServer();
 
         static MailTests()
         {
-            // Set before MailSender.Instance first reads them.
-            Settings.Default.MailEnable = true;
-            Settings.Default.MailHost = "127.0.0.1";
-            Settings.Default.MailPort = Smtp.Port.ToString();
-            Settings.Default.MailFrom = "vpanel@example.com";
-            Settings.Default.MailTo = "lab@example.com;;office@example.com;";
-            Settings.Default.MailEnableSSL = false;
-            Settings.Default.MailEnableAuth = false;
+            // MailSender.Instance reads the settings once, as it is first used: it is made with
+            // these, and the settings get their own values back.
+            using (new SettingsKept(nameof(Settings.MailEnable), nameof(Settings.MailHost), nameof(Settings.MailPort), nameof(Settings.MailFrom),
+                nameof(Settings.MailTo), nameof(Settings.MailEnableSSL), nameof(Settings.MailEnableAuth)))
+            {
+                Settings.Default.MailEnable = true;
+                Settings.Default.MailHost = "127.0.0.1";
+                Settings.Default.MailPort = Smtp.Port.ToString();
+                Settings.Default.MailFrom = "vpanel@example.com";
+                Settings.Default.MailTo = "lab@example.com;;office@example.com;";
+                Settings.Default.MailEnableSSL = false;
+                Settings.Default.MailEnableAuth = false;
+                Assert.NotNull(MailSender.Instance);
+            }
+        }
+
+        /// <summary>The settings that a test points at its servers, given back as it ends.</summary>
+        private readonly SettingsKept _settings = new SettingsKept(nameof(Settings.MailFunctionsUrl), nameof(Settings.UseProxy), nameof(Settings.ProxyURL),
+            nameof(Settings.ProxyPortNo), nameof(Settings.ProxyCredentialsRequired), nameof(Settings.ProxyUserName), nameof(Settings.ProxyUserPassword));
+
+        public void Dispose()
+        {
+            _settings.Dispose();
         }
 
         private static MimeMessage Receive(params string[] recipients)
@@ -83,6 +98,7 @@ namespace VPDWX.Tests
         public void MailSettingsAreSavedWithAnEncryptedPasswordAndReadBack()
         {
             var mail = MailSender.Instance;
+            var (user, password) = (mail.User, mail.Password);
             mail.IsEnableAuth = true;
             mail.User = "lab";
             mail.Password = "s3cret";
@@ -102,13 +118,18 @@ namespace VPDWX.Tests
             finally
             {
                 mail.IsEnableAuth = false;
+                (mail.User, mail.Password) = (user, password);
                 mail.IsEnableSendError = true;
+                // Under Mono, Save writes a blank for each setting not changed since the load, which
+                // a later Reload reads back: every setting, and the user's file, get their defaults.
+                Settings.Default.Reset();
             }
         }
 
         [Fact]
         public void TheProxySettingsGiveTheCloudCallsTheirProxyAndCredentials()
         {
+            IWebProxy systemProxy = WebRequest.DefaultWebProxy;
             Settings.Default.UseProxy = true;
             Settings.Default.ProxyURL = "http://127.0.0.1";
             Settings.Default.ProxyPortNo = 3128;
@@ -129,6 +150,7 @@ namespace VPDWX.Tests
             {
                 Settings.Default.UseProxy = false;
                 ProxySetting.SetUserProxySetting();
+                WebRequest.DefaultWebProxy = systemProxy;
             }
             Assert.Null(FunctionsInvoker.Proxy);
         }
@@ -136,14 +158,15 @@ namespace VPDWX.Tests
         [Fact]
         public void AV2MailIsPostedToTheMailFunctionThatTheSettingNames()
         {
-            using (var function = new LoopbackFunction(200, "{\"StatusCode\":200,\"IsSuccessStatusCode\":true}"))
+            using (var function = new LoopbackHttpServer(200, "{\"StatusCode\":200,\"IsSuccessStatusCode\":true}"))
             {
+                Settings.Default.MailFunctionsUrl = function.Url + "api/";
                 Assert.True(MailV2Sender.SendMillingFinishedMail(new List<string> { "lab@example.com", "office@example.com" },
                     "DWX-53DC Lab(A1234) Finished", "- crown.nc\n"));
 
-                Assert.True(function.Requests.TryTake(out var request, 1000));
+                var request = Assert.Single(function.Requests);
                 Assert.Equal("/api/SendMillingFinishedMail", request.Path);
-                Assert.Equal("<FUNCTIONS_KEY>", request.Key);
+                Assert.Equal("<FUNCTIONS_KEY>", request.FunctionsKey);
                 var json = JObject.Parse(request.Body);
                 Assert.Equal(new[] { "lab@example.com", "office@example.com" }, json["toAddresses"].ToObject<string[]>());
                 Assert.Equal("DWX-53DC Lab(A1234) Finished", (string)json["subject"]);
@@ -156,11 +179,11 @@ namespace VPDWX.Tests
         [InlineData(500, "down")]
         public void AV2MailThatTheFunctionRefusesOrFailsIsNotSent(int status, string answer)
         {
-            using (var function = new LoopbackFunction(status, answer))
+            using (var function = new LoopbackHttpServer(status, answer))
             {
+                Settings.Default.MailFunctionsUrl = function.Url + "api/";
                 Assert.False(MailV2Sender.SendErrorMail(new List<string> { "lab@example.com" }, "DWX-53DC Lab(A1234) Error", "001A-0003"));
-                Assert.True(function.Requests.TryTake(out var request, 1000));
-                Assert.Equal("/api/SendErrorMail", request.Path);
+                Assert.Equal("/api/SendErrorMail", Assert.Single(function.Requests).Path);
             }
         }
 
@@ -220,46 +243,6 @@ namespace VPDWX.Tests
                         }
                     }
                 }
-            }
-        }
-
-        /// <summary>
-        /// A cloud function on loopback that the mail function setting points at: it keeps each
-        /// request and answers with the status and body it is given.
-        /// </summary>
-        private sealed class LoopbackFunction : IDisposable
-        {
-            private readonly HttpListener _listener = new HttpListener();
-
-            public LoopbackFunction(int status, string answer)
-            {
-                var port = new TcpListener(IPAddress.Loopback, 0);
-                port.Start();
-                var baseUrl = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/api/";
-                port.Stop();
-                _listener.Prefixes.Add(baseUrl);
-                _listener.Start();
-                Settings.Default.MailFunctionsUrl = baseUrl;
-                Task.Run(() =>
-                {
-                    var context = _listener.GetContext();
-                    using (var reader = new StreamReader(context.Request.InputStream))
-                    {
-                        Requests.Add((context.Request.Url.AbsolutePath, context.Request.Headers["x-functions-key"], reader.ReadToEnd()));
-                    }
-                    context.Response.StatusCode = status;
-                    var bytes = Encoding.UTF8.GetBytes(answer);
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                });
-            }
-
-            public BlockingCollection<(string Path, string Key, string Body)> Requests { get; } =
-                new BlockingCollection<(string, string, string)>();
-
-            public void Dispose()
-            {
-                _listener.Close();
             }
         }
     }

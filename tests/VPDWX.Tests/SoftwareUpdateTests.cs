@@ -16,8 +16,16 @@ namespace VPDWX.Tests
     /// made on Application.Current.Dispatcher, so it is made without its constructor and the check
     /// that StartTimer and each tick run is called.
     /// </summary>
-    public class SoftwareUpdateTests
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
+    public class SoftwareUpdateTests : IDisposable
     {
+        private readonly SettingsKept _settings = new SettingsKept(nameof(Settings.AppUpdateInformationUrl));
+
+        public void Dispose()
+        {
+            _settings.Dispose();
+        }
+
         private static AutoUpdateChecker CheckAgainst(LoopbackHttpServer server)
         {
             Settings.Default.AppUpdateInformationUrl = server.Url + "latest";
@@ -44,7 +52,7 @@ namespace VPDWX.Tests
 
                 Assert.Equal(reported, checker.IsUpdateAvailable);
                 Assert.Equal(latest.ToString(), checker.GetLatestAppInformation().Version);
-                Assert.Equal("/latest?product=" + Uri.EscapeDataString(ApplicationAttribute.ProductName), Assert.Single(server.Requests));
+                Assert.Equal("/latest?product=" + Uri.EscapeDataString(ApplicationAttribute.ProductName), Assert.Single(server.Requests).Path);
             }
         }
 

@@ -9,6 +9,7 @@ namespace VPDWX.Tests
     /// "Simulator", and each model's controller maps the machine's answers into the program's own
     /// types, through the maintenance steps at which the program must answer the machine.
     /// </summary>
+    [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class WetModelControllerTests
     {
         private delegate bool Read<T>(out T value);
