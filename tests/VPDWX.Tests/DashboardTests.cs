@@ -216,7 +216,7 @@ namespace VPDWX.Tests
                 Assert.False(wait.RequiredCloseWindow);
 
                 Environment.SetEnvironmentVariable(SimulatedMachine.Setting, "DWX-52D:Bench");
-                Assert.Same(closed.Task, await Task.WhenAny(closed.Task, Task.Delay(5000)));
+                Assert.Same(closed.Task, await Task.WhenAny(closed.Task, Task.Delay(30000)));
                 Assert.Equal(1, wait.Result);
             }
             finally

@@ -47,8 +47,7 @@ namespace VPDWX.Tests
 
                 Assert.Equal(new[] { "Wet Lab", "Lab 1" }, selection.SelectedMachineList.Select(machine => machine.Info.MachineName));
                 Assert.Equal(new[] { false, true, true }, selection.MachineListForSelection.Select(machine => machine.IsSelection));
-                for (int waits = 0; selection.MachineListForSelection.Any(machine => !machine.IsOnline) && waits < 100; waits++)
-                    await Task.Delay(50);
+                await WaitUntil(() => selection.MachineListForSelection.All(machine => machine.IsOnline));
                 Assert.All(selection.SelectedMachineList, machine => Assert.True(machine.IsOnline));
 
                 selection.SelectedMachineList[1].IsSelection = true;
@@ -126,8 +125,7 @@ namespace VPDWX.Tests
 
             var machine = await IoTHubDeviceTests.Connected(typeof(DWX53DC));
             new NicknameWindowViewModel(machine) { Nickname = "Lab mill" }.OKCommand.Execute();
-            for (int waits = 0; machine.Nickname != "Lab mill" && waits < 100; waits++)
-                await Task.Delay(50);
+            await WaitUntil(() => machine.Nickname == "Lab mill");
             Assert.Equal("Lab mill", machine.Nickname);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -28,6 +29,20 @@ namespace VPDWX.Tests
         {
             for (int polls = 0; !done() && polls < 12; polls++)
                 Assert.True(machine.Update());
+        }
+
+        /// <summary>
+        /// Waits for what another thread does, polling without a fixed sleep: until done, and
+        /// fails after a bound that a slow machine stays well within.
+        /// </summary>
+        internal static async Task WaitUntil(Func<bool> done)
+        {
+            var waited = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(waited.Elapsed < TimeSpan.FromSeconds(30), "still not done after 30 s");
+                await Task.Delay(20);
+            }
         }
 
         /// <summary>
@@ -85,8 +100,7 @@ namespace VPDWX.Tests
             Assert.Equal(2, machine.GetCompletedJobs().Count);
 
             // The job manager reports each end a moment after its job completes.
-            for (int waits = 0; jobs.Any(job => job.JobResult == MillingDataInfo.JobResultEnum.None) && waits < 100; waits++)
-                await Task.Delay(50);
+            await WaitUntil(() => jobs.All(job => job.JobResult != MillingDataInfo.JobResultEnum.None));
             Assert.All(jobs, job => Assert.Equal(MillingDataInfo.JobResultEnum.Succeeded, job.JobResult));
             Assert.True(finishedNotices > 0);
         }

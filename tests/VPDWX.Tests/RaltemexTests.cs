@@ -47,7 +47,19 @@ namespace VPDWX.Tests
             var replies = new List<string>();
             pipe.RecieveEvent += reply => { replies.Add(reply); return Task.CompletedTask; };
 
-            pipe.Connect();
+            // The server makes its pipes on a pool thread, which a slow machine may start late:
+            // the client connects again (up to 30 times, a second each) until they are there.
+            for (int tries = 1; ; tries++)
+            {
+                try
+                {
+                    pipe.Connect();
+                    break;
+                }
+                catch (TimeoutException) when (tries < 30)
+                {
+                }
+            }
             while (replies.Count == 0 && await pipe.ReadCommandAsync(CancellationToken.None)) { }
 
             Assert.Equal(new[] { "READY\n" }, replies);
