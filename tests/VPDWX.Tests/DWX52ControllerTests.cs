@@ -5,8 +5,9 @@ using Xunit;
 namespace VPDWX.Tests
 {
     /// <summary>
-    /// The 52D, 52DC and 52DCi chains as the program joins them: each model's ControlAPI opens
-    /// "Simulator" and that model's own controller maps the machine's answers into the program's types.
+    /// The 52DC and 52DCi chains as the program joins them (the 52D's is followed through its model
+    /// in the other tests): each model's ControlAPI opens "Simulator" and that model's own
+    /// controller maps the machine's answers into the program's types.
     /// </summary>
     [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class DWX52ControllerTests
@@ -18,7 +19,6 @@ namespace VPDWX.Tests
         }
 
         [Theory]
-        [InlineData(typeof(DWX52DControlAPI))]
         [InlineData(typeof(DWX52DCControlAPI))]
         [InlineData(typeof(DWX52DCiControlAPI))]
         public void JobRunsToCompleteAndTheDryModelsRunInToSuccess(Type apiType)

@@ -38,6 +38,7 @@ namespace VPDWX.Tests
                 var installed = Model.EnumInstalledMachines();
                 Assert.Equal(new[] { "Bench", "Wet Lab", "Lab 1" }, installed.Select(machine => machine.Info.MachineName));
                 Assert.Equal(new[] { Model.EConnection.USB, Model.EConnection.LAN, Model.EConnection.USB }, installed.Select(machine => machine.Info.Connection).ToArray());
+                Assert.Equal(3, Model.EnumMachines());
                 // The constructor may show a notice in a WPF window, so the view model is made without it.
                 var selection = Uninitialized.Create<VmMachineSelectionWindow>(
                     ("_machineListForSelection", new ObservableCollection<SelectionMachine>()),
@@ -47,6 +48,7 @@ namespace VPDWX.Tests
 
                 Assert.Equal(new[] { "Wet Lab", "Lab 1" }, selection.SelectedMachineList.Select(machine => machine.Info.MachineName));
                 Assert.Equal(new[] { false, true, true }, selection.MachineListForSelection.Select(machine => machine.IsSelection));
+                Assert.All(selection.MachineListForSelection, machine => Assert.True(machine.IsValidName));
                 await WaitUntil(() => selection.MachineListForSelection.All(machine => machine.IsOnline));
                 Assert.All(selection.SelectedMachineList, machine => Assert.True(machine.IsOnline));
 

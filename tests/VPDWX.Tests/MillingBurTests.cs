@@ -140,7 +140,7 @@ namespace VPDWX.Tests
         }
 
         [Fact]
-        public void ABurChangeTestRunsToSuccessAndTheMachineIsReadyForTheNextOne()
+        public void ABurChangeTestRunsToSuccessAndInALoopBeginsAgainOnTheSameStockers()
         {
             var machine = Ready(typeof(DWX52D));
             // The change test window's OK (its view model holds WPF types that Mono does not
@@ -155,16 +155,12 @@ namespace VPDWX.Tests
             MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult == MaintenanceResult.SUCCESS);
             Assert.Equal(MaintenanceResult.SUCCESS, machine.MaintenanceStatus.LastResult);
             Assert.True(machine.IsReadyForMaintenance);
-        }
 
-        [Fact]
-        public void ABurChangeTestRunInALoopBeginsAgainOnTheSameStockersAfterItsSuccess()
-        {
-            var machine = Ready(typeof(DWX52D));
             // OK with both Ctrl keys held.
             machine.MaintenanceStatus.IsInfiniteLoop = true;
             machine.MaintenanceStatus.StockerList = 0b11;
             Assert.True(machine.RemoteController.BeginToolChangeTest(0b11));
+            MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult == MaintenanceResult.NOT_COMPLETED);
             MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult == MaintenanceResult.SUCCESS);
 
             Assert.True(machine.Update());

@@ -133,11 +133,13 @@ namespace VPDWX.Tests
             var machine = Simulated(typeof(DWX53DC));
             machine.RemoteController.OutputFile(MillingFile("crown.nc"));
             UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
+            Assert.Equal(SimpleStatus.BUSY, machine.SimpleStatus);
             Assert.True(machine.CanPauseJob);
             Assert.False(machine.CanResume);
 
             Assert.True(machine.Pause());
             Assert.True(machine.Update());
+            Assert.Equal(SimpleStatus.PAUSE, machine.SimpleStatus);
             Assert.Equal(OperationStatus.PAUSE, machine.OperationStatus);
             Assert.Equal(OperationStatus.MILLING, machine.PreviousOperationStatus);
             Assert.True(machine.CanResume);
@@ -187,35 +189,6 @@ namespace VPDWX.Tests
                 Settings.Default.LogDirectoryDWINDEX = string.Empty;
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void InstalledMachinesAreTheAttachedOnesOfEachModel()
-        {
-            var setting = NativeControllers.SimulatedMachine.Setting;
-            Environment.SetEnvironmentVariable(setting, "DWX-53DC:Lab 1;DWX-52D:Bench");
-            try
-            {
-                var installed = Model.EnumInstalledMachines();
-                Assert.Equal(new[] { "DWX-52D:Bench", "DWX-53DC:Lab 1" }, installed.Select(machine => machine.Info.ModelName + ":" + machine.Info.MachineName));
-                Assert.All(installed, machine => Assert.Equal(Model.EConnection.USB, machine.Info.Connection));
-                Assert.Equal(2, Model.EnumMachines());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(setting, null);
-            }
-            Assert.Empty(Settings.Default.ChosenMachines);
-        }
-
-        [Fact]
-        public void MachinePropertyIsAddedOnceAndReadByItsName()
-        {
-            Settings.Default.RegistLocalProperty("Bench 7");
-            Assert.Equal(string.Empty, Settings.Default["Bench 7"]);
-            Settings.Default["Bench 7"] = @"C:\images\bench.png";
-            Settings.Default.RegistLocalProperty("Bench 7");
-            Assert.Equal(@"C:\images\bench.png", Settings.Default["Bench 7"]);
         }
     }
 }

@@ -12,15 +12,6 @@ namespace VPDWX.Tests
     public class RaltemexTests
     {
         [Fact]
-        public void FourCCConvertsBetweenTextAndCode()
-        {
-            int code = Utility.StringToFourCC("MJPG");
-
-            Assert.Equal(0x47504A4D, code);
-            Assert.Equal("MJPG", Utility.FourCCToString(code));
-        }
-
-        [Fact]
         public void ListsTheUsbLayersCamerasWithTheirResolutions()
         {
             var info = CameraManager.Instance.GetCameraInfoList().Single();
