@@ -12,6 +12,7 @@ using VPDWX.ViewModels;
 using Xunit;
 using Row = VPDWX.ViewModels.MillingMachineViewModel.JobFileInformation;
 using JobRows = VPDWX.ViewModels.MillingMachineViewModel.JobRows;
+using static VPDWX.Tests.MillingMachineTests;
 
 namespace VPDWX.Tests
 {
@@ -24,21 +25,6 @@ namespace VPDWX.Tests
     [Collection(SimulatedMachine.Setting)]
     public class DashboardTests
     {
-        private static MillingMachine Simulated()
-        {
-            var machine = new DWX53DC();
-            Assert.True(machine.CreateController(true));
-            machine.Initialize();
-            Assert.True(machine.Update());
-            return machine;
-        }
-
-        private static void UpdateUntil(MillingMachine machine, Func<bool> done)
-        {
-            for (int polls = 0; !done() && polls < 12; polls++)
-                Assert.True(machine.Update());
-        }
-
         /// <summary>Runs the test with the machines in Model's slots, as the start puts them there.</summary>
         private static void InSlots(Action test, params MillingMachine[] machines)
         {
@@ -57,7 +43,8 @@ namespace VPDWX.Tests
         [Fact]
         public void JobRowsFollowTheMachinesJobsAsTheJobManagerReportsThem()
         {
-            var machine = Simulated();
+            var machine = Simulated(typeof(DWX53DC));
+            Assert.True(machine.Update());
             var rows = new List<Row>();
             int notices = 0;
             // As the panel subscribes: each JobList notice rebuilds the rows.
@@ -66,8 +53,8 @@ namespace VPDWX.Tests
                 { () => machine.JobManager.JobList, (sender, e) => { notices++; JobRows.Update(rows, machine.JobManager.JobList); } },
             })
             {
-                machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("a.nc"));
-                machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("b.nc"));
+                machine.RemoteController.OutputFile(MillingFile("a.nc"));
+                machine.RemoteController.OutputFile(MillingFile("b.nc"));
                 UpdateUntil(machine, () => rows.FirstOrDefault()?.State == JobState.MILLING);
 
                 Assert.Equal(new[] { "a.nc", "b.nc" }, rows.Select(row => row.Name));
@@ -91,11 +78,8 @@ namespace VPDWX.Tests
         [Fact]
         public void OnlyTheMillingJobOfAMachineStoppedByAnErrorCanBeSkipped()
         {
-            var machine = Simulated();
+            var machine = JobControlTests.MillingTheFirstOf(typeof(DWX53DC), "a.nc", "b.nc");
             var rows = new List<Row>();
-            machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("a.nc"));
-            machine.RemoteController.OutputFile(MillingMachineTests.MillingFile("b.nc"));
-            UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
             JobRows.Update(rows, machine.JobManager.JobList);
             Assert.False(JobRows.CanSkip(rows));
 
@@ -116,7 +100,8 @@ namespace VPDWX.Tests
         [Fact]
         public void TrayIconShowsAnErrorBeforeAnOnlineMachineAndOfflineWithNone()
         {
-            var ready = Simulated();
+            var ready = Simulated(typeof(DWX53DC));
+            Assert.True(ready.Update());
             var offline = new DWX52D();
             var tray = new TaskbarIconViewModel();
             InSlots(() =>
@@ -140,9 +125,7 @@ namespace VPDWX.Tests
         [Fact]
         public void AboutPageShowsTheSlotsMachineAndFollowsItsSerialNumber()
         {
-            var machine = new DWX53DC();
-            Assert.True(machine.CreateController(true));
-            machine.Initialize();
+            var machine = Simulated(typeof(DWX53DC));
             InSlots(() =>
             {
                 using (var about = new VmAboutWindow(1))

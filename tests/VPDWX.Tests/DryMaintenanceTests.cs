@@ -128,9 +128,7 @@ namespace VPDWX.Tests
         [Fact]
         public void A52DCEmergencyAdapterReleaseGoesThroughItsScreensToItsLogLine()
         {
-            var machine = new DWX52DC();
-            Assert.True(machine.CreateController(true));
-            machine.Initialize();
+            var machine = (DWX52DC)Simulated(typeof(DWX52DC));
             // The release state as DWX52DC.Update reads it (its online step, which may warn in a
             // window, is out of Mono's reach).
             Action poll = () =>

@@ -22,9 +22,7 @@ namespace VPDWX.Tests
     {
         internal static async Task<MillingMachine> Connected(Type model)
         {
-            var machine = (MillingMachine)Activator.CreateInstance(model);
-            Assert.True(machine.CreateController(true));
-            machine.Initialize();
+            var machine = MillingMachineTests.Simulated(model);
             Assert.True(machine.Update());
             var device = Uninitialized.Create<DwxIoTHubDevice>(
                 ("_modelName", machine.ModelName), ("_serialNumber", machine.ProductSerialNumber),

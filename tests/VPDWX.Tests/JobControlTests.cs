@@ -38,7 +38,7 @@ namespace VPDWX.Tests
             Assert.Equal("crown.nc", Assert.Single(machine.JobManager.JobList).Name);
         }
 
-        private static MillingMachine MillingTheFirstOf(Type model, params string[] names)
+        internal static MillingMachine MillingTheFirstOf(Type model, params string[] names)
         {
             var machine = Simulated(model);
             Assert.True(machine.Update());
