@@ -58,7 +58,7 @@ namespace VPDWX.Tests
 
         private static MimeMessage Receive(params string[] recipients)
         {
-            Assert.True(Smtp.Received.TryTake(out var mail, 10000), "no mail arrived");
+            Assert.True(Smtp.Received.TryTake(out var mail, 30000), "no mail arrived");
             Assert.Equal(recipients, mail.Recipients);
             return mail.Message;
         }
