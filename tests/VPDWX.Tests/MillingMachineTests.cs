@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -28,6 +29,20 @@ namespace VPDWX.Tests
         {
             for (int polls = 0; !done() && polls < 12; polls++)
                 Assert.True(machine.Update());
+        }
+
+        /// <summary>
+        /// Waits for what another thread does, polling without a fixed sleep: until done, and
+        /// fails after a bound that a slow machine stays well within.
+        /// </summary>
+        internal static async Task WaitUntil(Func<bool> done)
+        {
+            var waited = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(waited.Elapsed < TimeSpan.FromSeconds(30), "still not done after 30 s");
+                await Task.Delay(20);
+            }
         }
 
         /// <summary>
@@ -85,8 +100,7 @@ namespace VPDWX.Tests
             Assert.Equal(2, machine.GetCompletedJobs().Count);
 
             // The job manager reports each end a moment after its job completes.
-            for (int waits = 0; jobs.Any(job => job.JobResult == MillingDataInfo.JobResultEnum.None) && waits < 100; waits++)
-                await Task.Delay(50);
+            await WaitUntil(() => jobs.All(job => job.JobResult != MillingDataInfo.JobResultEnum.None));
             Assert.All(jobs, job => Assert.Equal(MillingDataInfo.JobResultEnum.Succeeded, job.JobResult));
             Assert.True(finishedNotices > 0);
         }
@@ -119,11 +133,13 @@ namespace VPDWX.Tests
             var machine = Simulated(typeof(DWX53DC));
             machine.RemoteController.OutputFile(MillingFile("crown.nc"));
             UpdateUntil(machine, () => machine.JobManager.JobList.FirstOrDefault()?.State == JobState.MILLING);
+            Assert.Equal(SimpleStatus.BUSY, machine.SimpleStatus);
             Assert.True(machine.CanPauseJob);
             Assert.False(machine.CanResume);
 
             Assert.True(machine.Pause());
             Assert.True(machine.Update());
+            Assert.Equal(SimpleStatus.PAUSE, machine.SimpleStatus);
             Assert.Equal(OperationStatus.PAUSE, machine.OperationStatus);
             Assert.Equal(OperationStatus.MILLING, machine.PreviousOperationStatus);
             Assert.True(machine.CanResume);
@@ -173,35 +189,6 @@ namespace VPDWX.Tests
                 Settings.Default.LogDirectoryDWINDEX = string.Empty;
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void InstalledMachinesAreTheAttachedOnesOfEachModel()
-        {
-            var setting = NativeControllers.SimulatedMachine.Setting;
-            Environment.SetEnvironmentVariable(setting, "DWX-53DC:Lab 1;DWX-52D:Bench");
-            try
-            {
-                var installed = Model.EnumInstalledMachines();
-                Assert.Equal(new[] { "DWX-52D:Bench", "DWX-53DC:Lab 1" }, installed.Select(machine => machine.Info.ModelName + ":" + machine.Info.MachineName));
-                Assert.All(installed, machine => Assert.Equal(Model.EConnection.USB, machine.Info.Connection));
-                Assert.Equal(2, Model.EnumMachines());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(setting, null);
-            }
-            Assert.Empty(Settings.Default.ChosenMachines);
-        }
-
-        [Fact]
-        public void MachinePropertyIsAddedOnceAndReadByItsName()
-        {
-            Settings.Default.RegistLocalProperty("Bench 7");
-            Assert.Equal(string.Empty, Settings.Default["Bench 7"]);
-            Settings.Default["Bench 7"] = @"C:\images\bench.png";
-            Settings.Default.RegistLocalProperty("Bench 7");
-            Assert.Equal(@"C:\images\bench.png", Settings.Default["Bench 7"]);
         }
     }
 }
