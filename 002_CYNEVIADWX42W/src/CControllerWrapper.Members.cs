@@ -2,7 +2,8 @@ using System;
 using System.Linq;
 using NativeControllers;
 
-// The 42Wi's library answers the same calls as its 42W sibling's, so 008_CYNEVIADWX42Wi compiles
+// The calls of the wet models' libraries (those all six models share stand in ControllerWrappers.cs):
+// the 42Wi's library answers the same calls as its 42W sibling's, so 008_CYNEVIADWX42Wi compiles
 // this file too, with DWX42Wi defined, into its own namespace and enums.
 #if DWX42Wi
 namespace CYNEVIA.DWX42Wi
@@ -11,12 +12,10 @@ namespace CYNEVIA.DWX42W
 #endif
 {
     /// <summary>
-    /// The controller's calls, each handed to the native controller that pController holds.
+    /// The wet models' own calls, each handed to the native controller that pController holds.
     /// </summary>
     public unsafe partial class CControllerWrapper
     {
-        private SimulatedMachine Machine => SimulatedMachine.Of(pController);
-
         #region Connection
 
         public bool Connect() => Machine.Set("ConnectingState", ConnectingState.CONNECTING);
@@ -48,19 +47,7 @@ namespace CYNEVIA.DWX42W
 
         #region Status
 
-        public bool GetUpdateCount(ref uint count) => Machine.Poll(ref count);
-
-        public bool GetSimpleStatus(ref SimpleStatus status) => Machine.SimpleStatus(ref status);
-
-        public bool GetOperationStatus(ref OperationStatus status) => Machine.OperationStatus(ref status);
-
-        public bool GetCurrentToolNumber(ref uint number) => Machine.Get("CurrentToolNumber", ref number);
-
         public bool GetCurrentStockerNumber(ref uint number) => Machine.Get("CurrentStockerNumber", ref number);
-
-        public bool GetActualSpindleSpeed(ref uint rpm) => Machine.Get("ActualSpindleSpeed", ref rpm);
-
-        public bool GetError(ref ushort id, ref ushort param, ref ErrorType type) => Machine.Get("Error", ref id, ref param, ref type);
 
         public bool GetUnexpectedPowerOffFlag(ref bool bOn) => Machine.Get("UnexpectedPowerOffFlag", ref bOn);
 
@@ -68,97 +55,23 @@ namespace CYNEVIA.DWX42W
 
         #endregion
 
-        #region Jobs
-
-        public bool OutputFile(string filePath) => Machine.Queue(filePath);
-
-        public bool CancelJob() => Machine.EndJob(JobState.CANCELED);
-
-        public bool SkipJob() => Machine.EndJob(JobState.SKIPPED);
-
-        public bool GetSkipJobState(ref bool isSkipping) => Machine.Get("SkipJobState", ref isSkipping);
-
-        public bool PauseJob() => Machine.Pause(true);
-
-        public bool ResumeJob() => Machine.Pause(false);
-
-        public bool GetProcessingJobInfo(uint index, ref uint jobID, ref JobState state, ref string name, ref uint estimatedSec, ref uint remainingSec) => Machine.Job(index, ref jobID, ref state, ref name, ref estimatedSec, ref remainingSec);
-
-        public bool GetProcessingJobCount(ref uint count) => Machine.JobCount(ref count);
-
-        public bool GetCurrentJobIndex(ref int index) => Machine.CurrentJob(ref index);
-
-        public bool DeleteProcessingJob(uint index) => Machine.DeleteJob(index);
-
-        public bool ChangeJobOrder(uint srcIndex, uint dstIndex) => Machine.MoveJob(srcIndex, dstIndex);
-
-        public bool GetJobElapsedTime(ref uint sec) => Machine.JobElapsedSec(ref sec);
-
-        public bool GetTotalJobRemainingTime(ref uint sec) => Machine.JobsRemainingSec(ref sec);
-
-        public bool GetTotalJobEstimatedTime(ref uint sec) => Machine.JobsEstimatedSec(ref sec);
-
-        public bool GetJobPreprocessStatus(ref PreprocessStatus status) => Machine.PreprocessStatus(ref status);
-
-        public bool GetJobPreprocessError(ref PreprocessError id, ref uint param, ref string filePath) => Machine.PreprocessError(ref id, ref filePath);
-
-        #endregion
-
         #region Sequences
-
-        public bool GetCurrentSequence(ref SeqID id, ref SeqState state) => Machine.Sequence(ref id, ref state);
-
-        public bool CancelCurrentSequence() => Machine.Cancel();
-
-        public bool AbortCurrentSequence() => Machine.Cancel();
-
-        public bool GetAutomaticCorrectionRequirement(ref bool required) => Machine.Get("AutomaticCorrectionRequirement", ref required);
-
-        public bool BeginAutomaticCorrection(AutomaticCorrectionOption option) => Machine.Begin(SeqID.AUTOMATIC_CORRECTION);
 
         public bool GetAutomaticCorrectionRequireTime(ref uint sec) => Machine.Get("AutomaticCorrectionRequireTime", ref sec);
 
-        public bool GetAutomaticCorrectionRemainingTime(ref uint sec) => Machine.RemainingSec(SeqID.AUTOMATIC_CORRECTION, ref sec);
-
-        public bool GetLastAutomaticCorrectionResult(ref SeqResult result) => Machine.Result(SeqID.AUTOMATIC_CORRECTION, ref result);
-
         public bool BeginSpindleRunIn(SpindleRuninType type) => Machine.Begin(SeqID.SPINDLE_RUN_IN);
-
-        public bool GetSpindleRunInStep(ref uint step, ref uint maxstep) => Machine.Step(SeqID.SPINDLE_RUN_IN, ref step, ref maxstep);
 
         public bool GetSpindleRunInLongStep(ref SpindleRunInLongStep step) => Machine.Step(SeqID.SPINDLE_RUN_IN, ref step);
 
         public bool GetSpindleRunInRequireTime(SpindleRuninType type, ref uint sec) => Machine.Get("SpindleRunInRequireTime" + type, ref sec);
 
-        public bool GetSpindleRunInRemainingTime(ref uint sec) => Machine.RemainingSec(SeqID.SPINDLE_RUN_IN, ref sec);
-
-        public bool GetLastSpindleRunInResult(ref SeqResult result) => Machine.Result(SeqID.SPINDLE_RUN_IN, ref result);
-
         public bool GetSpindleRunInRequirement(SpindleRuninType type, ref bool required) => Machine.Get("SpindleRunInRequirement" + type, ref required);
 
         public bool GetElapsedTimeSinceLastSpindleRunIn(SpindleRuninType type, ref uint elapsedTime, ref uint lifeTime) => Machine.Get("ElapsedTimeSinceLastSpindleRunIn" + type, ref elapsedTime, ref lifeTime);
 
-        public bool BeginToolChangeTest(uint stockerList) => Machine.Begin(SeqID.TOOL_CHANGE_TEST);
-
-        public bool GetLastToolChangeTestResult(ref SeqResult result) => Machine.Result(SeqID.TOOL_CHANGE_TEST, ref result);
-
-        public bool BeginMoveToCleaningPosition(CleaningPos pos) => Machine.Begin(SeqID.MOVE_TO_CLEANING_POSITION);
-
-        public bool GetLastMoveToCleaningPositionResult(ref SeqResult result) => Machine.Result(SeqID.MOVE_TO_CLEANING_POSITION, ref result);
-
         public bool BeginMoveToPackingPosition() => Machine.Begin(SeqID.MOVE_TO_PACKING_POSITION);
 
         public bool GetLastMoveToPackingPositionResult(ref SeqResult result) => Machine.Result(SeqID.MOVE_TO_PACKING_POSITION, ref result);
-
-        public bool BeginEmergencyToolRelease() => Machine.Begin(SeqID.EMERGENCY_TOOL_RELEASE);
-
-        public bool GetEmergencyToolReleaseStep(ref EmergencyToolReleaseStep step) => Machine.Step(SeqID.EMERGENCY_TOOL_RELEASE, ref step);
-
-        public bool GetLastEmergencyToolReleaseResult(ref SeqResult result) => Machine.Result(SeqID.EMERGENCY_TOOL_RELEASE, ref result);
-
-        public bool BeginMoveToView() => Machine.Begin(SeqID.MOVE_TO_VIEW);
-
-        public bool GetLastMoveToViewResult(ref SeqResult result) => Machine.Result(SeqID.MOVE_TO_VIEW, ref result);
 
         public bool BeginCoolantDraining() => Machine.Begin(SeqID.COOLANT_DRAINING);
 
@@ -239,93 +152,6 @@ namespace CYNEVIA.DWX42W
 
         public bool GetSystemSwitch(ref uint sw) => Machine.Get("SystemSwitch", ref sw);
 #endif
-
-        #endregion
-
-        #region Tools and stockers
-
-        public bool SetToolName(uint typeNumber, string name) => Machine.Set("ToolName" + typeNumber, name);
-
-        public bool GetToolName(uint typeNumber, ref string name) => Machine.Get("ToolName" + typeNumber, ref name);
-
-        public bool SetToolWorkTime(uint typeNumber, int lifeTime, int[] workTime) => Machine.Set("ToolWorkTime" + typeNumber, lifeTime, workTime);
-
-        public bool GetToolWorkTime(uint typeNumber, out int lifeTime, out int[] workTime)
-        {
-            lifeTime = 0;
-            workTime = new int[SAME_TOOL_TYPE_SIZE];
-            return Machine.Get("ToolWorkTime" + typeNumber, ref lifeTime, ref workTime);
-        }
-
-        /// <summary>
-        /// The machine decides the life flags from the tool work times set: over once a tool has
-        /// worked its type's life time, near from nine tenths of it.
-        /// </summary>
-        public bool GetOverToolLifeTime(out bool[][] bOver) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 1.0, out bOver);
-
-        public bool GetNearToolLifeTime(out bool[][] bNear) => Machine.ToolLife(TOOL_TYPE_SIZE, SAME_TOOL_TYPE_SIZE, 0.9, out bNear);
-
-        public bool SetInsertedTool(uint stockerNumber, uint typeNumber, uint subIndex) => Machine.Set("InsertedTool" + stockerNumber, typeNumber, subIndex);
-
-        public bool GetInsertedTool(uint stockerNumber, ref uint typeNumber, ref uint subIndex) => Machine.Get("InsertedTool" + stockerNumber, ref typeNumber, ref subIndex);
-
-        public bool SetStockerToolNumber(uint stockerNumber, uint logicalStockerNumber) => Machine.Set("StockerToolNumber" + stockerNumber, logicalStockerNumber);
-
-        public bool GetStockerToolNumber(uint stockerNumber, ref uint logicalStockerNumber) => Machine.Get("StockerToolNumber" + stockerNumber, ref logicalStockerNumber);
-
-        public bool GetStockerToolPriority(out uint[] priority)
-        {
-            priority = new uint[TOOL_STOCKER_SIZE];
-            return Machine.Get("StockerToolPriority", ref priority);
-        }
-
-        #endregion
-
-        #region Settings and corrections
-
-        public bool SetNCCodeDecimalPointSetting(NCCalcType type) => Machine.Set("NCCodeDecimalPointSetting", type);
-
-        public bool GetNCCodeDecimalPointSetting(ref NCCalcType type) => Machine.Get("NCCodeDecimalPointSetting", ref type);
-
-        public bool SetPortIDString(string ID) => Machine.Set("PortIDString", ID);
-
-        public bool GetPortIDString(ref string ID) => Machine.Get("PortIDString", ref ID);
-
-        public bool SetUserLengthCorrection(int x, int y, int z) => Machine.Set("UserLengthCorrection", x, y, z);
-
-        public bool GetUserLengthCorrection(ref int x, ref int y, ref int z) => Machine.Get("UserLengthCorrection", ref x, ref y, ref z);
-
-        public bool SetUserOriginCorrection(int x, int y, int z) => Machine.Set("UserOriginCorrection", x, y, z);
-
-        public bool GetUserOriginCorrection(ref int x, ref int y, ref int z) => Machine.Get("UserOriginCorrection", ref x, ref y, ref z);
-
-        public bool SetUserRotaryBacksideCorrection(int a) => Machine.Set("UserRotaryBacksideCorrection", a);
-
-        public bool GetUserRotaryBacksideCorrection(ref int a) => Machine.Get("UserRotaryBacksideCorrection", ref a);
-
-        #endregion
-
-        #region Counters, reports and folders
-
-        public bool GetSpindleUnitWorkTime(ref uint workTime) => Machine.Get("SpindleUnitWorkTime", ref workTime);
-
-        public bool GetTotalWorkTime(ref uint workTime) => Machine.Get("TotalWorkTime", ref workTime);
-
-        public bool GetProductSerialNumber(ref string serial) => Machine.Get("ProductSerialNumber", ref serial);
-
-        public bool GetFirmwareVersion(TargetCPU target, ref string version) => Machine.Get("FirmwareVersion" + target, ref version);
-
-        public bool GetSystemReport(ref string report) => Machine.Get("SystemReport", ref report);
-
-        public bool UpdateSystemReport(string appName, string version) => Machine.UpdateSystemReport(appName, version);
-
-        public bool GetErrorLog(uint index, ref DateTime time, ref ushort id, ref ushort param) => Machine.Get("ErrorLog" + index, ref time, ref id, ref param);
-
-        public bool GetErrorLogCount(ref uint count) => Machine.Get("ErrorLogCount", ref count);
-
-        public bool StartBeacon() => Machine.Set("Beacon", true);
-
-        public bool GetSupportFileDirectoryPath(ref string path) => Machine.Folder("Support", ref path);
 
         #endregion
     }
