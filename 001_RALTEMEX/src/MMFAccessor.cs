@@ -245,15 +245,6 @@ namespace RALTEMEX
 
     public void GetFrameImageSource(int width, int height, int index, ref WriteableBitmap bitmap)
     {
-      var frame = ReadFrame(index);
-      bitmap.WritePixels(new Int32Rect(0, 0, Math.Min(width, frame.Width), Math.Min(height, frame.Height)), frame.Pixels, frame.Stride, 0);
-    }
-
-    /// <summary>
-    /// Copies the frame slot <paramref name="index"/> of the frame memory out as plain pixels.
-    /// </summary>
-    public FramePixels ReadFrame(int index)
-    {
       unsafe
       {
         byte* ptr = null;
@@ -262,9 +253,7 @@ namespace RALTEMEX
         {
           MMFFrameView.SafeMemoryMappedViewHandle.AcquirePointer(ref ptr);
           var frame = (FrameData*)ptr + index;
-          var pixels = new byte[frame->size];
-          Marshal.Copy((IntPtr)frame->buffer, pixels, 0, frame->size);
-          return new FramePixels { Width = frame->width, Height = frame->height, Stride = frame->stride, Pixels = pixels };
+          bitmap.WritePixels(new Int32Rect(0, 0, Math.Min(width, frame->width), Math.Min(height, frame->height)), (IntPtr)frame->buffer, frame->size, frame->stride);
         }
         finally
         {
@@ -321,13 +310,5 @@ namespace RALTEMEX
       text[length] = 0;
       return value;
     }
-  }
-
-  internal struct FramePixels
-  {
-    public int Width;
-    public int Height;
-    public int Stride;
-    public byte[] Pixels;
   }
 }
