@@ -31,8 +31,9 @@ namespace VPDWX.Models
         protected JobManager _jobManager;
         protected ATCMagazineInfoManager _atcMagazineInfoManager;
         /// <summary>
-        /// The update count the models' Update compares the controller's count with; nothing here
-        /// advances it, so every poll reads the machine again.
+        /// The update count the models' Update compares the controller's count with. No model
+        /// stores the count it reads, so this stays 0: a poll reads the machine once its count is
+        /// above 0 (as WaitUpdateUpdateCount waits for), and every poll after that.
         /// </summary>
         protected uint _lastUpdateCount;
 
@@ -1047,7 +1048,7 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// A change of the printer names or the connection changes Name and PrinterName too.
+        /// A change of the printer names or the connection changes PrinterName too.
         /// </summary>
         private void SetName<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
         {
