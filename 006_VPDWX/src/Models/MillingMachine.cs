@@ -704,6 +704,17 @@ namespace VPDWX.Models
             return true;
         }
 
+        protected bool UpdateSpindleInformation()
+        {
+            uint spindleSpeed = 0;
+            if (!(RemoteController?.GetActualSpindleSpeed(out spindleSpeed) ?? false))
+            {
+                return false;
+            }
+            SpindleSpeed = spindleSpeed;
+            return true;
+        }
+
         public bool UpdateTotalWorkTime()
         {
             uint workTime = 0;
