@@ -139,11 +139,11 @@ namespace VPDWX.Tests
                     Assert.Equal(Path.Combine(Path.GetTempPath(), file), path);
                     Assert.Contains("SH12", File.ReadAllLines(path));
                     Assert.Equal(OutputError.None, machine.JobManager.Output(new List<string> { path }, out _, out _));
+                    Assert.True(machine.Update());
+                    Assert.Contains(file, machine.JobManager.JobList.Select(job => job.Name));
                 }
                 viewModel.CurrentWizardState = WizardState.STEP2_REMOVE_BLOCKS;
                 Assert.Equal(string.Empty, Invoke<string>(viewModel, "GetManualCorrectionFilePath"));
-                Assert.True(machine.Update());
-                Assert.Equal(new[] { "ManualCorrectionStep1MillingData.txt", "ManualCorrectionStep2MillingData.txt" }, machine.JobManager.JobList.Select(job => job.Name));
             }
             finally
             {
