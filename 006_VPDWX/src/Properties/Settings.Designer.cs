@@ -504,30 +504,6 @@ namespace VPDWX.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("https://www.cloud-portal.example/cloud-dental/")]
-        public string ExternalLinkUrl {
-            get {
-                return ((string)(this["ExternalLinkUrl"]));
-            }
-            set {
-                this["ExternalLinkUrl"] = value;
-            }
-        }
-        
-        [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("https://forms.office.com/r/FEEDBACK_FORM_ID")]
-        public string FeedbackFormUrl {
-            get {
-                return ((string)(this["FeedbackFormUrl"]));
-            }
-            set {
-                this["FeedbackFormUrl"] = value;
-            }
-        }
-        
-        [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://mail-functions.example/api/")]
         public string MailFunctionsUrl {
             get {

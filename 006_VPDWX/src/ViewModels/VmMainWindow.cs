@@ -1293,7 +1293,7 @@ namespace VPDWX.ViewModels
 
         private void OpenExternalLink()
         {
-            Process.Start(Properties.Settings.Default.ExternalLinkUrl);
+            Process.Start("https://www.cloud-portal.example/cloud-dental/");
         }
 
         /// <summary>
@@ -1980,7 +1980,7 @@ namespace VPDWX.ViewModels
 
         private void ShowFeedbackForm()
         {
-            Process.Start(Properties.Settings.Default.FeedbackFormUrl);
+            Process.Start("https://forms.office.com/r/FEEDBACK_FORM_ID");
         }
 
         #endregion
