@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using VPDWX.ViewModels;
 
 namespace VPDWX.Views
 {
@@ -12,6 +14,15 @@ namespace VPDWX.Views
         {
             InitializeComponent();
             MessageListener.Listen(this);
+        }
+
+        /// <summary>
+        /// The view model's Initialize runs once the window is shown, after the opener filled its
+        /// lists, so OK and the numbering follow the chosen list the window shows.
+        /// </summary>
+        private void OnContentRendered(object sender, EventArgs e)
+        {
+            (DataContext as VmMachineSelectionWindow)?.Initialize();
         }
     }
 }
