@@ -13,6 +13,7 @@ namespace VPDWX
     /// <summary>
     /// The program's start: with the start argument /simulate it first asks which model one slot
     /// simulates; without a simulated machine it waits until a machine's driver is installed;
+    /// it offers a newly installed machine in the machine selection;
     /// then it creates the chosen machines and opens the main window. Its end closes the machines.
     /// </summary>
     public partial class App : Application
@@ -72,6 +73,20 @@ namespace VPDWX
                     Shutdown();
                     return;
                 }
+            }
+
+            // A machine installed since the selection's OK last saved the installed machines is
+            // offered in the machine selection, whose OK saves the choice.
+            var installedMachines = Model.EnumInstalledMachines();
+            if (Model.IsIncludedUnregistPrinterInformation(Settings.Default.InstalledMachines, installedMachines))
+            {
+                var machineSelectionWindow = new MachineSelectionWindow();
+                var machineSelection = (VmMachineSelectionWindow)machineSelectionWindow.DataContext;
+                machineSelection.InitializeMachines(installedMachines, Settings.Default.ChosenMachines);
+                machineSelection.IsEnableLANUI = Model.IsIncludedLANSupport();
+                machineSelection.DoShowMessageNewMachineAdd = true;
+                machineSelection.IsShowInTaskbar = true;
+                machineSelectionWindow.ShowDialog();
             }
 
             Model.CreateController(Settings.Default.ChosenMachines);

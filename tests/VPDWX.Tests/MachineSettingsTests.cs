@@ -59,6 +59,12 @@ namespace VPDWX.Tests
                 // writes a blank value for every setting, which the next Reload reads back).
                 Assert.Equal(new[] { "Lab 1", "Wet Lab" }, selection.ChoicesMachineInfo.Select(machine => machine.MachineName));
                 Assert.Equal(Model.EConnectionType.LAN, selection.ChoicesMachineInfo[1].ConnectionType);
+
+                // The start offers the selection when a machine is installed that is missing from the
+                // installed machines OK saved last, and not once OK saved them all.
+                var saved = selection.MachineListForSelection.Select(machine => machine.Info).ToList();
+                Assert.True(Model.IsIncludedUnregistPrinterInformation(saved.Where(machine => machine.Connection != Model.EConnection.LAN).ToList(), Model.EnumInstalledMachines()));
+                Assert.False(Model.IsIncludedUnregistPrinterInformation(saved, Model.EnumInstalledMachines()));
             }
             finally
             {
