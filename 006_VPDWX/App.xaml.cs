@@ -5,16 +5,18 @@ using System.Windows;
 using Livet;
 using VPDWX.Models;
 using VPDWX.Properties;
+using VPDWX.Utilities;
 using VPDWX.ViewModels;
 using VPDWX.Views;
 
 namespace VPDWX
 {
     /// <summary>
-    /// The program's start: with the start argument /simulate it first asks which model one slot
-    /// simulates; without a simulated machine it waits until a machine's driver is installed;
-    /// it offers a newly installed machine in the machine selection;
-    /// then it creates the chosen machines and opens the main window. Its end closes the machines.
+    /// The program's start: it applies the saved proxy and log folder; with the start argument
+    /// /simulate it first asks which model one slot simulates; without a simulated machine it waits
+    /// until a machine's driver is installed; it offers a newly installed machine in the machine
+    /// selection; then it creates the chosen machines and opens the main window. Its end closes the
+    /// machines.
     /// </summary>
     public partial class App : Application
     {
@@ -49,6 +51,13 @@ namespace VPDWX
             DispatcherHelper.UIDispatcher = Dispatcher;
             // The main window hides in the tray when closed; the tray's Exit ends the program.
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            // The saved proxy and log folder hold from the start, not only after the program settings
+            // window's OK; an empty log folder is the default folder that window shows.
+            ProxySetting.SetUserProxySetting();
+            if (string.IsNullOrEmpty(Settings.Default.LogDirectoryDWINDEX))
+            {
+                Settings.Default.LogDirectoryDWINDEX = DwindexLogHelper.DefaultLogDirectory;
+            }
 
             if (e.Args.Contains(SimulateArgument, StringComparer.OrdinalIgnoreCase))
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using NativeControllers;
 using RALTEMEX;
@@ -34,7 +35,7 @@ namespace VPDWX.Tests
         }
 
         [Fact]
-        public void AnErrorThatStopsAJobWritesItsRecordToTheErrorHistoryLog()
+        public async Task AnErrorThatStopsAJobWritesItsRecordToTheErrorHistoryLogThatTheCloudDeviceUploads()
         {
             var machine = Simulated(typeof(DWX53DC));
             string file = Path.Combine(Directory.CreateDirectory(_logFolder).FullName, "crown.dcm");
@@ -53,6 +54,18 @@ namespace VPDWX.Tests
             Assert.Equal(new[] { "DWX-53DC", machine.ProductSerialNumber, "0", job.ID.ToString(), "1006", "0003", "\"\"", "\"crown.dcm\"", "\"\"" },
                 fields.Skip(2));
             Assert.Equal(machine.ErrorInformation.ErrorOccurDateTime, DateTime.Parse(fields[0]));
+
+            // The cloud device uploads that file from the same log folder, here to blob storage on a loopback listener.
+            var device = Uninitialized.Create<DwxIoTHubDevice>(("_modelName", machine.ModelName), ("_serialNumber", machine.ProductSerialNumber),
+                ("_semaphoreSlimVPanelErrorLogFile", new SemaphoreSlim(1, 1)));
+            using (new SettingsKept(nameof(Settings.Default.StorageAccountConnectionString)))
+            using (var storage = new LoopbackHttpServer(201, string.Empty))
+            {
+                Settings.Default.StorageAccountConnectionString = $"DefaultEndpointsProtocol=http;AccountName=test;AccountKey={Convert.ToBase64String(new byte[64])};BlobEndpoint={storage.Url}";
+                Assert.True(await device.UploadVPanelErrorFile());
+                Assert.Contains(($"/vpanel-log-files/{machine.DeviceID}/VpanelErrorLogs/{Path.GetFileName(log[0])}", File.ReadAllText(log[0])),
+                    storage.Requests.Select(request => (request.Path, request.Body)));
+            }
         }
 
         [Fact]
