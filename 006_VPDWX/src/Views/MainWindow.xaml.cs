@@ -31,7 +31,8 @@ namespace VPDWX.Views
 
         /// <summary>
         /// One slot: the machine's picture, names, status and job progress, bound to the slot's
-        /// entries of MachineStatusViewModel's lists, with its commands given the slot's index.
+        /// entries of MachineStatusViewModel's lists, with its commands given the slot's index; the
+        /// pause, resume and reset buttons show only for a model that offers them.
         /// </summary>
         private static FrameworkElement CreateSlot(int index)
         {
@@ -60,13 +61,13 @@ namespace VPDWX.Views
             var buttons = new WrapPanel { MaxWidth = 200 };
             foreach (var command in new[]
             {
-                new { Label = "Select", Command = "SelectedMachineCommand", Enabled = (string)null },
-                new { Label = "Cancel", Command = "CancelOperationCommand", Enabled = "CanCancelOperationList" },
-                new { Label = "Pause", Command = "PauseJobCommand", Enabled = "CanPauseJobList" },
-                new { Label = "Resume", Command = "ResumeJobCommand", Enabled = "CanResumeJobList" },
-                new { Label = "Reset", Command = "ResetCommand", Enabled = "CanResetList" },
-                new { Label = "Image", Command = "ChangeMachineImageCommand2", Enabled = (string)null },
-                new { Label = "Default image", Command = "ResetMachineImageCommand2", Enabled = (string)null },
+                new { Label = "Select", Command = "SelectedMachineCommand", Enabled = (string)null, Available = (string)null },
+                new { Label = "Cancel", Command = "CancelOperationCommand", Enabled = "CanCancelOperationList", Available = (string)null },
+                new { Label = "Pause", Command = "PauseJobCommand", Enabled = "CanPauseJobList", Available = "IsAvailablePauseJobList" },
+                new { Label = "Resume", Command = "ResumeJobCommand", Enabled = "CanResumeJobList", Available = "IsAvailablePauseJobList" },
+                new { Label = "Reset", Command = "ResetCommand", Enabled = "CanResetList", Available = "IsAvailableResetMachineList" },
+                new { Label = "Image", Command = "ChangeMachineImageCommand2", Enabled = (string)null, Available = (string)null },
+                new { Label = "Default image", Command = "ResetMachineImageCommand2", Enabled = (string)null, Available = (string)null },
             })
             {
                 var button = new Button { Content = command.Label, Padding = new Thickness(6, 1, 6, 1), Margin = new Thickness(0, 4, 4, 0), CommandParameter = parameter };
@@ -74,6 +75,10 @@ namespace VPDWX.Views
                 if (command.Enabled != null)
                 {
                     button.SetBinding(IsEnabledProperty, "MachineStatusViewModel." + command.Enabled + entry);
+                }
+                if (command.Available != null)
+                {
+                    button.SetBinding(VisibilityProperty, new Binding("MachineStatusViewModel." + command.Available + entry) { Converter = new BooleanToVisibleCollapsedConverter() });
                 }
                 buttons.Children.Add(button);
             }
