@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using Livet.EventListeners;
 using NativeControllers;
 using VPDWX.Models;
 using Xunit;
@@ -81,6 +83,36 @@ namespace VPDWX.Tests
             Assert.Equal(JobState.CANCELED, jobs[0].State);
             Assert.Equal(Result.Canceled, jobs[0].JobResult);
             Assert.True(machine.IsMillingCanceled);
+        }
+
+        [Fact]
+        public void ASlotsCancelAndResetFollowTheMachineAfterEachPoll()
+        {
+            var machine = Simulated(typeof(DWX53DC));
+            var slot = (Cancel: false, Reset: false);
+            // As the main window subscribes: the slot takes the machine's Cancel and Reset when its
+            // operation status or its job manager's cancel right (taken a poll later) changes.
+            PropertyChangedEventHandler copy = (sender, e) => slot = (machine.CanCancelOperation, machine.CanResetMachineCondition);
+            void PollUntil(Func<bool> done) => UpdateUntil(machine, () =>
+            {
+                Assert.Equal((machine.CanCancelOperation, machine.CanResetMachineCondition), slot);
+                return done();
+            });
+            using (new PropertyChangedEventListener(machine) { { () => machine.OperationStatus, copy } })
+            using (new PropertyChangedEventListener(machine.JobManager) { { () => machine.JobManager.CanCancel, copy } })
+            {
+                machine.RemoteController.OutputFile(MillingFile("crown.nc"));
+                PollUntil(() => slot.Cancel);
+                Assert.Equal((OperationStatus.MILLING, false), (machine.OperationStatus, slot.Reset));
+
+                Assert.True(SimulatedMachine.Fail("DWX-53DC", 0x1006, 3, CYNEVIA.DWX53DC.CControllerWrapper.ErrorType.RECOVERABLE));
+                PollUntil(() => machine.IsOperationStatusError);
+                Assert.Equal((true, false), slot);
+                // Once the stopped job is cancelled, the machine may be reset while it stays in error.
+                Assert.True(machine.JobManager.Cancel());
+                PollUntil(() => slot.Reset);
+                Assert.Equal((OperationStatus.ERROR, false), (machine.OperationStatus, slot.Cancel));
+            }
         }
 
         [Fact]

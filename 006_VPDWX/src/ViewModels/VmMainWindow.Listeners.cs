@@ -59,6 +59,7 @@ namespace VPDWX.ViewModels
                     { () => machine.JobManager.ElapsedTime, OnJobManagerElapsedTimeChanged },
                     { () => machine.JobManager.TotalEstimatedTime, OnJobManagerTotalEstimatedTimeChanged },
                     { () => machine.JobManager.TotalRemainingTime, OnJobManagerTotalRemainingTimeChanged },
+                    { () => machine.JobManager.CanCancel, (sender, eventArgs) => OnJobManagerCanCancelChanged(machine) },
                 });
                 CompositeDisposable.Add(new PropertyChangedEventListener(machine.MaintenanceStatus)
                 {
@@ -84,6 +85,27 @@ namespace VPDWX.ViewModels
                 }
 
                 GetMachineViewModel(machine).InitializeEventListener(machine);
+            }
+        }
+
+        /// <summary>
+        /// The slot's Cancel and Reset follow the machine after each poll: the job manager's cancel
+        /// right is taken on the poll after the operation status it rests on, so it may change when
+        /// that status does not.
+        /// </summary>
+        private void OnJobManagerCanCancelChanged(MillingMachine machine)
+        {
+            int index = Model.MillingMachineList.IndexOf(machine);
+            if (index < 0)
+            {
+                return;
+            }
+            MachineStatusViewModel.CanCancelOperationList[index] = machine.CanCancelOperation;
+            MachineStatusViewModel.CanResetList[index] = machine.CanResetMachineCondition;
+            if (_selectedMachineIndex == index)
+            {
+                MachineStatusViewModel.CanCancelOperationSelectedMachine = machine.CanCancelOperation;
+                MachineStatusViewModel.CanResetSelectedMachine = machine.CanResetMachineCondition;
             }
         }
 
