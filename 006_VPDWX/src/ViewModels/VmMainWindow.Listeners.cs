@@ -102,11 +102,6 @@ namespace VPDWX.ViewModels
             }
             MachineStatusViewModel.CanCancelOperationList[index] = machine.CanCancelOperation;
             MachineStatusViewModel.CanResetList[index] = machine.CanResetMachineCondition;
-            if (_selectedMachineIndex == index)
-            {
-                MachineStatusViewModel.CanCancelOperationSelectedMachine = machine.CanCancelOperation;
-                MachineStatusViewModel.CanResetSelectedMachine = machine.CanResetMachineCondition;
-            }
         }
 
         /// <summary>
