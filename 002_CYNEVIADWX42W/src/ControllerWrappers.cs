@@ -241,7 +241,14 @@ namespace CYNEVIA.DWX53DC
 #if !DWX53DC
         public bool SetStockerToolNumber(uint stockerNumber, uint toolNumber) => Machine.Set("StockerToolNumber" + stockerNumber, toolNumber);
 
-        public bool GetStockerToolNumber(uint stockerNumber, ref uint toolNumber) => Machine.Get("StockerToolNumber" + stockerNumber, ref toolNumber);
+        /// <summary>
+        /// Each stocker holds its own number until another is set.
+        /// </summary>
+        public bool GetStockerToolNumber(uint stockerNumber, ref uint toolNumber)
+        {
+            toolNumber = stockerNumber;
+            return Machine.Get("StockerToolNumber" + stockerNumber, ref toolNumber);
+        }
 #endif
 
         #endregion

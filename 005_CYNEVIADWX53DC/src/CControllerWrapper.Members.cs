@@ -138,7 +138,14 @@ namespace CYNEVIA.DWX53DC
 
         public bool SetStockerLogicalNumber(uint stockerNumber, uint logicalStockerNumber) => Machine.Set("StockerLogicalNumber" + stockerNumber, logicalStockerNumber);
 
-        public bool GetStockerLogicalNumber(uint stockerNumber, ref uint logicalStockerNumber) => Machine.Get("StockerLogicalNumber" + stockerNumber, ref logicalStockerNumber);
+        /// <summary>
+        /// Each stocker holds its own number until another is set.
+        /// </summary>
+        public bool GetStockerLogicalNumber(uint stockerNumber, ref uint logicalStockerNumber)
+        {
+            logicalStockerNumber = stockerNumber;
+            return Machine.Get("StockerLogicalNumber" + stockerNumber, ref logicalStockerNumber);
+        }
 
         public bool DisableToolWorkTimeCountUp() => Machine.Set("ToolWorkTimeCountUp", false);
 

@@ -107,6 +107,22 @@ namespace VPDWX.Tests
             Assert.False(magazine.ExistLifeTimeReachedMillingbur());
         }
 
+        [Theory]
+        [InlineData(typeof(DWX52D))]
+        [InlineData(typeof(DWX53DC))]
+        public void EachStockerAnswersItsOwnToolNumberUntilTheBurSelectionJoinsItToAnother(Type model)
+        {
+            var machine = Ready(model);
+            var stockers = machine.ATCMagazineInfoManager.MillingBurStockerInformations;
+            // As the machine came online: each stocker is a holder of its own.
+            Assert.Equal(Enumerable.Range(1, stockers.Count).Select(number => (uint)number), stockers.Select(stocker => stocker.ToolNumber));
+
+            // The bur selection window gives stocker 3 the number of stocker 2, which holds the same bur.
+            Assert.True(machine.RemoteController.SetStockerLogicalNumber(3, 2));
+            Assert.True(machine.ATCMagazineInfoManager.UpdateAllMillingburStockerInformation());
+            Assert.Equal(new uint[] { 1, 2, 2, 4 }, stockers.Take(4).Select(stocker => stocker.ToolNumber));
+        }
+
         [Fact]
         public void AnEmptyOrTooLongNameIsRefusedForARegisteredBurAndAddMakesTheNameOfANewOne()
         {
