@@ -91,6 +91,7 @@ namespace NativeControllers
                 *(int*)native = ++_lastHandle;
                 Opened[_lastHandle] = new SimulatedMachine(model);
                 Opened[_lastHandle].Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
+                Opened[_lastHandle].Report();
             }
             return native;
         }
@@ -658,9 +659,15 @@ namespace NativeControllers
 
         public bool UpdateSystemReport(string appName, string version)
         {
+            return Report(appName + " " + version);
+        }
+
+        /// <summary>The system report: the lines given (the program's name and version), then the machine's own.</summary>
+        private bool Report(params string[] head)
+        {
             string serialNumber = null;
             Get("ProductSerialNumber", ref serialNumber);
-            var report = new[] { appName + " " + version, "Model: " + _model, "Serial number: " + serialNumber };
+            var report = head.Concat(new[] { "Model: " + _model, "Serial number: " + serialNumber }).ToArray();
             return Set("SystemReport", string.Join("\r\n", report)) && WriteSupportFile("systemreport.txt", report);
         }
 

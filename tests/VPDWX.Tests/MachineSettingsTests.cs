@@ -132,10 +132,12 @@ namespace VPDWX.Tests
         }
 
         [Fact]
-        public void TheReportReadsTheMachinesErrorLogNewestFirst()
+        public void TheReportReadsTheMachinesSystemReportFromItsOpeningAndItsErrorLogNewestFirst()
         {
             var machine = Simulated(typeof(DWX52D));
             Assert.True(machine.Update());
+            Assert.True(machine.RemoteController.GetSystemReport(out string report));
+            Assert.Contains("Serial number: " + machine.ProductSerialNumber, report);
             Assert.True(machine.RemoteController.GetErrorLogCount(out uint count));
             Assert.Equal(0u, count);
 
@@ -152,9 +154,6 @@ namespace VPDWX.Tests
             Assert.InRange(time, before, DateTime.UtcNow);
             Assert.True(machine.RemoteController.GetErrorLog(1, out _, out id, out param));
             Assert.Equal((0x0577, 1), (id, param));
-            Assert.True(machine.RemoteController.UpdateSystemReport("VPDWX", "1.2.3"));
-            Assert.True(machine.RemoteController.GetSystemReport(out string report));
-            Assert.Contains("Serial number: " + machine.ProductSerialNumber, report);
         }
 
         [Fact]
