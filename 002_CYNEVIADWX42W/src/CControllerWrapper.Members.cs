@@ -57,13 +57,13 @@ namespace CYNEVIA.DWX42W
 
         #region Sequences
 
-        public bool GetAutomaticCorrectionRequireTime(ref uint sec) => Machine.Get("AutomaticCorrectionRequireTime", ref sec);
+        public bool GetAutomaticCorrectionRequireTime(ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool BeginSpindleRunIn(SpindleRuninType type) => Machine.Begin(SeqID.SPINDLE_RUN_IN);
 
         public bool GetSpindleRunInLongStep(ref SpindleRunInLongStep step) => Machine.Step(SeqID.SPINDLE_RUN_IN, ref step);
 
-        public bool GetSpindleRunInRequireTime(SpindleRuninType type, ref uint sec) => Machine.Get("SpindleRunInRequireTime" + type, ref sec);
+        public bool GetSpindleRunInRequireTime(SpindleRuninType type, ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool GetSpindleRunInRequirement(SpindleRuninType type, ref bool required) => Machine.Get("SpindleRunInRequirement" + type, ref required);
 

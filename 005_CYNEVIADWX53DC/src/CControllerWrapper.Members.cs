@@ -64,7 +64,7 @@ namespace CYNEVIA.DWX53DC
 
         #region Sequences
 
-        public bool GetAutomaticCorrectionNecessaryTime(ref uint sec) => Machine.Get("AutomaticCorrectionNecessaryTime", ref sec);
+        public bool GetAutomaticCorrectionNecessaryTime(ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool GetSimpleAutomaticCorrectionRequirement(ref bool required) => Machine.Get("SimpleAutomaticCorrectionRequirement", ref required);
 
@@ -72,7 +72,7 @@ namespace CYNEVIA.DWX53DC
 
         public bool GetLastSimpleAutomaticCorrectionResult(ref SeqResult result) => Machine.Result(SeqID.SIMPLE_AUTOMATIC_CORRECTION, ref result);
 
-        public bool GetSpindleRunInRequireTime(ref uint sec) => Machine.Get("SpindleRunInRequireTime", ref sec);
+        public bool GetSpindleRunInRequireTime(ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool BeginMoveToPackingPosition() => Machine.Begin(SeqID.MOVE_TO_PACKING_POSITION);
 

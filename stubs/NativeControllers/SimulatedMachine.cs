@@ -24,6 +24,8 @@ namespace NativeControllers
         public const string SimulatorName = "Simulator";
         /// <summary>Polls that a begun sequence (other than a walk) runs before it completes.</summary>
         private const int SequenceSteps = 3;
+        /// <summary>Seconds of machine time that one step of a sequence stands for.</summary>
+        private const int StepSec = 60;
 
         private static readonly string[] JobFlow = { "INITIAL", "PREPROCESSING", "PREPROCESSED", "OUTPUTTING", "OUTPUTTED", "MILLING", "COMPLETE" };
         private const int Preprocessed = 2;
@@ -538,7 +540,14 @@ namespace NativeControllers
 
         public bool RemainingSec(Enum sequence, ref uint sec)
         {
-            lock (_gate) sec = IsRunning(sequence) ? (uint)(SequenceSteps + 1 - _step) : 0;
+            lock (_gate) sec = IsRunning(sequence) ? (uint)((SequenceSteps + 1 - _step) * StepSec) : 0;
+            return true;
+        }
+
+        /// <summary>The time a sequence (other than a walk) takes from its beginning.</summary>
+        public bool RequiredSec(ref uint sec)
+        {
+            sec = SequenceSteps * StepSec;
             return true;
         }
 

@@ -170,6 +170,29 @@ namespace VPDWX.Tests
             Assert.Equal(AutomaticCorrectionOption.CLEAR_FIRST, machine.MaintenanceStatus.OptionList);
         }
 
+        [Theory]
+        [InlineData(typeof(DWX42W), SpindleRunInType.SHORT)]
+        [InlineData(typeof(DWX42Wi), SpindleRunInType.LONG)]
+        [InlineData(typeof(DWX53DC), SpindleRunInType.NORMAL)]
+        public void TheCorrectionAndTheRunInTakeTheTimeTheMachineSaysTheyRequire(Type model, SpindleRunInType runIn)
+        {
+            var machine = Simulated(model);
+            Assert.True(machine.Update());
+            // What the confirmations read to show "about N minutes".
+            Assert.True(machine.RemoteController.GetAutomaticCorrectionRequireTime(out uint correction));
+            Assert.True(machine.RemoteController.GetSpindleRunInRequireTime(runIn, out uint runInTime));
+            Assert.NotEqual(0, Math.Round(correction / 60d));
+            Assert.NotEqual(0, Math.Round(runInTime / 60d));
+
+            Assert.True(machine.AutomaticCorrection(AutomaticCorrectionOption.NONE));
+            Assert.True(machine.RemoteController.GetAutomaticCorrectionRemainingTime(out uint remaining));
+            Assert.Equal(correction, remaining);
+            UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult == MaintenanceResult.SUCCESS);
+            Assert.True(machine.RemoteController.BeginSpindleRunIn(runIn));
+            Assert.True(machine.RemoteController.GetSpindleRunInRemainingTime(out remaining));
+            Assert.Equal(runInTime, remaining);
+        }
+
         [Fact]
         public void MaintenanceLogLineGoesToTheMachinesFolderUnderTheLogSetting()
         {
