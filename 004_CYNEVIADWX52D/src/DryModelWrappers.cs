@@ -87,14 +87,15 @@ namespace CYNEVIA.DWX52D
         public bool GetLastCheckDiscAdapterResult(ref SeqResult result) => Machine.Result(SeqID.CHECK_DISC_ADAPTER, ref result);
 
         /// <summary>
-        /// The simulated machine has no cover, button or traverser to wait for: the release starts
-        /// at the stocker check, and advancing from there finishes it.
+        /// While the release is required, the machine walks it on its own: it waits at REQUIRED
+        /// until the program starts it and at the stocker check until the program advances it; it
+        /// has no cover, button or traverser to wait for at the other steps.
         /// </summary>
-        public bool StartEmergencyAdapterRelease() => Machine.Set("EmergencyAdapterReleaseState", EmergencyAdapterReleaseState.STEP1_CHECK_STOCKER);
+        public bool StartEmergencyAdapterRelease() => Machine.Proceed(SimulatedMachine.AdapterRelease, EmergencyAdapterReleaseState.REQUIRED);
 
-        public bool AdvanceEmergencyAdapterRelease() => Machine.Set("EmergencyAdapterReleaseState", EmergencyAdapterReleaseState.FINISHED);
+        public bool AdvanceEmergencyAdapterRelease() => Machine.Proceed(SimulatedMachine.AdapterRelease, EmergencyAdapterReleaseState.STEP1_CHECK_STOCKER);
 
-        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Get("EmergencyAdapterReleaseState", ref state);
+        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Release(SimulatedMachine.AdapterRelease, ref state, EmergencyAdapterReleaseState.REQUIRED, EmergencyAdapterReleaseState.STEP1_CHECK_STOCKER);
 
         #endregion
 #else

@@ -118,9 +118,13 @@ namespace CYNEVIA.DWX53DC
 
         public bool GetEmergencyAdapterReleaseRequirement(ref bool required) => Machine.Get("EmergencyAdapterReleaseRequirement", ref required);
 
-        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Get("EmergencyAdapterReleaseState", ref state);
+        /// <summary>
+        /// While the release is required, the machine walks it on its own and waits at
+        /// WAIT_FOR_CONFIRM until the program confirms its end.
+        /// </summary>
+        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Release(SimulatedMachine.AdapterRelease, ref state, EmergencyAdapterReleaseState.WAIT_FOR_CONFIRM);
 
-        public bool ConfirmEmergencyAdapterReleaseEnd() => Machine.Set("EmergencyAdapterReleaseRequirement", false);
+        public bool ConfirmEmergencyAdapterReleaseEnd() => Machine.Proceed(SimulatedMachine.AdapterRelease, EmergencyAdapterReleaseState.WAIT_FOR_CONFIRM);
 
         public bool SetCleaningAdapterMode(byte mode) => Machine.Set("CleaningAdapterMode", mode);
 

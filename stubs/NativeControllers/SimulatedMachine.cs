@@ -22,6 +22,8 @@ namespace NativeControllers
     {
         public const string Setting = "VPDWX_ATTACHED_MACHINES";
         public const string SimulatorName = "Simulator";
+        /// <summary>The release that a disc changer model walks on its own once an error leaves an adapter out of its place.</summary>
+        public const string AdapterRelease = "EMERGENCY_ADAPTER_RELEASE";
         /// <summary>Polls that a begun sequence (other than a walk) runs before it completes.</summary>
         private const int SequenceSteps = 3;
         /// <summary>Seconds of machine time that one step of a sequence stands for.</summary>
@@ -307,11 +309,15 @@ namespace NativeControllers
         /// Stops the machine of the model opened last on the error given (id, parameter and the
         /// model's ErrorType value), as a fault stops a real one: its statuses answer ERROR and its
         /// job stands still until the program resets the machine's condition (an error id of 0).
+        /// An error that leaves a tool or an adapter where the machine stopped leaves it requiring
+        /// the release named (EMERGENCY_TOOL_RELEASE, EMERGENCY_ADAPTER_RELEASE), until that
+        /// release succeeds.
         /// </summary>
-        public static bool Fail(string model, ushort id, ushort param, Enum type)
+        public static bool Fail(string model, ushort id, ushort param, Enum type, string release = null)
         {
             var machine = LastOpened(model);
-            return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param);
+            return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param)
+                && (release == null || machine.Set(Requirement(release), true));
         }
 
         /// <summary>The machine of the model opened last; null when none is open.</summary>
@@ -471,8 +477,8 @@ namespace NativeControllers
 
         #region Sequences
 
-        /// <summary>Begins the sequence named by the model's SeqID value; false while the machine is busy.</summary>
-        public bool Begin(Enum sequence)
+        /// <summary>Begins the sequence named by the model's SeqID value (or a release's name); false while the machine is busy.</summary>
+        public bool Begin(object sequence)
         {
             lock (_gate)
             {
@@ -516,7 +522,7 @@ namespace NativeControllers
         /// The step of a running sequence: a walk's step by name into the model's step enum, another
         /// sequence's as the n-th value of that enum; its first value when the sequence does not run.
         /// </summary>
-        public bool Step<T>(Enum sequence, ref T step) where T : struct, Enum
+        public bool Step<T>(object sequence, ref T step) where T : struct, Enum
         {
             var steps = (T[])Enum.GetValues(typeof(T));
             lock (_gate)
@@ -562,17 +568,26 @@ namespace NativeControllers
             return true;
         }
 
-        private bool IsRunning(Enum sequence)
+        private bool IsRunning(object sequence)
         {
             return _running && _sequence == sequence.ToString();
         }
 
+        /// <summary>Ends the running sequence; one that succeeds is no longer required.</summary>
         private void End(string result)
         {
+            if (result == "SUCCESS" && _values.ContainsKey(Requirement(_sequence)))
+                Set(Requirement(_sequence), false);
             _results[_sequence] = result;
             _running = false;
             _step = 0;
             _updateCount++;
+        }
+
+        /// <summary>The key of the requirement of a sequence (AUTOMATIC_CORRECTION: AutomaticCorrectionRequirement).</summary>
+        private static string Requirement(string sequence)
+        {
+            return string.Concat(sequence.Split('_').Select(word => word.Substring(0, 1) + word.Substring(1).ToLowerInvariant())) + "Requirement";
         }
 
         #endregion
@@ -589,7 +604,7 @@ namespace NativeControllers
         private Enum[] _waits;
 
         /// <summary>Begins the sequence as a walk through steps that stays at each of waits until answered.</summary>
-        public bool Begin(Enum sequence, Enum[] steps, params Enum[] waits)
+        public bool Begin(object sequence, Enum[] steps, params Enum[] waits)
         {
             lock (_gate)
             {
@@ -602,7 +617,7 @@ namespace NativeControllers
         }
 
         /// <summary>Moves a walk on from the step at; false unless the walk stands there.</summary>
-        public bool Proceed(Enum sequence, Enum at)
+        public bool Proceed(object sequence, Enum at)
         {
             lock (_gate)
             {
@@ -627,7 +642,7 @@ namespace NativeControllers
             return true;
         }
 
-        private bool IsWalking(Enum sequence)
+        private bool IsWalking(object sequence)
         {
             return IsRunning(sequence) && _walk != null;
         }
@@ -642,6 +657,24 @@ namespace NativeControllers
         private bool AtWalksEnd(Enum sequence)
         {
             return IsWalking(sequence) && _step == _walk.Length && !Waiting;
+        }
+
+        /// <summary>
+        /// The state of a release that the machine walks on its own (by name, e.g.
+        /// EMERGENCY_ADAPTER_RELEASE) while it is required: the walk begins, as soon as the machine
+        /// is free, once the program reads it, and goes through the state enum's values after its
+        /// first (idle) one, staying at each of waits until the program answers it (Proceed); the
+        /// idle value when the release does not run.
+        /// </summary>
+        public bool Release<T>(string release, ref T state, params Enum[] waits) where T : struct, Enum
+        {
+            lock (_gate)
+            {
+                bool required = false;
+                if (Get(Requirement(release), ref required) && required && !IsRunning(release))
+                    Begin(release, Enum.GetValues(typeof(T)).Cast<Enum>().Skip(1).ToArray(), waits);
+                return Step(release, ref state);
+            }
         }
 
         #endregion

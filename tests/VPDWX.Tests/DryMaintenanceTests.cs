@@ -129,22 +129,33 @@ namespace VPDWX.Tests
         public void A52DCEmergencyAdapterReleaseGoesThroughItsScreensToItsLogLine()
         {
             var machine = (DWX52DC)Simulated(typeof(DWX52DC));
-            // The release state as DWX52DC.Update reads it (its online step, which may warn in a
-            // window, is out of Mono's reach).
+            // The release state as DWX52DC.Update reads it on each status poll (its online step,
+            // which may warn in a window, is out of Mono's reach).
             Action poll = () =>
             {
+                Assert.True(machine.RemoteController.GetUpdateCount(out _));
                 Assert.True(((DiscChangerDryModelRemoteController)machine.RemoteController).GetEmergencyAdapterReleaseState(out var state));
                 machine.EmergencyAdapterReleaseState = state;
             };
+            poll();
+            Assert.Equal(EmergencyAdapterReleaseState.NONE, machine.EmergencyAdapterReleaseState);
+            Assert.True(SimulatedMachine.Fail("DWX-52DC", 0x1006, 3, BrivaVo.DWX52DC.CControllerWrapper.ErrorType.RECOVERABLE, SimulatedMachine.AdapterRelease));
+            poll();
             // The window's view model is made without its constructor, whose title comes from
             // the string tables (Application.Current), but with its bases'.
             var release = Uninitialized.Create<EmergencyAdapterReleaseViewModel>(("_millingMachine", machine));
             typeof(ViewModelBase).GetConstructor(Type.EmptyTypes).Invoke(release, null);
-
-            new EmergencyAdapterReleaseRequiredViewModel(machine).NextCommand.Execute();
-            poll();
             release.Initialize();
+
+            // The machine waits for the program at REQUIRED, then at the stocker check.
+            var required = Assert.IsType<EmergencyAdapterReleaseRequiredViewModel>(release.CurrentScreenViewModel);
+            poll();
+            Assert.Equal(EmergencyAdapterReleaseState.REQUIRED, machine.EmergencyAdapterReleaseState);
+            required.NextCommand.Execute();
+            poll();
             var magazine = Assert.IsType<MagazineAdapterCheckViewModel>(release.CurrentScreenViewModel);
+            poll();
+            Assert.Equal(EmergencyAdapterReleaseState.STEP1_CHECK_STOCKER, machine.EmergencyAdapterReleaseState);
             Assert.True(magazine.NextCommand.CanExecute);
             Assert.False(release.RequiredCloseWindow);
 
@@ -153,10 +164,18 @@ namespace VPDWX.Tests
             try
             {
                 magazine.NextCommand.Execute();
-                poll();
+                var screens = new List<Type>();
+                for (int polls = 0; machine.EmergencyAdapterReleaseState != EmergencyAdapterReleaseState.FINISHED && polls < 12; polls++)
+                {
+                    poll();
+                    screens.Add(release.CurrentScreenViewModel.GetType());
+                }
 
                 Assert.Equal(EmergencyAdapterReleaseState.FINISHED, machine.EmergencyAdapterReleaseState);
+                Assert.Equal(new[] { typeof(MainClampAdapterCheckViewModel), typeof(TraverserAdapterCheckViewModel) }, screens.Distinct());
                 Assert.True(release.RequiredCloseWindow);
+                poll();
+                Assert.Equal(EmergencyAdapterReleaseState.NONE, machine.EmergencyAdapterReleaseState);
                 var log = Directory.GetFiles(Path.Combine(logFolder, "DWX-52DC", machine.ProductSerialNumber, "VPanelMaintenanceLogs"));
                 Assert.EndsWith(",EMERGENCY_ADAPTER_RELEASE,SUCCESS,,,,", File.ReadAllLines(Assert.Single(log)).Single());
             }
@@ -165,6 +184,45 @@ namespace VPDWX.Tests
                 Settings.Default.LogDirectoryDWINDEX = string.Empty;
                 Directory.Delete(logFolder, true);
             }
+        }
+
+        [Fact]
+        public async Task The53DCNeedsEachEmergencyReleaseAfterItsErrorUntilTheReleaseIsDone()
+        {
+            var machine = (DWX53DC)Simulated(typeof(DWX53DC));
+            Assert.True(machine.Update());
+            Assert.False(machine.NeedsEmergencyToolRelease || machine.NeedsEmergencyAdapterRelease);
+            var states = new List<EmergencyAdapterReleaseState_53DC>();
+            // As the dashboard's poll would, the machine moves on once a window has shown a step;
+            // the adapter release window's complete button confirms its end.
+            machine.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(DWX53DC.EmergencyAdapterReleaseState53DC))
+                    states.Add(machine.EmergencyAdapterReleaseState53DC);
+                if (e.PropertyName == nameof(DWX53DC.EmergencyAdapterReleaseState53DC) && machine.EmergencyAdapterReleaseState53DC == EmergencyAdapterReleaseState_53DC.WAIT_FOR_CONFIRM)
+                    Assert.True(machine.ConfirmEmergencyAdapterReleaseEnd());
+                else if (e.PropertyName == nameof(DWX53DC.EmergencyAdapterReleaseState53DC) || e.PropertyName == nameof(DWX53DC.EmergencyToolReleaseStep))
+                    Assert.True(machine.RemoteController.GetUpdateCount(out _));
+            };
+
+            // A tool left in the spindle: the settings' emergency tool release enables until it succeeds.
+            Assert.True(SimulatedMachine.Fail("DWX-53DC", 0x1006, 3, CYNEVIA.DWX53DC.CControllerWrapper.ErrorType.RECOVERABLE, "EMERGENCY_TOOL_RELEASE"));
+            Assert.True(machine.Update());
+            Assert.True(machine.NeedsEmergencyToolRelease);
+            Assert.True(await machine.ExecuteEmergencyToolReleaseProcessAsync());
+            Assert.Equal(MaintenanceResult.SUCCESS, machine.LastEmergencyToolReleaseResult);
+            Assert.True(machine.Update());
+            Assert.False(machine.NeedsEmergencyToolRelease);
+
+            // An adapter out of its place: the machine walks the release that its window waits for
+            // (and logs at FINISHED) and needs it no more once it is done.
+            Assert.True(SimulatedMachine.Fail("DWX-53DC", 0x1007, 1, CYNEVIA.DWX53DC.CControllerWrapper.ErrorType.RECOVERABLE, SimulatedMachine.AdapterRelease));
+            Assert.True(machine.Update());
+            Assert.True(machine.NeedsEmergencyAdapterRelease);
+            Assert.True(await machine.WaitForCompletionOfEmergencyAdapterReleaseAsync());
+            Assert.Equal(new[] { EmergencyAdapterReleaseState_53DC.WAIT_MOVING, EmergencyAdapterReleaseState_53DC.MOVING, EmergencyAdapterReleaseState_53DC.WAIT_FOR_CONFIRM, EmergencyAdapterReleaseState_53DC.FINISHED, EmergencyAdapterReleaseState_53DC.NOT_EXECUTING }, states.ToArray());
+            Assert.True(machine.Update());
+            Assert.False(machine.NeedsEmergencyAdapterRelease);
         }
 
         [Fact]
