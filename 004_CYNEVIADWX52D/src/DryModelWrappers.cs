@@ -64,12 +64,15 @@ namespace CYNEVIA.DWX52D
         public bool GetCurrentDiscAdapterStockerNumber(ref uint number) => Machine.Get("CurrentDiscAdapterStockerNumber", ref number);
 
         /// <summary>
-        /// The main clamp's adapter id, then one a stocker; "-" where there is no adapter.
+        /// The main clamp's adapter id, then one a stocker; "-" where there is no adapter. The
+        /// simulated changer holds adapter A in its first stocker, B in its second and so on, and
+        /// none in its main clamp: their ids are "-" until a check of the adapters has read them.
         /// </summary>
         public bool GetDiscAdapterMagazineStatus(out string[] adapterIds)
         {
-            adapterIds = Enumerable.Repeat("-", DISC_ADAPTER_STOCK_SIZE + 1).ToArray();
-            return Machine.Get("DiscAdapterMagazineStatus", ref adapterIds);
+            bool read = Machine.Succeeded(SeqID.CHECK_DISC_ADAPTER);
+            adapterIds = Enumerable.Range(0, DISC_ADAPTER_STOCK_SIZE + 1).Select(slot => read && slot > 0 ? ((char)('A' + slot - 1)).ToString() : "-").ToArray();
+            return true;
         }
 
         public bool GetDiscAdapterStockerJobStatus(out DiscJobStatus[] status)

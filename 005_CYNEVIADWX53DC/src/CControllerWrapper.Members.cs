@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using NativeControllers;
 
 namespace CYNEVIA.DWX53DC
@@ -108,7 +109,17 @@ namespace CYNEVIA.DWX53DC
 
         #region Disc changer
 
-        public bool GetAdapterInfo(ref AdapterInfo adapterInfo) => Machine.Get("AdapterInfo", ref adapterInfo);
+        /// <summary>
+        /// The simulated changer holds adapter 1 in its first stocker, 2 in its second and so on,
+        /// and none in its main clamp: their ids are NONE (0) until a check of the adapters has
+        /// read them.
+        /// </summary>
+        public bool GetAdapterInfo(ref AdapterInfo adapterInfo)
+        {
+            bool read = Machine.Succeeded(SeqID.CHECK_DISC_ADAPTER);
+            adapterInfo = new AdapterInfo { MainClampHomeStockerIndex = -1, AdapterIds = Enumerable.Range(1, DISC_ADAPTER_STOCKER_SIZE).Select(id => (byte)(read ? id : 0)).ToArray() };
+            return true;
+        }
 
         public bool GetMagazineJobStatus(out AdapterMagazineJobStatus[] status)
         {

@@ -568,6 +568,12 @@ namespace NativeControllers
             return true;
         }
 
+        /// <summary>Whether the sequence's last run succeeded.</summary>
+        public bool Succeeded(Enum sequence)
+        {
+            lock (_gate) return _results.TryGetValue(sequence.ToString(), out var result) && result == "SUCCESS";
+        }
+
         private bool IsRunning(object sequence)
         {
             return _running && _sequence == sequence.ToString();

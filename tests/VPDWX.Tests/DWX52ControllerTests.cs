@@ -6,8 +6,8 @@ namespace VPDWX.Tests
 {
     /// <summary>
     /// The 52DC and 52DCi chains as the program joins them (the 52D's is followed through its model
-    /// in the other tests): each model's ControlAPI opens "Simulator" and that model's own
-    /// controller maps the machine's answers into the program's types.
+    /// in the other tests, and the 53DC's disc changer beside theirs): each model's ControlAPI opens
+    /// "Simulator" and that model's own controller maps the machine's answers into the program's types.
     /// </summary>
     [Collection(NativeControllers.SimulatedMachine.Setting)]
     public class DWX52ControllerTests
@@ -45,18 +45,29 @@ namespace VPDWX.Tests
         }
 
         [Theory]
-        [InlineData(typeof(DWX52DCControlAPI))]
-        [InlineData(typeof(DWX52DCiControlAPI))]
-        public void EmptyChangerShowsNoAdapterInAnySlot(Type apiType)
+        [InlineData(typeof(DWX52DCControlAPI), "-", "A,B,C,D,E,F")]
+        [InlineData(typeof(DWX52DCiControlAPI), "-", "A,B,C,D,E,F")]
+        [InlineData(typeof(DWX53DCControlAPI), "0", "1,2,3,4,5,6")]
+        public void TheChangersAdaptersShowTheirIdsOnceACheckHasReadThem(Type apiType, string none, string adapterIds)
         {
             var api = (ControllerAPI)Activator.CreateInstance(apiType);
             var controller = (DiscChangerDryModelRemoteController)api.CreateController("Simulator");
 
             Assert.True(controller.GetAdapterInfo(out AdapterInfo info));
             Assert.Equal(-1, info.MainClampHomeStockerIndex);
-            Assert.Equal("-", info.MainClampId);
+            Assert.Equal(none, info.MainClampId);
             Assert.Equal(6, info.AdapterIds.Count);
-            Assert.All(info.AdapterIds, adapterId => Assert.Equal("-", adapterId));
+            Assert.All(info.AdapterIds, adapterId => Assert.Equal(none, adapterId));
+            Assert.False(info.NumberOfAdaptersMoreThanPermitted);
+
+            // The panel's check of the disc adapters.
+            Assert.True(controller.BeginCheckDiscAdapter());
+            var result = MaintenanceResult.NOT_COMPLETED;
+            PollUntil(controller, () => controller.GetLastCheckDiscAdapterResult(out result) && result != MaintenanceResult.NOT_COMPLETED);
+            Assert.Equal(MaintenanceResult.SUCCESS, result);
+            Assert.True(controller.GetAdapterInfo(out info));
+            Assert.Equal(none, info.MainClampId);
+            Assert.Equal(adapterIds, string.Join(",", info.AdapterIds));
             Assert.False(info.NumberOfAdaptersMoreThanPermitted);
         }
 
