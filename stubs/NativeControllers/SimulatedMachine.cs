@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using VPDWX.Utilities;
 
 namespace NativeControllers
 {
@@ -34,6 +35,8 @@ namespace NativeControllers
         private const int Outputting = 3;
 
         private static readonly Dictionary<int, SimulatedMachine> Opened = new Dictionary<int, SimulatedMachine>();
+        /// <summary>The machines of the listed names, by model and name, kept from their first opening.</summary>
+        private static readonly Dictionary<string, SimulatedMachine> Named = new Dictionary<string, SimulatedMachine>();
         private static int _lastHandle;
 
         private readonly object _gate = new object();
@@ -56,8 +59,14 @@ namespace NativeControllers
 
         #region Opening
 
-        /// <summary>The machine names the setting lists for this model.</summary>
+        /// <summary>The machine names the setting lists for this model, then the network printers cloned from them.</summary>
         public static string[] Names(string model)
+        {
+            var listed = Listed(model);
+            return listed.Concat(WinSpool.GetClonedPrinterNames().Where(printer => !listed.Contains(printer) && Listed(model, printer) != null)).ToArray();
+        }
+
+        private static string[] Listed(string model)
         {
             return (Environment.GetEnvironmentVariable(Setting) ?? string.Empty)
                 .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
@@ -65,6 +74,16 @@ namespace NativeControllers
                 .Where(pair => pair.Length == 2 && pair[0].Trim() == model)
                 .Select(pair => pair[1].Trim())
                 .ToArray();
+        }
+
+        /// <summary>The listed name that the name is, or that its printer was cloned from (through clones of clones); null for none.</summary>
+        private static string Listed(string model, string name)
+        {
+            var listed = Listed(model);
+            var seen = new HashSet<string>();
+            while (name != null && !listed.Contains(name) && seen.Add(name))
+                name = WinSpool.GetSourcePrinterName(name);
+            return listed.Contains(name) ? name : null;
         }
 
         public static bool Name(string model, int index, ref string name)
@@ -82,20 +101,29 @@ namespace NativeControllers
         }
 
         /// <summary>
-        /// Opens a fresh machine and returns the native controller the wrapper holds (its only
-        /// field is the int Handle), or null when no machine of that name is attached.
+        /// Opens the machine of that name (a fresh one for "Simulator", the same one each time for
+        /// a listed name and the printers cloned from it) and returns the native controller the
+        /// wrapper holds (its only field is the int Handle), or null when no machine of that name
+        /// is attached.
         /// </summary>
         public static unsafe T* Open<T>(string model, string name) where T : unmanaged
         {
             if (!IsAttached(model, name))
                 return null;
             var native = (T*)Marshal.AllocHGlobal(sizeof(T));
+            string key = name == SimulatorName ? null : model + ":" + Listed(model, name);
             lock (Opened)
             {
                 *(int*)native = ++_lastHandle;
-                Opened[_lastHandle] = new SimulatedMachine(model);
-                Opened[_lastHandle].Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
-                Opened[_lastHandle].Report();
+                if (key == null || !Named.TryGetValue(key, out var machine))
+                {
+                    machine = new SimulatedMachine(model);
+                    machine.Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
+                    machine.Report();
+                    if (key != null)
+                        Named[key] = machine;
+                }
+                Opened[_lastHandle] = machine;
             }
             return native;
         }

@@ -1,9 +1,12 @@
 // Stand-in for the Windows print spooler (a host service, reached through winspool): the printers
 // and Standard TCP/IP ports that the machine settings (VmLANWindow, VmIPWindow) and Model's machine
 // list use. It keeps in memory the ports and printers it is given: a port's address by port name,
-// and each printer's port. Printer names compare without case, as the spooler's do.
+// and each printer's port and the printer it was cloned from, which the machines' controller
+// library (stubs/NativeControllers) lists as a printer of the same machine. Printer names compare
+// without case, as the spooler's do.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 
 namespace VPDWX.Utilities
@@ -12,6 +15,7 @@ namespace VPDWX.Utilities
     {
         private static readonly Dictionary<string, IPAddress> Ports = new Dictionary<string, IPAddress>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, string> PrinterPorts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, string> PrinterSources = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Adds a TCP/IP port, or points an existing one at the address; isChange tells whether anything changed.</summary>
         public static bool AddTCPIPPort(string portName, IPAddress ipAddress, out bool isChange)
@@ -43,7 +47,26 @@ namespace VPDWX.Utilities
                     return false;
                 }
                 PrinterPorts[newPrinterName] = portName;
+                PrinterSources[newPrinterName] = sourcePrinterName;
                 return true;
+            }
+        }
+
+        /// <summary>The printers that were cloned, in the order they were added.</summary>
+        public static string[] GetClonedPrinterNames()
+        {
+            lock (Ports)
+            {
+                return PrinterSources.Keys.ToArray();
+            }
+        }
+
+        /// <summary>The printer that the printer was cloned from; null for a printer that is no clone.</summary>
+        public static string GetSourcePrinterName(string printerName)
+        {
+            lock (Ports)
+            {
+                return printerName != null && PrinterSources.TryGetValue(printerName, out var source) ? source : null;
             }
         }
 

@@ -119,6 +119,47 @@ namespace VPDWX.Tests
         }
 
         [Fact]
+        public void TheLANWindowsPrinterIsChosenOverLANAndReachesTheSameMachine()
+        {
+            Environment.SetEnvironmentVariable(SimulatedMachine.Setting, "DWX-42W:Wet Bench");
+            var usb = new DWX42W();
+            var lan = new DWX42W();
+            try
+            {
+                usb.SetConnectParam(new Model.ConnectMachine { MachineName = "Wet Bench", Connection = Model.EConnection.USB, ConnectionType = Model.EConnectionType.USB });
+                Assert.True(usb.CreateController());
+                usb.Initialize();
+                Assert.True(usb.Update());
+                var window = new VmLANWindow { Machine = usb };
+                window.Initialize();
+                Assert.Equal("Wet Bench [IP]", window.ConnectLANMachineName);
+                // What the window's OK does (it may warn in a message box, a WPF type): the address
+                // to the machine, then its port and the printer cloned from the machine's.
+                Assert.True(((WetModelRemoteController)usb.RemoteController).SetNetworkSettings(new byte[] { 192, 168, 30, 40 }, new byte[] { 255, 255, 255, 0 }, new byte[] { 192, 168, 30, 1 }));
+                Assert.True(WinSpool.AddTCPIPPort("192.168.30.40", IPAddress.Parse("192.168.30.40"), out _));
+                Assert.True(WinSpool.CloneIPPrinter(window.ConnectMachineName, "192.168.30.40", window.ConnectLANMachineName));
+
+                // The machine selection lists the new printer as the machine over LAN, and Model opens it.
+                var installed = Model.EnumInstalledMachines().Single(machine => machine.Info.MachineName == "Wet Bench [IP]");
+                Assert.Equal(Model.EConnection.LAN, installed.Info.Connection);
+                Assert.True(Model.IsValidMachineName(installed.Info));
+                lan.SetConnectParam(new Model.ConnectMachine { LANMachineName = "Wet Bench [IP]", Connection = Model.EConnection.LAN, ConnectionType = Model.EConnectionType.LAN });
+                Assert.True(lan.CreateController());
+                lan.Initialize();
+                Assert.True(lan.Update());
+                Assert.Equal(usb.ProductSerialNumber, lan.ProductSerialNumber);
+                Assert.True(((WetModelRemoteController)lan.RemoteController).GetNetworkSettings(out byte[] address, out _, out _));
+                Assert.Equal(IPAddress.Parse("192.168.30.40"), new IPAddress(address));
+            }
+            finally
+            {
+                usb.DeleteController();
+                lan.DeleteController();
+                Environment.SetEnvironmentVariable(SimulatedMachine.Setting, null);
+            }
+        }
+
+        [Fact]
         public async Task TheNicknameGoesToTheCloudDeviceAndBackToTheMachine()
         {
             var offline = Simulated(typeof(DWX52D));
