@@ -1,12 +1,16 @@
 // Stand-in for the milling machines' native controller library (a device, not rebuilt): one
 // simulated machine, shared by every model's CControllerWrapper. It opens for "Simulator" and for
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
-// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
-// serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
-// answers it back (and decides the tool life flags from the tool work times set), and on each
+// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench") and the network printers cloned from these
+// (VPDWX.Utilities.WinSpool), and for no other name. Each machine has its own serial number
+// (SIM00001, ...): "Simulator" opens a fresh one each time, a listed name (or a printer cloned from
+// it) the same one. It stops on the error that Fail gives it, and answers its system report from
+// when it opens. It keeps what is set and answers it back (and decides the tool life flags from
+// the tool work times set, and starts with each stocker holding its own number), and on each
 // status poll it moves its queued jobs through their states to COMPLETE (a job whose milling file
 // is missing fails its preprocessing and leaves the queue) and a begun sequence through its steps
-// to COMPLETED with the result SUCCESS. States,
+// to COMPLETED with the result SUCCESS, which clears the sequence's requirement; an error may leave
+// it requiring a release (Fail), which a disc changer walks on its own (Release). States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
 // that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
 // CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
