@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using NativeControllers;
 
 namespace CYNEVIA.DWX53DC
@@ -64,7 +65,7 @@ namespace CYNEVIA.DWX53DC
 
         #region Sequences
 
-        public bool GetAutomaticCorrectionNecessaryTime(ref uint sec) => Machine.Get("AutomaticCorrectionNecessaryTime", ref sec);
+        public bool GetAutomaticCorrectionNecessaryTime(ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool GetSimpleAutomaticCorrectionRequirement(ref bool required) => Machine.Get("SimpleAutomaticCorrectionRequirement", ref required);
 
@@ -72,7 +73,7 @@ namespace CYNEVIA.DWX53DC
 
         public bool GetLastSimpleAutomaticCorrectionResult(ref SeqResult result) => Machine.Result(SeqID.SIMPLE_AUTOMATIC_CORRECTION, ref result);
 
-        public bool GetSpindleRunInRequireTime(ref uint sec) => Machine.Get("SpindleRunInRequireTime", ref sec);
+        public bool GetSpindleRunInRequireTime(ref uint sec) => Machine.RequiredSec(ref sec);
 
         public bool BeginMoveToPackingPosition() => Machine.Begin(SeqID.MOVE_TO_PACKING_POSITION);
 
@@ -108,7 +109,17 @@ namespace CYNEVIA.DWX53DC
 
         #region Disc changer
 
-        public bool GetAdapterInfo(ref AdapterInfo adapterInfo) => Machine.Get("AdapterInfo", ref adapterInfo);
+        /// <summary>
+        /// The simulated changer holds adapter 1 in its first stocker, 2 in its second and so on,
+        /// and none in its main clamp: their ids are NONE (0) until a check of the adapters has
+        /// read them.
+        /// </summary>
+        public bool GetAdapterInfo(ref AdapterInfo adapterInfo)
+        {
+            bool read = Machine.Succeeded(SeqID.CHECK_DISC_ADAPTER);
+            adapterInfo = new AdapterInfo { MainClampHomeStockerIndex = -1, AdapterIds = Enumerable.Range(1, DISC_ADAPTER_STOCKER_SIZE).Select(id => (byte)(read ? id : 0)).ToArray() };
+            return true;
+        }
 
         public bool GetMagazineJobStatus(out AdapterMagazineJobStatus[] status)
         {
@@ -118,9 +129,13 @@ namespace CYNEVIA.DWX53DC
 
         public bool GetEmergencyAdapterReleaseRequirement(ref bool required) => Machine.Get("EmergencyAdapterReleaseRequirement", ref required);
 
-        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Get("EmergencyAdapterReleaseState", ref state);
+        /// <summary>
+        /// While the release is required, the machine walks it on its own and waits at
+        /// WAIT_FOR_CONFIRM until the program confirms its end.
+        /// </summary>
+        public bool GetEmergencyAdapterReleaseState(ref EmergencyAdapterReleaseState state) => Machine.Release(SimulatedMachine.AdapterRelease, ref state, EmergencyAdapterReleaseState.WAIT_FOR_CONFIRM);
 
-        public bool ConfirmEmergencyAdapterReleaseEnd() => Machine.Set("EmergencyAdapterReleaseRequirement", false);
+        public bool ConfirmEmergencyAdapterReleaseEnd() => Machine.Proceed(SimulatedMachine.AdapterRelease, EmergencyAdapterReleaseState.WAIT_FOR_CONFIRM);
 
         public bool SetCleaningAdapterMode(byte mode) => Machine.Set("CleaningAdapterMode", mode);
 
@@ -138,7 +153,14 @@ namespace CYNEVIA.DWX53DC
 
         public bool SetStockerLogicalNumber(uint stockerNumber, uint logicalStockerNumber) => Machine.Set("StockerLogicalNumber" + stockerNumber, logicalStockerNumber);
 
-        public bool GetStockerLogicalNumber(uint stockerNumber, ref uint logicalStockerNumber) => Machine.Get("StockerLogicalNumber" + stockerNumber, ref logicalStockerNumber);
+        /// <summary>
+        /// Each stocker holds its own number until another is set.
+        /// </summary>
+        public bool GetStockerLogicalNumber(uint stockerNumber, ref uint logicalStockerNumber)
+        {
+            logicalStockerNumber = stockerNumber;
+            return Machine.Get("StockerLogicalNumber" + stockerNumber, ref logicalStockerNumber);
+        }
 
         public bool DisableToolWorkTimeCountUp() => Machine.Set("ToolWorkTimeCountUp", false);
 

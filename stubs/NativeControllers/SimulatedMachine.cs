@@ -1,12 +1,16 @@
 // Stand-in for the milling machines' native controller library (a device, not rebuilt): one
 // simulated machine, shared by every model's CControllerWrapper. It opens for "Simulator" and for
 // the machine names that the setting VPDWX_ATTACHED_MACHINES lists ("model:name" pairs split by
-// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench"), and for no other name. Each opened machine has its own
-// serial number (SIM00001, ...) and stops on the error that Fail gives it. It keeps what is set and
-// answers it back (and decides the tool life flags from the tool work times set), and on each
+// ';', e.g. "DWX-53DC:Lab 1;DWX-52D:Bench") and the network printers cloned from these
+// (VPDWX.Utilities.WinSpool), and for no other name. Each machine has its own serial number
+// (SIM00001, ...): "Simulator" opens a fresh one each time, a listed name (or a printer cloned from
+// it) the same one. It stops on the error that Fail gives it, and answers its system report from
+// when it opens. It keeps what is set and answers it back (and decides the tool life flags from
+// the tool work times set, and starts with each stocker holding its own number), and on each
 // status poll it moves its queued jobs through their states to COMPLETE (a job whose milling file
 // is missing fails its preprocessing and leaves the queue) and a begun sequence through its steps
-// to COMPLETED with the result SUCCESS. States,
+// to COMPLETED with the result SUCCESS, which clears the sequence's requirement; an error may leave
+// it requiring a release (Fail), which a disc changer walks on its own (Release). States,
 // steps and results are handed over by name, into each model's own enums. Its API is small so
 // that each wrapper member forwards in one line: keyed values (Set/Get), a job queue (Queue, Job,
 // CurrentJob, EndJob, ...) and a sequence runner (Begin, Step, Result, Sequence, Cancel).
@@ -15,6 +19,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using VPDWX.Utilities;
 
 namespace NativeControllers
 {
@@ -22,14 +27,20 @@ namespace NativeControllers
     {
         public const string Setting = "VPDWX_ATTACHED_MACHINES";
         public const string SimulatorName = "Simulator";
+        /// <summary>The release that a disc changer model walks on its own once an error leaves an adapter out of its place.</summary>
+        public const string AdapterRelease = "EMERGENCY_ADAPTER_RELEASE";
         /// <summary>Polls that a begun sequence (other than a walk) runs before it completes.</summary>
         private const int SequenceSteps = 3;
+        /// <summary>Seconds of machine time that one step of a sequence stands for.</summary>
+        private const int StepSec = 60;
 
         private static readonly string[] JobFlow = { "INITIAL", "PREPROCESSING", "PREPROCESSED", "OUTPUTTING", "OUTPUTTED", "MILLING", "COMPLETE" };
         private const int Preprocessed = 2;
         private const int Outputting = 3;
 
         private static readonly Dictionary<int, SimulatedMachine> Opened = new Dictionary<int, SimulatedMachine>();
+        /// <summary>The machines of the listed names, by model and name, kept from their first opening.</summary>
+        private static readonly Dictionary<string, SimulatedMachine> Named = new Dictionary<string, SimulatedMachine>();
         private static int _lastHandle;
 
         private readonly object _gate = new object();
@@ -52,8 +63,14 @@ namespace NativeControllers
 
         #region Opening
 
-        /// <summary>The machine names the setting lists for this model.</summary>
+        /// <summary>The machine names the setting lists for this model, then the network printers cloned from them.</summary>
         public static string[] Names(string model)
+        {
+            var listed = Listed(model);
+            return listed.Concat(WinSpool.GetClonedPrinterNames().Where(printer => !listed.Contains(printer) && Listed(model, printer) != null)).ToArray();
+        }
+
+        private static string[] Listed(string model)
         {
             return (Environment.GetEnvironmentVariable(Setting) ?? string.Empty)
                 .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
@@ -61,6 +78,16 @@ namespace NativeControllers
                 .Where(pair => pair.Length == 2 && pair[0].Trim() == model)
                 .Select(pair => pair[1].Trim())
                 .ToArray();
+        }
+
+        /// <summary>The listed name that the name is, or that its printer was cloned from (through clones of clones); null for none.</summary>
+        private static string Listed(string model, string name)
+        {
+            var listed = Listed(model);
+            var seen = new HashSet<string>();
+            while (name != null && !listed.Contains(name) && seen.Add(name))
+                name = WinSpool.GetSourcePrinterName(name);
+            return listed.Contains(name) ? name : null;
         }
 
         public static bool Name(string model, int index, ref string name)
@@ -78,19 +105,29 @@ namespace NativeControllers
         }
 
         /// <summary>
-        /// Opens a fresh machine and returns the native controller the wrapper holds (its only
-        /// field is the int Handle), or null when no machine of that name is attached.
+        /// Opens the machine of that name (a fresh one for "Simulator", the same one each time for
+        /// a listed name and the printers cloned from it) and returns the native controller the
+        /// wrapper holds (its only field is the int Handle), or null when no machine of that name
+        /// is attached.
         /// </summary>
         public static unsafe T* Open<T>(string model, string name) where T : unmanaged
         {
             if (!IsAttached(model, name))
                 return null;
             var native = (T*)Marshal.AllocHGlobal(sizeof(T));
+            string key = name == SimulatorName ? null : model + ":" + Listed(model, name);
             lock (Opened)
             {
                 *(int*)native = ++_lastHandle;
-                Opened[_lastHandle] = new SimulatedMachine(model);
-                Opened[_lastHandle].Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
+                if (key == null || !Named.TryGetValue(key, out var machine))
+                {
+                    machine = new SimulatedMachine(model);
+                    machine.Set("ProductSerialNumber", $"SIM{_lastHandle:D5}");
+                    machine.Report();
+                    if (key != null)
+                        Named[key] = machine;
+                }
+                Opened[_lastHandle] = machine;
             }
             return native;
         }
@@ -304,11 +341,15 @@ namespace NativeControllers
         /// Stops the machine of the model opened last on the error given (id, parameter and the
         /// model's ErrorType value), as a fault stops a real one: its statuses answer ERROR and its
         /// job stands still until the program resets the machine's condition (an error id of 0).
+        /// An error that leaves a tool or an adapter where the machine stopped leaves it requiring
+        /// the release named (EMERGENCY_TOOL_RELEASE, EMERGENCY_ADAPTER_RELEASE), until that
+        /// release succeeds.
         /// </summary>
-        public static bool Fail(string model, ushort id, ushort param, Enum type)
+        public static bool Fail(string model, ushort id, ushort param, Enum type, string release = null)
         {
             var machine = LastOpened(model);
-            return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param);
+            return machine != null && machine.Set("Error", id, param, type) && machine.KeepError(id, param)
+                && (release == null || machine.Set(Requirement(release), true));
         }
 
         /// <summary>The machine of the model opened last; null when none is open.</summary>
@@ -468,8 +509,8 @@ namespace NativeControllers
 
         #region Sequences
 
-        /// <summary>Begins the sequence named by the model's SeqID value; false while the machine is busy.</summary>
-        public bool Begin(Enum sequence)
+        /// <summary>Begins the sequence named by the model's SeqID value (or a release's name); false while the machine is busy.</summary>
+        public bool Begin(object sequence)
         {
             lock (_gate)
             {
@@ -513,7 +554,7 @@ namespace NativeControllers
         /// The step of a running sequence: a walk's step by name into the model's step enum, another
         /// sequence's as the n-th value of that enum; its first value when the sequence does not run.
         /// </summary>
-        public bool Step<T>(Enum sequence, ref T step) where T : struct, Enum
+        public bool Step<T>(object sequence, ref T step) where T : struct, Enum
         {
             var steps = (T[])Enum.GetValues(typeof(T));
             lock (_gate)
@@ -537,7 +578,14 @@ namespace NativeControllers
 
         public bool RemainingSec(Enum sequence, ref uint sec)
         {
-            lock (_gate) sec = IsRunning(sequence) ? (uint)(SequenceSteps + 1 - _step) : 0;
+            lock (_gate) sec = IsRunning(sequence) ? (uint)((SequenceSteps + 1 - _step) * StepSec) : 0;
+            return true;
+        }
+
+        /// <summary>The time a sequence (other than a walk) takes from its beginning.</summary>
+        public bool RequiredSec(ref uint sec)
+        {
+            sec = SequenceSteps * StepSec;
             return true;
         }
 
@@ -552,17 +600,32 @@ namespace NativeControllers
             return true;
         }
 
-        private bool IsRunning(Enum sequence)
+        /// <summary>Whether the sequence's last run succeeded.</summary>
+        public bool Succeeded(Enum sequence)
+        {
+            lock (_gate) return _results.TryGetValue(sequence.ToString(), out var result) && result == "SUCCESS";
+        }
+
+        private bool IsRunning(object sequence)
         {
             return _running && _sequence == sequence.ToString();
         }
 
+        /// <summary>Ends the running sequence; one that succeeds is no longer required.</summary>
         private void End(string result)
         {
+            if (result == "SUCCESS" && _values.ContainsKey(Requirement(_sequence)))
+                Set(Requirement(_sequence), false);
             _results[_sequence] = result;
             _running = false;
             _step = 0;
             _updateCount++;
+        }
+
+        /// <summary>The key of the requirement of a sequence (AUTOMATIC_CORRECTION: AutomaticCorrectionRequirement).</summary>
+        private static string Requirement(string sequence)
+        {
+            return string.Concat(sequence.Split('_').Select(word => word.Substring(0, 1) + word.Substring(1).ToLowerInvariant())) + "Requirement";
         }
 
         #endregion
@@ -579,7 +642,7 @@ namespace NativeControllers
         private Enum[] _waits;
 
         /// <summary>Begins the sequence as a walk through steps that stays at each of waits until answered.</summary>
-        public bool Begin(Enum sequence, Enum[] steps, params Enum[] waits)
+        public bool Begin(object sequence, Enum[] steps, params Enum[] waits)
         {
             lock (_gate)
             {
@@ -592,7 +655,7 @@ namespace NativeControllers
         }
 
         /// <summary>Moves a walk on from the step at; false unless the walk stands there.</summary>
-        public bool Proceed(Enum sequence, Enum at)
+        public bool Proceed(object sequence, Enum at)
         {
             lock (_gate)
             {
@@ -617,7 +680,7 @@ namespace NativeControllers
             return true;
         }
 
-        private bool IsWalking(Enum sequence)
+        private bool IsWalking(object sequence)
         {
             return IsRunning(sequence) && _walk != null;
         }
@@ -632,6 +695,24 @@ namespace NativeControllers
         private bool AtWalksEnd(Enum sequence)
         {
             return IsWalking(sequence) && _step == _walk.Length && !Waiting;
+        }
+
+        /// <summary>
+        /// The state of a release that the machine walks on its own (by name, e.g.
+        /// EMERGENCY_ADAPTER_RELEASE) while it is required: the walk begins, as soon as the machine
+        /// is free, once the program reads it, and goes through the state enum's values after its
+        /// first (idle) one, staying at each of waits until the program answers it (Proceed); the
+        /// idle value when the release does not run.
+        /// </summary>
+        public bool Release<T>(string release, ref T state, params Enum[] waits) where T : struct, Enum
+        {
+            lock (_gate)
+            {
+                bool required = false;
+                if (Get(Requirement(release), ref required) && required && !IsRunning(release))
+                    Begin(release, Enum.GetValues(typeof(T)).Cast<Enum>().Skip(1).ToArray(), waits);
+                return Step(release, ref state);
+            }
         }
 
         #endregion
@@ -658,9 +739,15 @@ namespace NativeControllers
 
         public bool UpdateSystemReport(string appName, string version)
         {
+            return Report(appName + " " + version);
+        }
+
+        /// <summary>The system report: the lines given (the program's name and version), then the machine's own.</summary>
+        private bool Report(params string[] head)
+        {
             string serialNumber = null;
             Get("ProductSerialNumber", ref serialNumber);
-            var report = new[] { appName + " " + version, "Model: " + _model, "Serial number: " + serialNumber };
+            var report = head.Concat(new[] { "Model: " + _model, "Serial number: " + serialNumber }).ToArray();
             return Set("SystemReport", string.Join("\r\n", report)) && WriteSupportFile("systemreport.txt", report);
         }
 
