@@ -164,6 +164,7 @@ namespace VPDWX.Tests
 
             var step = PollUntil<CoolantFlowCheckStep>(machine, controller.GetCoolantFlowCheckStep, read => read != CoolantFlowCheckStep.MOVING && read != CoolantFlowCheckStep.NOT_EXECUTING);
             Assert.Equal(CoolantFlowCheckStep.WAIT_END, step);
+            Assert.Equal(MaintenanceId.COOLANT_FLOW_CHECK, machine.MaintenanceStatus.ID);
             using (var flowCheck = new VmCoolantFlowCheckWindow(machine))
             {
                 flowCheck.Initialize();
@@ -183,10 +184,11 @@ namespace VPDWX.Tests
         [Fact]
         public void TheFlowCheckWindowClosesUnansweredWhenTheMachineLeavesItsMaintenance()
         {
-            var machine = Online(typeof(DWX42W));
+            var machine = Online(typeof(DWX42Wi));
             var controller = Controller(machine);
             Assert.True(controller.BeginCoolantFlowCheck());
             PollUntil<CoolantFlowCheckStep>(machine, controller.GetCoolantFlowCheckStep, read => read == CoolantFlowCheckStep.WAIT_END);
+            Assert.Equal(MaintenanceId.COOLANT_FLOW_CHECK, machine.MaintenanceStatus.ID);
 
             using (var flowCheck = new VmCoolantFlowCheckWindow(machine))
             {

@@ -173,7 +173,8 @@ namespace VPDWX.Models
                     {
                         CControllerWrapper.SeqID.COOLANT_FILTER_REPLACEMENT,
                         MaintenanceId.COOLANT_FILTER_REPLACEMENT
-                    }
+                    },
+                    { CControllerWrapper.SeqID.COOLANT_FLOW_CHECK, MaintenanceId.COOLANT_FLOW_CHECK }
                 });
 
         /// <summary>

@@ -516,7 +516,8 @@ namespace VPDWX.Models
                     { CControllerWrapper.SeqID.COOLANT_DRAINING, MaintenanceId.COOLANT_DRAINING },
                     { CControllerWrapper.SeqID.COLLET_MAINTENANCE, MaintenanceId.COLLET_MAINTENANCE },
                     { CControllerWrapper.SeqID.COOLANT_REPLACEMENT, MaintenanceId.COOLANT_REPLACEMENT },
-                    { CControllerWrapper.SeqID.COOLANT_FILTER_REPLACEMENT, MaintenanceId.COOLANT_FILTER_REPLACEMENT }
+                    { CControllerWrapper.SeqID.COOLANT_FILTER_REPLACEMENT, MaintenanceId.COOLANT_FILTER_REPLACEMENT },
+                    { CControllerWrapper.SeqID.COOLANT_FLOW_CHECK, MaintenanceId.COOLANT_FLOW_CHECK }
 
                 });
 
