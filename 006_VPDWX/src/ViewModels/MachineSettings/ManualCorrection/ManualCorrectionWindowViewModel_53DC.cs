@@ -574,6 +574,7 @@ namespace VPDWX.ViewModels.MachineSettings.ManualCorrection
                     if (!string.IsNullOrEmpty(this.AdapterId))
                     {
                         this.CanEditStep2AdapterId = false;
+                        this.RaisePropertyChanged(nameof(this.CanEditStep2AdapterId));
                     }
 
                     this.CurrentWizardState = WizardState.STEP2_SETUP;
