@@ -179,22 +179,24 @@ namespace VPDWX.Tests
             var thickness = new ManualCorrectionThickness_53DC(machine);
             var blocks = new ManualCorrectionBlock_53DC(machine);
 
-            // Step 1: A from the thicknesses along Y (mean 7 thin), B from those along X (20 thick).
+            // Step 1: A from the thicknesses along Y (mean 7 thin), B from those along X (20 thick);
+            // a positive A or B makes the front-side dimension smaller.
             new MeasureThicknessViewModel(thickness.ThicknessDimension) { ZX1 = 12010, ZX2 = 12030, ZY1 = 11990, ZY2 = 11996 };
             Assert.True(thickness.BackupManualCorrectionValues());
             Assert.True(thickness.ApplyABAxisCorrection());
-            Assert.Equal((5, 0, 0, 10, -24), UserOrigin(machine));
+            Assert.Equal((5, 0, 0, -4, 16), UserOrigin(machine));
 
-            // Step 2: X 10 long in 20000 (-500 ppm), Y 10 short (+500), Z 3 long in 12000 (-250);
-            // the steps 4 too far along X and 2.5 short along Y (rounded away from zero).
+            // Step 2, where a positive X or Y makes the size smaller and a positive Z larger: X 10
+            // long in 20000 (+500 ppm), Y 10 short (-500), Z 3 long in 12000 (-250); the steps 4
+            // too far along X (+4) and 2.5 short along Y (-3, rounded away from zero).
             Measure(blocks.TopBlockDimension, 10004, 20010, 9997, 19990, 5000, 12000);
             Measure(blocks.RightBlockDimension, 10004, 20020, 9997, 19990, 5000, 12012);
             Measure(blocks.BottomBlockDimension, 10004, 20010, 9998, 19990, 5000, 12000);
             Measure(blocks.LeftBlockDimension, 10004, 20000, 9998, 19990, 5000, 12000);
             Assert.True(blocks.BackupManualCorrectionValues());
             Assert.True(blocks.ApplyXYZAxisCorrection());
-            Assert.Equal((-400, 500, -300), UserLength(machine));
-            Assert.Equal((1, 3, 0, 10, -24), UserOrigin(machine));
+            Assert.Equal((600, -500, -300), UserLength(machine));
+            Assert.Equal((9, -3, 0, -4, 16), UserOrigin(machine));
             machine.UpdateIsManualCorrectionApplied();
             Assert.True(machine.IsManualCorrectionApplied);
 
@@ -237,11 +239,11 @@ namespace VPDWX.Tests
                 Measure(block, 10010, 20000, 10000, 20000, 5000, 12000);
             Assert.True(thickness.BackupManualCorrectionValues() && thickness.ApplyABAxisCorrection());
             Assert.True(blocks.BackupManualCorrectionValues() && blocks.ApplyXYZAxisCorrection());
-            Assert.Equal((-5, 0, 0, -17, -24), UserOrigin(machine));
+            Assert.Equal((15, 0, 0, 23, 16), UserOrigin(machine));
 
             // The wizard's failure path: the thickness step's values back first, then the block step's.
             Assert.True(thickness.RestoreManualCorrectionValues());
-            Assert.Equal((-5, 0, 0, 3, -4), UserOrigin(machine));
+            Assert.Equal((15, 0, 0, 3, -4), UserOrigin(machine));
             Assert.True(blocks.RestoreManualCorrectionValues());
             Assert.Equal((5, 0, 0, 3, -4), UserOrigin(machine));
             Assert.Equal((100, 0, 0), UserLength(machine));

@@ -11,7 +11,8 @@ namespace VPDWX.Models.ManualCorrection
     /// blocks, each axis's user length correction moves by the mean deviation of its outline
     /// sizes as a share of the design, and its user origin correction (micrometres) by the mean
     /// deviation of its step, both from the values the blocks were milled with, kept by
-    /// <see cref="BackupManualCorrectionValues"/>; the A and B corrections stay as they are.
+    /// <see cref="BackupManualCorrectionValues"/>; the A and B corrections stay as they are. A
+    /// positive X or Y correction makes the dimension smaller, a positive Z correction larger.
     /// </summary>
     public sealed class ManualCorrectionBlock_53DC
     {
@@ -55,10 +56,10 @@ namespace VPDWX.Models.ManualCorrection
             return SetXYZAxisCorrection(
                 _lengthX + ManualCorrectionMeasurement.Scaling(blocks.Select(block => (Spec.X2, block.X2)).ToArray()),
                 _lengthY + ManualCorrectionMeasurement.Scaling(blocks.SelectMany(block => new[] { (Spec.Y2, block.Y2), (Spec.Y3, block.Y3) }).ToArray()),
-                _lengthZ + ManualCorrectionMeasurement.Scaling(blocks.Select(block => (Spec.Z2, block.Z2)).ToArray()),
+                _lengthZ - ManualCorrectionMeasurement.Scaling(blocks.Select(block => (Spec.Z2, block.Z2)).ToArray()),
                 _originX + ManualCorrectionMeasurement.Offset(blocks.Select(block => (Spec.X1, block.X1)).ToArray()),
                 _originY + ManualCorrectionMeasurement.Offset(blocks.Select(block => (Spec.Y1, block.Y1)).ToArray()),
-                _originZ + ManualCorrectionMeasurement.Offset(blocks.Select(block => (Spec.Z1, block.Z1)).ToArray()));
+                _originZ - ManualCorrectionMeasurement.Offset(blocks.Select(block => (Spec.Z1, block.Z1)).ToArray()));
         }
 
         /// <summary>

@@ -27,22 +27,25 @@ namespace VPDWX.Models.ManualCorrection
         }
 
         /// <summary>
-        /// The origin correction, in micrometres: the mean of design less measured over the
-        /// pairs, rounded half away from zero. A piece milled too large gives a negative value.
+        /// The origin correction, in micrometres: the mean of measured less design over the
+        /// pairs, rounded half away from zero. A piece milled too large gives a positive value:
+        /// the 53DC's X, Y, A and B corrections make their dimension smaller by a positive value,
+        /// its Z correction larger, so Z takes the value negated.
         /// </summary>
         public static int Offset(params (int Design, int Measured)[] pairs)
         {
-            return (int)Math.Round(pairs.Average(pair => (double)pair.Design - pair.Measured), MidpointRounding.AwayFromZero);
+            return (int)Math.Round(pairs.Average(pair => (double)pair.Measured - pair.Design), MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
         /// The length correction, in the unit of the machine's length correction (1 = 0.0001 %,
-        /// one part in a million): the mean of design less measured as a share of the design,
-        /// rounded half away from zero. 20010 measured for 20000 designed gives -500.
+        /// one part in a million): the mean of measured less design as a share of the design,
+        /// rounded half away from zero, signed as <see cref="Offset"/>. 20010 measured for 20000
+        /// designed gives 500.
         /// </summary>
         public static int Scaling(params (int Design, int Measured)[] pairs)
         {
-            return (int)Math.Round(pairs.Average(pair => ((double)pair.Design - pair.Measured) * 1000000 / pair.Design), MidpointRounding.AwayFromZero);
+            return (int)Math.Round(pairs.Average(pair => ((double)pair.Measured - pair.Design) * 1000000 / pair.Design), MidpointRounding.AwayFromZero);
         }
     }
 }

@@ -7,8 +7,8 @@ namespace VPDWX.Models.ManualCorrection
     /// the test piece, which is milled from its front and, turned over, from its back. The A axis
     /// turns about X, so its error shows in the thicknesses taken along Y (ZY1, ZY2); the B axis's
     /// in those along X (ZX1, ZX2). Each axis's user origin correction (micrometres) moves by the
-    /// mean deviation of its two thicknesses (design less measured) from the value the piece was
-    /// milled with, kept by <see cref="BackupManualCorrectionValues"/>; X, Y and Z stay as they are.
+    /// mean deviation of its two thicknesses (measured less design: a positive value makes the
+    /// front-side dimension smaller) from the value the piece was milled with, kept by <see cref="BackupManualCorrectionValues"/>; X, Y and Z stay as they are.
     /// </summary>
     public sealed class ManualCorrectionThickness_53DC
     {
