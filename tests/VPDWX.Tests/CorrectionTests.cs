@@ -92,10 +92,14 @@ namespace VPDWX.Tests
             Assert.Equal(MaintenanceResult.NOT_COMPLETED, machine.LastMoveToCleaningPositionResult);
         }
 
+        /// <summary>
+        /// On reading the final result, a machine connected to the cloud uploads its correction log
+        /// (to the storage account, a listener here), and keeps or deletes it as the dialog asks.
+        /// </summary>
         [Fact]
-        public void TemperatureChangeCorrectionKeepsTheTemperaturesItStartsFromAndRunsToSuccess()
+        public async Task TemperatureChangeCorrectionKeepsTheTemperaturesItStartsFromAndRunsToSuccess()
         {
-            var machine = Simulated53DC();
+            var machine = (DWX53DC)await IoTHubDeviceTests.Connected(typeof(DWX53DC));
             var device = SimulatedMachine.LastOpened("DWX-53DC");
             device.Set("SimpleCorrectionBaseTemperature", 22);
             device.Set("CurrentTemperature", 27);
@@ -106,10 +110,34 @@ namespace VPDWX.Tests
             Assert.Equal(22, machine.BaseTemperatureAtCorrectionStart);
             Assert.Equal(27, machine.MachineTemperatureAtCorrectionStart);
             machine.SimpleAutomaticCorrectionOptionList = SimpleAutomaticCorrectionOption_53DC.DETAIL_PROCESS_LOG;
-            Assert.True(machine.TemperatureChangeCorrection());
-            MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult != MaintenanceResult.NOT_COMPLETED);
-            Assert.Equal(MaintenanceResult.SUCCESS, machine.MaintenanceStatus.LastResult);
-            Assert.Equal(MaintenanceId.SIMPLE_AUTOMATIC_CORRECTION, machine.MaintenanceStatus.ID);
+            string log = null;
+            SimulatedMachine.Folder("DWX-53DC", "Support", ref log);
+            log = Path.Combine(log, "simplecorrectionlog.txt");
+            File.WriteAllText(log, "22 27");
+            try
+            {
+                using (new SettingsKept(nameof(Settings.Default.StorageAccountConnectionString)))
+                using (var storage = new LoopbackHttpServer(201, string.Empty))
+                {
+                    Settings.Default.StorageAccountConnectionString = $"DefaultEndpointsProtocol=http;AccountName=test;AccountKey={Convert.ToBase64String(new byte[64])};BlobEndpoint={storage.Url}test";
+                    foreach (bool keepLog in new[] { true, false })
+                    {
+                        machine.IsKeepCorrectionLog = keepLog;
+                        Assert.True(machine.TemperatureChangeCorrection() && machine.Update());
+                        MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult != MaintenanceResult.NOT_COMPLETED);
+                        Assert.Equal(MaintenanceResult.SUCCESS, machine.MaintenanceStatus.LastResult);
+                        Assert.Equal(MaintenanceId.SIMPLE_AUTOMATIC_CORRECTION, machine.MaintenanceStatus.ID);
+
+                        // Kept, the log is there for the second correction to upload again.
+                        await MillingMachineTests.WaitUntil(() => storage.Requests.Count(request => request.Path.Contains("/CorrectionLogs/") && request.Body == "22 27") == (keepLog ? 1 : 2));
+                    }
+                    await MillingMachineTests.WaitUntil(() => !File.Exists(log));
+                }
+            }
+            finally
+            {
+                File.Delete(log);
+            }
         }
 
         [Fact]

@@ -901,6 +901,9 @@ namespace VPDWX.Models
             if(!((RemoteController as DWX53DCController)?.GetLastSimpleAutomaticCorrectionResult(out result) ?? false))
                 return false;
 
+            // The final result, read once: the correction's log is uploaded, and kept or deleted.
+            if(result != MaintenanceResult.NOT_COMPLETED && result != MaintenanceStatus.LastResult)
+                _ = UploadSimpleAutoCorrectionLogAsync();
             MaintenanceStatus.UpdateResult(result);
             return true;
         }
