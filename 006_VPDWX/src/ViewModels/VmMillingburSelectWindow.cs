@@ -73,8 +73,7 @@ namespace VPDWX.ViewModels
         }
 
         /// <summary>
-        /// On OK the stocker takes the logical number of another stocker that holds the chosen bur,
-        /// so that the two share a tool number, or else its own number.
+        /// On OK the stocker takes its own logical number.
         /// </summary>
         protected override void OnPostOK()
         {
@@ -83,10 +82,7 @@ namespace VPDWX.ViewModels
                 return;
             }
             uint stockerNumber = (uint)_stockerIndex + 1;
-            var sameBur = _atcMagazineInfoManager.MillingBurStockerInformations
-                .Where((stocker, index) => index != _stockerIndex && SelectedMillingbur.TypeNumber != 0 && stocker.TypeNumber == SelectedMillingbur.TypeNumber)
-                .FirstOrDefault();
-            SetLogicalStockerNumber(stockerNumber, sameBur?.ToolNumber ?? stockerNumber);
+            SetLogicalStockerNumber(stockerNumber, stockerNumber);
         }
 
         /// <summary>
