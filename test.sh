@@ -8,9 +8,11 @@ packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages:
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results=tests/VPDWX.Tests/bin/TestResults.xml
 rm -f "$results"
-# The tests run with a home of their own, so the settings and registry values they write start afresh.
+# The tests run with a home and a temp folder of their own, so the settings and registry values they write
+# start afresh, and the files the program keeps under fixed names in the temp folder (the manual correction's
+# milling data, which it deletes by pattern) are not another run's on the same machine.
 home=$(mktemp -d)
-HOME="$home" XDG_DATA_HOME= XDG_CONFIG_HOME= mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -parallel none -xml "$results"
+HOME="$home" TMPDIR="$home" XDG_DATA_HOME= XDG_CONFIG_HOME= mono "$runner" tests/VPDWX.Tests/bin/Debug/net48/VPDWX.Tests.dll -noappdomain -parallel none -xml "$results"
 rm -rf "$home"
 [ -f "$results" ] || { echo "0 passed, 1 failed"; exit 1; }
 total=$(grep -o '<assembly [^>]*' "$results" | grep -o ' total="[0-9]*"' | grep -o '[0-9]*')
