@@ -1,10 +1,9 @@
 // Stand-in for the Azure IoT Hub SDK's Microsoft.Azure.Devices.Client (not served): the device side
 // that DwxIoTHubDevice uses. A client connects to the in-process hub (InProcessIoTHub) under the
-// DeviceId of its connection string, writes its reported properties there, and runs the direct
+// DeviceId of its connection string, when the hub takes its key and has that device registered, writes its reported properties there, and runs the direct
 // method handlers it registered when the hub invokes a method on it.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Azure.Devices.Shared;
@@ -65,14 +64,13 @@ namespace Microsoft.Azure.Devices.Client
 
         public uint OperationTimeoutInMilliseconds { get; set; }
 
-        /// <summary>Connects with a device connection string ("HostName=…;DeviceId=…;SharedAccessKey=…").</summary>
+        /// <summary>
+        /// Connects with a device connection string ("HostName=…;DeviceId=…;SharedAccessKey=…", the key
+        /// the device's own or, with SharedAccessKeyName, that policy's), as the hub authorizes it.
+        /// </summary>
         public static DeviceClient CreateFromConnectionString(string connectionString)
         {
-            var deviceId = (connectionString ?? string.Empty).Split(';')
-                .Select(part => part.Split(new[] { '=' }, 2))
-                .Where(pair => pair.Length == 2 && pair[0].Trim() == "DeviceId")
-                .Select(pair => pair[1].Trim())
-                .FirstOrDefault();
+            InProcessIoTHub.Authorize(connectionString).TryGetValue("DeviceId", out var deviceId);
             if (string.IsNullOrEmpty(deviceId))
             {
                 throw new ArgumentException("The connection string names no DeviceId.", nameof(connectionString));

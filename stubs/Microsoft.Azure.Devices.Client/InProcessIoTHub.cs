@@ -1,10 +1,13 @@
 // Stand-in for the Azure IoT hub itself (a server that can't be had here): one in-process hub that
-// keeps each device's tags and reported properties and its connected DeviceClient. A device exists
-// once a client has connected under its id. A test invokes a direct method on a connected device
-// with InvokeMethodAsync and reads what the device reported with GetReportedProperties; the
-// service side (RegistryManager) reads and patches the twin's tags through GetTwin/UpdateTags.
+// keeps each registered device's key, tags and reported properties and its connected DeviceClient.
+// Its owner policy's key is made as the hub starts; ConnectionString is the hub's service connection
+// string. A device exists once the registry (RegistryManager) has added it, and a client connects
+// only to a registered device, with the owner policy's key or the device's own. A test invokes a
+// direct method on a connected device with InvokeMethodAsync and reads what the device reported with
+// GetReportedProperties; the service side reads and patches the twin's tags through GetTwin/UpdateTags.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Azure.Devices.Shared;
 
@@ -12,8 +15,12 @@ namespace Microsoft.Azure.Devices.Client
 {
     public static class InProcessIoTHub
     {
+        private const string OwnerPolicy = "iothubowner";
+        private static readonly string OwnerKey = NewKey();
+
         private class Device
         {
+            public readonly string Key = NewKey();
             public readonly TwinCollection Tags = new TwinCollection();
             public readonly TwinCollection Reported = new TwinCollection();
             public int TagsVersion = 1;
@@ -21,6 +28,47 @@ namespace Microsoft.Azure.Devices.Client
         }
 
         private static readonly Dictionary<string, Device> Devices = new Dictionary<string, Device>();
+
+        /// <summary>The hub's service connection string, with its owner policy's name and key.</summary>
+        public static string ConnectionString => $"HostName=InProcessIoTHub;SharedAccessKeyName={OwnerPolicy};SharedAccessKey={OwnerKey}";
+
+        /// <summary>
+        /// The parts of a connection string; refused (UnauthorizedAccessException) unless its key is
+        /// its shared access policy's or, without a policy, its registered device's.
+        /// </summary>
+        public static Dictionary<string, string> Authorize(string connectionString)
+        {
+            var parts = (connectionString ?? string.Empty).Split(';').Select(part => part.Split(new[] { '=' }, 2))
+                .Where(pair => pair.Length == 2).ToDictionary(pair => pair[0].Trim(), pair => pair[1].Trim());
+            parts.TryGetValue("SharedAccessKey", out var key);
+            parts.TryGetValue("DeviceId", out var deviceId);
+            lock (Devices)
+            {
+                var expected = parts.TryGetValue("SharedAccessKeyName", out var policy) ? (policy == OwnerPolicy ? OwnerKey : null) : Find(deviceId)?.Key;
+                if (key == null || key != expected)
+                {
+                    throw new UnauthorizedAccessException("The connection string's key is not the hub's or its device's.");
+                }
+            }
+            return parts;
+        }
+
+        /// <summary>Adds a device of the id to the registry, with a key of its own.</summary>
+        public static void Register(string deviceId)
+        {
+            lock (Devices)
+            {
+                Devices.Add(deviceId, new Device());
+            }
+        }
+
+        public static bool IsRegistered(string deviceId)
+        {
+            lock (Devices)
+            {
+                return Find(deviceId) != null;
+            }
+        }
 
         /// <summary>Invokes a direct method on the device's connected client (404 when it is not connected).</summary>
         public static Task<MethodResponse> InvokeMethodAsync(string deviceId, string methodName, string payloadJson)
@@ -69,14 +117,12 @@ namespace Microsoft.Azure.Devices.Client
             }
         }
 
+        /// <summary>Connects the client to its device; refused (UnauthorizedAccessException) when the device is not registered.</summary>
         internal static void Connect(DeviceClient client)
         {
             lock (Devices)
             {
-                if (!Devices.TryGetValue(client.DeviceId, out var device))
-                {
-                    Devices[client.DeviceId] = device = new Device();
-                }
+                var device = Find(client.DeviceId) ?? throw new UnauthorizedAccessException($"Device {client.DeviceId} is not registered.");
                 device.Client = client;
             }
         }
@@ -103,6 +149,11 @@ namespace Microsoft.Azure.Devices.Client
                 var device = Find(deviceId);
                 device.Reported.Merge(patch);
             }
+        }
+
+        private static string NewKey()
+        {
+            return Convert.ToBase64String(Guid.NewGuid().ToByteArray());
         }
 
         private static Device Find(string deviceId)

@@ -7,6 +7,7 @@ using JalreTra.Cloud.Azure.IoTHub;
 using Microsoft.Azure.Devices.Client;
 using Newtonsoft.Json.Linq;
 using VPDWX.Models;
+using VPDWX.Properties;
 using Xunit;
 
 namespace VPDWX.Tests
@@ -24,11 +25,18 @@ namespace VPDWX.Tests
         {
             var machine = MillingMachineTests.Simulated(model);
             Assert.True(machine.Update());
+            Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
+            return machine;
+        }
+
+        /// <summary>Connects the machine's cloud device to the hub of the service connection string given.</summary>
+        private static Task<bool> Connect(MillingMachine machine, string hubConnectionString)
+        {
+            Settings.Default.IoTHubConnectionString = hubConnectionString;
             var device = Uninitialized.Create<DwxIoTHubDevice>(
                 ("_modelName", machine.ModelName), ("_serialNumber", machine.ProductSerialNumber),
                 ("_azureIoTHubWrapper", new IoTHubWrapper()), ("_heartbeatTimer", new DispatcherTimer()), ("closeLockObject", new object()));
-            Assert.True(await machine.ConnectIoTDevice(device));
-            return machine;
+            return machine.ConnectIoTDevice(device);
         }
 
         private static async Task<JObject> Invoke(MillingMachine machine, string method)
@@ -36,6 +44,18 @@ namespace VPDWX.Tests
             var response = await InProcessIoTHub.InvokeMethodAsync(machine.DeviceID, method, "{}");
             Assert.Equal(200, response.Status);
             return JObject.Parse(Encoding.UTF8.GetString(response.Result));
+        }
+
+        [Fact]
+        public async Task AMachinesDeviceIsRegisteredAndConnectedWithTheHubsKeyOnly()
+        {
+            var machine = MillingMachineTests.Simulated(typeof(DWX52D));
+            Assert.True(machine.Update());
+            Assert.False(await Connect(machine, InProcessIoTHub.ConnectionString + "0"));
+            Assert.Null(InProcessIoTHub.GetTwin(machine.DeviceID));
+
+            Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
+            Assert.NotNull(InProcessIoTHub.GetTwin(machine.DeviceID));
         }
 
         [Fact]

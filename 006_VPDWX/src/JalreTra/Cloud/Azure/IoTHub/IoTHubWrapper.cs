@@ -1,5 +1,5 @@
-using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.Azure.Devices;
 using Microsoft.Azure.Devices.Client;
 
 namespace JalreTra.Cloud.Azure.IoTHub
@@ -16,14 +16,17 @@ namespace JalreTra.Cloud.Azure.IoTHub
         public static string IoTHubConnString => VPDWX.Properties.Settings.Default.IoTHubConnectionString;
 
         /// <summary>
-        /// Connects as the device on the hub, with the hub's host and key.
+        /// Registers the device when the hub's registry lacks it, and connects as the device with the
+        /// hub's host and shared access policy (its name and key).
         /// </summary>
-        public Task<DeviceClient> GetDeviceClient(string deviceId)
+        public async Task<DeviceClient> GetDeviceClient(string deviceId)
         {
-            var parts = IoTHubConnString.Split(';');
-            string hostName = parts.First(part => part.StartsWith("HostName="));
-            string key = parts.First(part => part.StartsWith("SharedAccessKey="));
-            return Task.FromResult(DeviceClient.CreateFromConnectionString($"{hostName};DeviceId={deviceId};{key}"));
+            var registryManager = RegistryManager.CreateFromConnectionString(IoTHubConnString);
+            if (await registryManager.GetDeviceAsync(deviceId) == null)
+            {
+                await registryManager.AddDeviceAsync(new Device(deviceId));
+            }
+            return DeviceClient.CreateFromConnectionString($"{IoTHubConnString};DeviceId={deviceId}");
         }
     }
 }
