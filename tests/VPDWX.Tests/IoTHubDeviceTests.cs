@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using JalreTra.Cloud.Azure.IoTHub;
 using Microsoft.Azure.Devices.Client;
+using NativeControllers;
 using Newtonsoft.Json.Linq;
 using VPDWX.Models;
 using VPDWX.Properties;
@@ -56,6 +58,24 @@ namespace VPDWX.Tests
 
             Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
             Assert.NotNull(InProcessIoTHub.GetTwin(machine.DeviceID));
+        }
+
+        [Fact]
+        public async Task ADryMachineReportsItsStateToItsTwinAfterAFinishedJob()
+        {
+            var machine = await Connected(typeof(DWX52D));
+            Assert.True(SimulatedMachine.LastOpened("DWX-52D").Set("TotalWorkTime", 5400u));
+            Assert.Equal(OutputError.None, machine.JobManager.Output(new List<string> { MillingMachineTests.MillingFile("crown.nc") }, out _, out _));
+            MillingMachineTests.UpdateUntil(machine, () => machine.JobManager.JobList.SingleOrDefault()?.State == JobState.COMPLETE);
+
+            // DWX52DMachineViewModel at FINISH: the total work time, then the twin.
+            Assert.True(machine.UpdateTotalWorkTime());
+            await machine.UpdateDeviceTwinReportedProperties();
+
+            var reported = InProcessIoTHub.GetReportedProperties(machine.DeviceID);
+            Assert.Equal((int)OperationStatus.READY, (int)reported["MachineStatus"]);
+            Assert.Equal(5400, (long)reported["TotalWorkTimeSec"]);
+            Assert.Equal(machine.PortID, (string)reported["ConnectionPort"]);
         }
 
         [Fact]

@@ -828,7 +828,12 @@ namespace VPDWX.Models
             return true;
         }
 
-        private async void HeartbeatDispatcher_Tick(object sender, EventArgs e)
+        private async void HeartbeatDispatcher_Tick(object sender, EventArgs e) => await UpdateMachineStateReportedPropertiesAsync();
+
+        /// <summary>
+        /// Reports the machine's state properties to the device twin, as the heartbeat does.
+        /// </summary>
+        public async Task UpdateMachineStateReportedPropertiesAsync()
         {
             if (GetMachineInfoFunc == null)
             {

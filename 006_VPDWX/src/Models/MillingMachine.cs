@@ -1010,9 +1010,10 @@ namespace VPDWX.Models
         }
 
         /// <summary>
-        /// Reports the model's own device twin properties.
+        /// Reports the machine's state properties to its device twin, as its cloud device's
+        /// heartbeat does; a model adds its own.
         /// </summary>
-        public virtual Task UpdateDeviceTwinReportedProperties() => Task.CompletedTask;
+        public virtual Task UpdateDeviceTwinReportedProperties() => EnabledIoTFunction ? IotDeviceClient.UpdateMachineStateReportedPropertiesAsync() : Task.CompletedTask;
 
         public async Task UpdateNicknameAsync()
         {
