@@ -567,7 +567,7 @@ namespace VPDWX.Models
             var fourCC = cameraResolution?.FourCC;
 
             CurrentCameraResolution = cameraResolution;
-            Task.Run(() => _camera.Open(fps: fps, width: width, height: height, fourcc: fourCC)).Wait();
+            await Task.Run(() => _camera.Open(fps: fps, width: width, height: height, fourcc: fourCC));
 
             return true;
         }
