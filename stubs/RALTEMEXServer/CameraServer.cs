@@ -3,7 +3,8 @@
 // that camera of the USB layer (the CLI stand-in) at that mode, answers the commands of the pipe
 // RALTEMEX_IN_<id> on RALTEMEX_OUT_<id>, and keeps the shared memory the client's MMFAccessor reads:
 // RALTEMEX_DATA_MMF_<id> (status, property block, save results) and RALTEMEX_FRAME_MMF_<id> (frame
-// slots of moving colour bars, BGR24, flipped as asked). It saves a still as JPEG; it records no video.
+// slots of moving colour bars, BGR24, flipped as asked). It saves a still as JPEG, and records the frames
+// between START RECORDING and STOP RECORDING as an MP4 video (Mp4Recording) at the path last set.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -54,6 +55,9 @@ namespace RALTEMEXServer
         private volatile bool previewing;
         private volatile int flipCode = NoFlip;
         private string imagePath = string.Empty;
+        private string videoPath = string.Empty;
+        private readonly object recordLock = new object();
+        private Mp4Recording recording;
         private int frameNumber;
 
         public static void Main(string[] args)
@@ -120,6 +124,7 @@ namespace RALTEMEXServer
                 {
                     Thread.Sleep(1000 / fps);
                     WriteFrame(width, height);
+                    Record();
 
                     if (previewing)
                     {
@@ -170,6 +175,7 @@ namespace RALTEMEXServer
                     imagePath = argument;
                     break;
                 case "SET VIDEO_PATH":
+                    videoPath = argument;
                     break;
                 case "SET PROP":
                     var fields = argument.Split(',');
@@ -184,11 +190,29 @@ namespace RALTEMEXServer
                     SaveImage();
                     break;
                 case "START RECORDING":
-                    *Status = (int)CameraStatus.Recording;
+                    try
+                    {
+                        lock (recordLock)
+                        {
+                            recording = new Mp4Recording(videoPath, (int)Property->fps, (int)Property->width, (int)Property->height);
+                        }
+                        Record();
+                        *Status = (int)CameraStatus.Recording;
+                        Send("RECORDING");
+                    }
+                    catch (Exception)
+                    {
+                        // No file at the video path: the status stays Ready.
+                        Send("RECORDING_ERROR");
+                    }
                     startRecordingEvent.Set();
-                    Send("RECORDING");
                     break;
                 case "STOP RECORDING":
+                    lock (recordLock)
+                    {
+                        recording?.Finish();
+                        recording = null;
+                    }
                     *Status = (int)CameraStatus.Ready;
                     Send("READY");
                     Send("VIDEO_SAVED");
@@ -252,14 +276,39 @@ namespace RALTEMEXServer
             frameMutex.ReleaseMutex();
         }
 
-        private void SaveImage()
+        /// <summary>The frame last written, over its slot of the frame memory.</summary>
+        private Bitmap LastFrame()
         {
             var header = (int*)(frames + (long)*FrameIndex * FrameSize);
+            return new Bitmap(header[3], header[4], header[2], PixelFormat.Format24bppRgb, (IntPtr)(header + 5));
+        }
+
+        /// <summary>Adds the frame last written to the video being recorded, as a JPEG.</summary>
+        private void Record()
+        {
+            lock (recordLock)
+            {
+                if (recording == null)
+                {
+                    return;
+                }
+
+                using (var bitmap = LastFrame())
+                using (var jpeg = new MemoryStream())
+                {
+                    bitmap.Save(jpeg, ImageFormat.Jpeg);
+                    recording.Add(jpeg.ToArray());
+                }
+            }
+        }
+
+        private void SaveImage()
+        {
             var status = (int*)(data + SaveImageStatusOffset);
 
             try
             {
-                using (var bitmap = new Bitmap(header[3], header[4], header[2], PixelFormat.Format24bppRgb, (IntPtr)(header + 5)))
+                using (var bitmap = LastFrame())
                 {
                     bitmap.Save(imagePath, ImageFormat.Jpeg);
                 }
