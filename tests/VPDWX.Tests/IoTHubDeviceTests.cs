@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using JalreTra.Cloud.Azure.IoTHub;
 using Microsoft.Azure.Devices.Client;
+using NativeControllers;
 using Newtonsoft.Json.Linq;
 using VPDWX.Models;
+using VPDWX.Properties;
 using Xunit;
 
 namespace VPDWX.Tests
@@ -24,11 +27,18 @@ namespace VPDWX.Tests
         {
             var machine = MillingMachineTests.Simulated(model);
             Assert.True(machine.Update());
+            Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
+            return machine;
+        }
+
+        /// <summary>Connects the machine's cloud device to the hub of the service connection string given.</summary>
+        private static Task<bool> Connect(MillingMachine machine, string hubConnectionString)
+        {
+            Settings.Default.IoTHubConnectionString = hubConnectionString;
             var device = Uninitialized.Create<DwxIoTHubDevice>(
                 ("_modelName", machine.ModelName), ("_serialNumber", machine.ProductSerialNumber),
                 ("_azureIoTHubWrapper", new IoTHubWrapper()), ("_heartbeatTimer", new DispatcherTimer()), ("closeLockObject", new object()));
-            Assert.True(await machine.ConnectIoTDevice(device));
-            return machine;
+            return machine.ConnectIoTDevice(device);
         }
 
         private static async Task<JObject> Invoke(MillingMachine machine, string method)
@@ -36,6 +46,36 @@ namespace VPDWX.Tests
             var response = await InProcessIoTHub.InvokeMethodAsync(machine.DeviceID, method, "{}");
             Assert.Equal(200, response.Status);
             return JObject.Parse(Encoding.UTF8.GetString(response.Result));
+        }
+
+        [Fact]
+        public async Task AMachinesDeviceIsRegisteredAndConnectedWithTheHubsKeyOnly()
+        {
+            var machine = MillingMachineTests.Simulated(typeof(DWX52D));
+            Assert.True(machine.Update());
+            Assert.False(await Connect(machine, InProcessIoTHub.ConnectionString + "0"));
+            Assert.Null(InProcessIoTHub.GetTwin(machine.DeviceID));
+
+            Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
+            Assert.NotNull(InProcessIoTHub.GetTwin(machine.DeviceID));
+        }
+
+        [Fact]
+        public async Task ADryMachineReportsItsStateToItsTwinAfterAFinishedJob()
+        {
+            var machine = await Connected(typeof(DWX52D));
+            Assert.True(SimulatedMachine.LastOpened("DWX-52D").Set("TotalWorkTime", 5400u));
+            Assert.Equal(OutputError.None, machine.JobManager.Output(new List<string> { MillingMachineTests.MillingFile("crown.nc") }, out _, out _));
+            MillingMachineTests.UpdateUntil(machine, () => machine.JobManager.JobList.SingleOrDefault()?.State == JobState.COMPLETE);
+
+            // DWX52DMachineViewModel at FINISH: the total work time, then the twin.
+            Assert.True(machine.UpdateTotalWorkTime());
+            await machine.UpdateDeviceTwinReportedProperties();
+
+            var reported = InProcessIoTHub.GetReportedProperties(machine.DeviceID);
+            Assert.Equal((int)OperationStatus.READY, (int)reported["MachineStatus"]);
+            Assert.Equal(5400, (long)reported["TotalWorkTimeSec"]);
+            Assert.Equal(machine.PortID, (string)reported["ConnectionPort"]);
         }
 
         [Fact]
