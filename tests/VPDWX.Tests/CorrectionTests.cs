@@ -113,25 +113,26 @@ namespace VPDWX.Tests
             string log = null;
             SimulatedMachine.Folder("DWX-53DC", "Support", ref log);
             log = Path.Combine(log, "simplecorrectionlog.txt");
-            File.WriteAllText(log, "22 27");
             try
             {
                 using (new SettingsKept(nameof(Settings.Default.StorageAccountConnectionString)))
                 using (var storage = new LoopbackHttpServer(201, string.Empty))
                 {
                     Settings.Default.StorageAccountConnectionString = $"DefaultEndpointsProtocol=http;AccountName=test;AccountKey={Convert.ToBase64String(new byte[64])};BlobEndpoint={storage.Url}test";
-                    foreach (bool keepLog in new[] { true, false })
+                    // Not kept, the log goes once uploaded; written again and kept, it stays after its upload.
+                    // (The upload reads the choice as it ends, so it is not changed while an upload may run.)
+                    foreach (bool keepLog in new[] { false, true })
                     {
+                        File.WriteAllText(log, "22 27");
                         machine.IsKeepCorrectionLog = keepLog;
                         Assert.True(machine.TemperatureChangeCorrection() && machine.Update());
                         MillingMachineTests.UpdateUntil(machine, () => machine.MaintenanceStatus.LastResult != MaintenanceResult.NOT_COMPLETED);
                         Assert.Equal(MaintenanceResult.SUCCESS, machine.MaintenanceStatus.LastResult);
                         Assert.Equal(MaintenanceId.SIMPLE_AUTOMATIC_CORRECTION, machine.MaintenanceStatus.ID);
 
-                        // Kept, the log is there for the second correction to upload again.
-                        await MillingMachineTests.WaitUntil(() => storage.Requests.Count(request => request.Path.Contains("/CorrectionLogs/") && request.Body == "22 27") == (keepLog ? 1 : 2));
+                        await MillingMachineTests.WaitUntil(() => storage.Requests.Count(request => request.Path.Contains("/CorrectionLogs/") && request.Body == "22 27") == (keepLog ? 2 : 1));
+                        await MillingMachineTests.WaitUntil(() => File.Exists(log) == keepLog);
                     }
-                    await MillingMachineTests.WaitUntil(() => !File.Exists(log));
                 }
             }
             finally
