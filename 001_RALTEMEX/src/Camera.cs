@@ -452,9 +452,10 @@ namespace RALTEMEX
                         // keeps the nested setter from sending a SET PROP of its own.
                         if (api_preference_ == ApiPreference.DSHOW)
                         {
+                            bool was_update_only = is_update_only_;
                             is_update_only_ = true;
                             AutoExposure = false;
-                            is_update_only_ = false;
+                            is_update_only_ = was_update_only;
                         }
 
                         RaisePropertyChanged();
@@ -484,9 +485,10 @@ namespace RALTEMEX
                         // locally without sending a command.
                         if (api_preference_ == ApiPreference.DSHOW)
                         {
+                            bool was_update_only = is_update_only_;
                             is_update_only_ = true;
                             AutoFocus = false;
-                            is_update_only_ = false;
+                            is_update_only_ = was_update_only;
                         }
 
                         RaisePropertyChanged();
@@ -813,7 +815,10 @@ namespace RALTEMEX
 
         public async Task<ImageSource> OneshotImage()
         {
-            await SendAsync("ONESHOT");
+            if (!await SendAsync("ONESHOT"))
+            {
+                return OneshotImageSource;
+            }
             await Task.Run(() =>
             {
                 // No timeout. This waits until the server signals the oneshot event, however long
@@ -948,9 +953,13 @@ namespace RALTEMEX
 
         public async Task StartRecording()
         {
-            await SendAsync("START RECORDING");
+            if (!await SendAsync("START RECORDING"))
+            {
+                return;
+            }
 
-            // Returns only after the server signals that recording started, with no timeout.
+            // Once sent, returns only after the server signals that recording started, with no
+            // timeout.
             await Task.Run(() =>
             {
                 return start_recording_event_.WaitOne();
@@ -1105,18 +1114,18 @@ namespace RALTEMEX
             return (T)Convert.ChangeType(val, typeof(T));
         }
 
-        async Task SendAsync(string command)
+        async Task<bool> SendAsync(string command)
         {
             // Commands are dropped silently when the camera is not available or the pipe is down.
-            // No error is raised.
+            // No error is raised; the result tells whether the command was sent.
             if (Status == CameraStatus.NotAvailable)
             {
-                return;
+                return false;
             }
 
             if (!pipe_.IsConnected)
             {
-                return;
+                return false;
             }
 
             await semaphore_.WaitAsync();
@@ -1124,6 +1133,7 @@ namespace RALTEMEX
             try
             {
                 await pipe_.SendCommandAsync(command);
+                return true;
             }
             catch (Exception e)
             {
@@ -1134,6 +1144,7 @@ namespace RALTEMEX
                     {
                         ErrorEvent?.Invoke(e);
                     }));
+                return false;
             }
             finally
             {
@@ -1150,7 +1161,7 @@ namespace RALTEMEX
 
             // While this flag is set, property setters only store the value and send nothing.
             // UpdateProperty sets it, and the ALL_PROP reply clears it once the values from shared
-            // memory have been applied.
+            // memory have been applied. READY holds it while it applies them.
             if (is_update_only_)
             {
                 return param;
@@ -1310,10 +1321,12 @@ namespace RALTEMEX
                         break;
 
                     case "READY":
-                        // This runs before Status is assigned. On the first READY, Status is still
-                        // NotAvailable, so SetProp sends nothing and the setters only store what
-                        // the server reported.
+                        // This runs before Status is assigned. The update-only flag keeps SetProp
+                        // from sending, so the setters only store what the server reported.
+                        bool was_update_only = is_update_only_;
+                        is_update_only_ = true;
                         UpdatePropertyFromMMF();
+                        is_update_only_ = was_update_only;
 
                         CameraStatus old_status = Status;
                         Status = (CameraStatus)Enum.ToObject(typeof(CameraStatus), mmf_.Status);
