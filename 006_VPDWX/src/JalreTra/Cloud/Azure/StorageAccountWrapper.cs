@@ -459,7 +459,7 @@ namespace JalreTra.Cloud.Azure
                         // folder under a selected top folder is also included.
                         var folderNodes = directory.Prefix.TrimEnd('/').Split('/');
 
-                        DirectoryInfo dirInfo = new DirectoryInfo(directory.Uri.AbsolutePath);
+                        DirectoryInfo dirInfo = new DirectoryInfo(directory.Prefix);
 
                         if (dirsForDownload != null && dirsForDownload.Count != 0)
                         {
@@ -506,7 +506,7 @@ namespace JalreTra.Cloud.Azure
         /// <param name="fileExtension"></param>
         private static void DownloadCloudBlockBlob(CloudBlockBlob blob, string downloadDirPath, string fileExtension, bool isUpdatedFileOnly, List<Tuple<string, DateTime, DateTime>> filterByCloudBlobDirectoryAndBlobCreatedDate)
         {
-            string fileName = Path.GetFileName(blob.Uri.AbsolutePath);
+            string fileName = Path.GetFileName(blob.Name);
 
             //絶対パスの設定
             string filePath = downloadDirPath + @"\" + fileName;
