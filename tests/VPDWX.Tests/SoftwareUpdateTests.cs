@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using JalreTra.Utilities;
@@ -81,6 +83,30 @@ namespace VPDWX.Tests
                 Assert.False(updateChecker.IsDownloading);
                 Assert.Equal(100, updateChecker.DownloadProgress);
                 File.Delete(updateChecker.InstallerPath);
+            }
+
+            // A second download, started while the first runs, replaces it and stays cancellable.
+            // The listener takes connections and never answers, so each download runs until it is
+            // cancelled.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                var updateChecker = new CyneviaAppUpdateChecker();
+                string url = $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}/";
+                var first = updateChecker.DownloadInstallerAsync(new CyneviaAppUpdateChecker.LatestAppInformation { InstallerUri = url + Guid.NewGuid() + ".exe" });
+                var second = updateChecker.DownloadInstallerAsync(new CyneviaAppUpdateChecker.LatestAppInformation { InstallerUri = url + name });
+
+                Assert.False(await first);
+                Assert.True(updateChecker.IsDownloading);
+                updateChecker.CancelDownloading();
+                Assert.False(await second);
+                Assert.False(updateChecker.IsDownloading);
+            }
+            finally
+            {
+                silent.Stop();
+                File.Delete(Path.Combine(Path.GetTempPath(), name));
             }
         }
     }

@@ -66,6 +66,7 @@ namespace JalreTra.Utilities
         /// </summary>
         public async Task<bool> DownloadFileAsync(string downloadFileUrl, string downloadDir = "")
         {
+            WebClient client = null;
             try
             {
                 // If download destination directory is not set, use the download destination directory in the user folder.
@@ -83,12 +84,14 @@ namespace JalreTra.Utilities
                 // before a new one starts.
                 if (DownloadClient != null)
                 {
-                    DownloadClient.CancelAsync();
-                    DownloadClient.Dispose();
+                    var previousClient = DownloadClient;
                     DownloadClient = null;
+                    previousClient.CancelAsync();
+                    previousClient.Dispose();
                 }
 
                 DownloadClient = new WebClient();
+                client = DownloadClient;
                 DownloadClient.DownloadProgressChanged += (s, e) =>
                 {
                     DownloadProgress = e.ProgressPercentage;
@@ -98,6 +101,14 @@ namespace JalreTra.Utilities
 
                 DownloadClient.DownloadFileCompleted += (s, e) =>
                 {
+                    // A client replaced by a later download leaves that download's state alone. It is
+                    // taken off DownloadClient before it is cancelled, because its completion may run
+                    // on another thread at once.
+                    if (s != DownloadClient)
+                    {
+                        return;
+                    }
+
                     // Also fires on cancellation or error, so 100 here does not by itself mean
                     // success.
                     DownloadProgress = 100;
@@ -119,10 +130,13 @@ namespace JalreTra.Utilities
             }
             finally
             {
-                DownloadClient?.Dispose();
-                DownloadClient = null;
+                if (DownloadClient == client)
+                {
+                    DownloadClient?.Dispose();
+                    DownloadClient = null;
 
-                IsDownloading = false;
+                    IsDownloading = false;
+                }
             }
 
             return true;
