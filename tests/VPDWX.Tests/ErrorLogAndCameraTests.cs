@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using NativeControllers;
@@ -114,6 +115,23 @@ namespace VPDWX.Tests
             string folder = Path.Combine(_logFolder, "DWX-53DC", machine.ProductSerialNumber, "ErrorVideo");
             Assert.Equal(folder, machine.Camera.GetVideoFolderPath());
             Assert.True(Directory.Exists(folder));
+
+            // Freeing the folder deletes the oldest recording and the clips cut from it, and no
+            // other job's recording whose ID begins the same.
+            string[] oldest = { "DGSRecorder_12.mp4", "DGSRecorder_12_" + Guid.NewGuid() + ".mp4" }, others = { "DGSRecorder_120.mp4", "DGSRecorder_123.mp4" };
+            foreach (var name in oldest.Concat(others))
+                File.WriteAllText(Path.Combine(folder, name), "video");
+            foreach (var name in oldest)
+            {
+                File.SetCreationTime(Path.Combine(folder, name), DateTime.Now.AddDays(-1));
+                File.SetLastWriteTime(Path.Combine(folder, name), DateTime.Now.AddDays(-1));
+            }
+            using (new SettingsKept(nameof(Settings.Default.RecordingFolderMaxGBSize)))
+            {
+                Settings.Default.RecordingFolderMaxGBSize = 0;
+                typeof(DWXCamera).GetMethod("FreeUpErrorVideoDirectory", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(machine.Camera, null);
+            }
+            Assert.Equal(others, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(name => name));
         }
     }
 }

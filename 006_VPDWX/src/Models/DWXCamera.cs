@@ -191,7 +191,7 @@ namespace VPDWX.Models
                     var originalVideoFileName = String.Join(@"_", Path.GetFileNameWithoutExtension(videoFiles.OrderBy(video => video.CreationTime).FirstOrDefault()?.Name).Split('_').Take(2));
 
                     // 오래된 동영상파일(원래 파일과 그를 자른 파일들)을 모두 삭제한다.
-                    foreach (var video in videoFiles.Where(x => x.Name.StartsWith(originalVideoFileName)))
+                    foreach (var video in videoFiles.Where(x => String.Join(@"_", Path.GetFileNameWithoutExtension(x.Name).Split('_').Take(2)) == originalVideoFileName))
                     {
                         if (video != null)
                         {
