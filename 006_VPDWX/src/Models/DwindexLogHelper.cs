@@ -283,7 +283,7 @@ namespace VPDWX.Models
                     using (StreamReader sr = File.OpenText(JsonFilePath))
                     {
                         var serializer = new JsonSerializer();
-                        millingMachineEventInfos = (MillingMachineEventInfos)serializer.Deserialize(sr, typeof(MillingMachineEventInfos));
+                        millingMachineEventInfos = (MillingMachineEventInfos)serializer.Deserialize(sr, typeof(MillingMachineEventInfos)) ?? new MillingMachineEventInfos();
                     }
                 }
             }
