@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
@@ -58,6 +59,11 @@ namespace VPDWX.Tests
 
             Assert.True(await Connect(machine, InProcessIoTHub.ConnectionString));
             Assert.NotNull(InProcessIoTHub.GetTwin(machine.DeviceID));
+
+            // What the device does when the hub disables its connection: a reopen that succeeds at
+            // once leaves the connection enabled.
+            typeof(DwxIoTHubDevice).GetMethod("tryToReopenDevliceClient", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { machine.IotDeviceClient });
+            Assert.False(machine.IotDeviceClient.IsNetworkConnectionDisabled);
         }
 
         [Fact]

@@ -139,10 +139,11 @@ namespace VPDWX.Models
                     {
                         UploadDwindexLogFilesAsync();
                     }
+                    var closingClient = _iotDeviceClient;
+                    _iotDeviceClient = null;
                     Task.Run(async () =>
                     {
-                        await _iotDeviceClient.CloseAsync();
-                        _iotDeviceClient = null;
+                        await closingClient.CloseAsync();
                     });
                 }
 
@@ -873,7 +874,7 @@ namespace VPDWX.Models
                 {
                     if (dwxIotHubDevice.OpenDevice())
                     {
-                        break;
+                        return;
                     }
 
                     Utility.DebugPrint(TAG, "Try To Reopen");
