@@ -151,6 +151,17 @@ namespace VPDWX.Tests
         }
 
         [Fact]
+        public void AJobResumedFromAnErrorRecordsOnlyItsLaterPause()
+        {
+            var job = new Job();
+            job.RecordError(new ErrorInformation { Type = ErrorType.RESUMABLE });
+            job.RecordJobResume();
+            job.RecordJobPause();
+            job.RecordJobResume();
+            Assert.Single(job.Pauses);
+        }
+
+        [Fact]
         public void LoopedAutomaticCorrectionBeginsAgainAfterEachSuccess()
         {
             var machine = Simulated(typeof(DWX52D));

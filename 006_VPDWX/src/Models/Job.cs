@@ -476,8 +476,8 @@ namespace VPDWX.Models
 
             EndTime = DateTime.Now;
 
-            // pauseStart stays set after an error pause, because AddPauseData is skipped while
-            // IsError is true, and AddPauseData is what clears it.
+            // pauseStart is still set when the job ends in an error pause, because AddPauseData
+            // is skipped while IsError is true.
             if (pauseStart != DateTime.MinValue)
             {
                 TimeSpan pauseDuration = EndTime - pauseStart;
@@ -547,6 +547,7 @@ namespace VPDWX.Models
                 // Don't add pause data jos we are on error state not acutal job pause time
                 if (!IsError)
                     AddPauseData(pauseEnd);
+                pauseStart = DateTime.MinValue;
             }
             // Only a resumable error ends on resume. Recoverable and fatal errors stay open until
             // a pause or the job end closes them.
@@ -563,13 +564,14 @@ namespace VPDWX.Models
         /// <param name="materialName">素材名</param>
         public void RecordStartOfDiscUse(string adapterId, string materialName)
         {
-            // Starting a disc ends any pause. Only the job total is credited here, because the
-            // per-material total is reset a few lines below.
+            // Starting a disc ends any pause. The job and bur totals are credited here, but not
+            // the per-material total, because it is reset a few lines below.
             if (pauseStart != DateTime.MinValue)
             {
                 DateTime now = DateTime.Now;
                 TimeSpan pauseDuration = now - pauseStart;
                 totalPauseTime = totalPauseTime.Add(pauseDuration);
+                totalBurPauseTime = totalBurPauseTime.Add(pauseDuration);
 
                 // Don't add pause data jos we are on error state not acutal job pause time
                 if (!IsError)
