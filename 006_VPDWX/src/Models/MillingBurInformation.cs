@@ -168,10 +168,18 @@ namespace VPDWX.Models
                 // 対象の工具.使用時間のリストの参照が子で更新しても親で更新されないように「add」によってコレクションを更新
                 this.WorkTime.Add(src.WorkTime[i]);
             }
-            // The life-state lists are taken by reference, so this object and src now share them.
-            // Bindings on the old collections also get no notification.
-            this._bNearLifeTime = src.IsNearLifeTime;
-            this._bOverLifeTime = src.IsOverLifeTime;
+            // The life-state lists are copied element by element too, so this object's lists stay
+            // independent of the source.
+            this.IsNearLifeTime.Clear();
+            for (int i = 0; i < src.IsNearLifeTime.Count; ++i)
+            {
+                this.IsNearLifeTime.Add(src.IsNearLifeTime[i]);
+            }
+            this.IsOverLifeTime.Clear();
+            for (int i = 0; i < src.IsOverLifeTime.Count; ++i)
+            {
+                this.IsOverLifeTime.Add(src.IsOverLifeTime[i]);
+            }
         }
 
         public void Clear()
