@@ -68,7 +68,7 @@ namespace VPDWX.SelbeRa.Utilities
 
             // An unknown printer gives an empty driver name, which then matches no driver key, so
             // the version is empty too.
-            var driver_name = GetDriverName(printerName);
+            var driver_name = GetDriverName(printerName).Split(',')[0];
 
             return GetDriverVersionFromV3V4(driver_name);
         }
