@@ -89,13 +89,13 @@ namespace VPDWX.ViewModels
 
         /// <summary>
         /// Correction status is set before the base runs, so it is current when the shared refresh
-        /// and dialogs run. The base is called without needBeacon, so the beacon always starts.
+        /// and dialogs run. The base receives needBeacon, so the beacon starts only when requested.
         /// </summary>
         public override void InitializeSelectedMachine(bool needBeacon = true)
         {
             UpdateCorrectionStatus();
 
-            base.InitializeSelectedMachine();
+            base.InitializeSelectedMachine(needBeacon);
         }
 
         // ミリングバーの表示数（53DCは15個）
