@@ -965,8 +965,8 @@ namespace VPDWX.ViewModels
             TimeSpan totalEstimatedTime = Model.MillingMachineList[machineIndex].JobManager.TotalEstimatedTime;
             // Progress is elapsed share of the estimate: estimated 600 s and remaining 150 s gives
             // (600-150)/600*100 = 75. Negative remaining time pushes the value above 100, which
-            // the clamp below handles; a zero estimate is not guarded here.
-            int jobProgressPercent = (int)((totalEstimatedTime.TotalSeconds - totalRemainingTime.TotalSeconds) / totalEstimatedTime.TotalSeconds * 100);
+            // the clamp below handles; a zero estimate gives 0.
+            int jobProgressPercent = totalEstimatedTime.TotalSeconds > 0 ? (int)((totalEstimatedTime.TotalSeconds - totalRemainingTime.TotalSeconds) / totalEstimatedTime.TotalSeconds * 100) : 0;
 
             if (Model.MillingMachineList[machineIndex].IsOperationStatusOffline)
             {
