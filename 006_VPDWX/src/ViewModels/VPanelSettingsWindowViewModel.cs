@@ -1077,11 +1077,15 @@ namespace VPDWX.ViewModels
             // The check runs off the UI thread. IsProcessingUpdateCheck is true only during the
             // fetch, which blocks CanUpdateVpanel and CanMachineSelect. The dialog opens only when
             // the result carries a non-blank installer URI.
+            IsProcessingUpdateCheck = true;
+            CheckVpanelUpdateCommand.RaiseCanExecuteChanged();
+            MachineSelectCommand.RaiseCanExecuteChanged();
             Task.Run(() =>
             {
-                IsProcessingUpdateCheck = true;
                 var latestAppInformation = _updateChecker.GetLatestAppInformation(ApplicationAttribute.ProductName);
                 IsProcessingUpdateCheck = false;
+                CheckVpanelUpdateCommand.RaiseCanExecuteChanged();
+                MachineSelectCommand.RaiseCanExecuteChanged();
 
                 if (!string.IsNullOrWhiteSpace(latestAppInformation.InstallerUri))
                 {
