@@ -164,8 +164,8 @@ namespace VPDWX.ViewModels
             SelectedMachineList = _selectedMachineList;
 
             // The connection check runs off the UI thread so the window opens without waiting on
-            // each machine.
-            Task.Run(()=>UpdateConnectionStatus());
+            // each machine; the loop itself stays on the UI thread, where the lists are changed.
+            UpdateConnectionStatus();
         }
 
         public void Initialize()
@@ -353,7 +353,7 @@ namespace VPDWX.ViewModels
                 // attempts, not during one.
                 if (_isCancelUpdateConnectionStatus)
                     break;
-                machine.IsOnline = await CheckOnline(machine.Info);
+                machine.IsOnline = await Task.Run(() => CheckOnline(machine.Info));
                 // Copies the status onto the matching chosen entry so both lists show the same
                 // reachability.
                 if (SelectedMachineList.Any(x => x.Info == machine.Info))
