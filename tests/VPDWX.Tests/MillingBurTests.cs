@@ -209,6 +209,11 @@ namespace VPDWX.Tests
             var reopened = Uninitialized.UpToTheStringTable<VmMaterialEditWindow>(machine);
             reopened.Initialize();
             Assert.Equal("Zirconia 98 mm", reopened.Materials.Single(material => material.ID == "C").Name);
+            // Save before any adapter is chosen renames none.
+            reopened.MaterialName = "PMMA";
+            Assert.True(reopened.SaveCommand.CanExecute);
+            reopened.SaveCommand.Execute();
+            Assert.DoesNotContain(reopened.Materials, material => material.Name == "PMMA");
         }
     }
 }

@@ -89,7 +89,7 @@ namespace VPDWX.ViewModels
         private void Save()
         {
             // An unchanged name is skipped so the machine is not written to without need.
-            if (SelectedMaterial.Name == MaterialName)
+            if (SelectedMaterial == null || SelectedMaterial.Name == MaterialName)
             {
                 return;
             }
