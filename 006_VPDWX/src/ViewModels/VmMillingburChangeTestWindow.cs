@@ -132,9 +132,9 @@ namespace VPDWX.ViewModels
             {
                 if (ListDoTest[index].DoTest)
                 {
-                    // The bit position is the position in ListDoTest, not the slot number.
-                    // Checking the first and third entries gives 0b101 = 5.
-                    testList |= (UInt32)(1 << index);
+                    // The bit position is the slot index (ItemNumber - 1), not the position in ListDoTest.
+                    // Checking slot indices 0 and 2 gives 0b101 = 5.
+                    testList |= (UInt32)(1 << (ListDoTest[index].ItemNumber - 1));
                 }
             }
 
