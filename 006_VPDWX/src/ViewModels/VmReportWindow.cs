@@ -157,8 +157,12 @@ namespace VPDWX.ViewModels
                             string occurenceText = occurrenceTime.ToLocalTime().ToString("yyyy/MM/dd HH:mm:ss");
                             string message = ErrorDictionary.GetErrorMessage(millingMachine.ModelName, majorErrorType, minorErrorType);
                             // Only the first line of the message is kept. A message without '\n'
-                            // makes IndexOf return -1, and Substring then throws.
-                            message = message.Substring(0, message.IndexOf('\n'));
+                            // is kept whole.
+                            int newLineIndex = message.IndexOf('\n');
+                            if (newLineIndex >= 0)
+                            {
+                                message = message.Substring(0, newLineIndex);
+                            }
                             // エラーログを作成する ex) yyyy/MM/dd HH:mm:ss 0577-0001 Error Code No.XX is generated. Cutting tool feed axis has the specific load due to …)
                             ErrorLog += string.Format(errorLogFormat, occurenceText, majorErrorType.ToString("X4"), minorErrorType.ToString("X4"), message) + "\r\n";
                         }
