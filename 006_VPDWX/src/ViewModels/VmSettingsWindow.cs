@@ -76,9 +76,9 @@ namespace VPDWX.ViewModels {
 
             default:
                 // This default must match the default in CreateSelectedMachineSettingsViewModel.
-                // Here it returns the DWX52D view model, which is never created for an unknown
-                // machine, so it is null.
-                return this.DWX52DSettingsViewModel;
+                // Here it returns the DWX52DC view model, which is the one created for an unknown
+                // machine.
+                return this.DWX52DCSettingsViewModel;
             }
         }
 
