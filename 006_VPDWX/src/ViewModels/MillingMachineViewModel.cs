@@ -819,8 +819,13 @@ namespace VPDWX.ViewModels
             // "0012-0003 ".
             body += string.Format("{0:X4}-{1:X4} ", errorId, errorParameter);
             body += ErrorDictionary.GetErrorMessage(modelName, errorId, errorParameter);
-            // Only the text up to the first newline of the built string is kept.
-            body = body.Substring(0, body.IndexOf("\n", StringComparison.Ordinal));
+            // Only the text up to the first newline of the built string is kept; a message
+            // without one is kept whole.
+            int newLineIndex = body.IndexOf("\n", StringComparison.Ordinal);
+            if (newLineIndex >= 0)
+            {
+                body = body.Substring(0, newLineIndex);
+            }
 
             if (isPreparingVideo)
             {
@@ -844,7 +849,11 @@ namespace VPDWX.ViewModels
             String body = string.Empty;
             body += string.Format("{0:X4}-{1:X4} ", errorId, errorParameter);
             body += ErrorDictionary.GetErrorMessage(modelName, errorId, errorParameter);
-            body = body.Substring(0, body.IndexOf("\n", StringComparison.Ordinal));
+            int newLineIndex = body.IndexOf("\n", StringComparison.Ordinal);
+            if (newLineIndex >= 0)
+            {
+                body = body.Substring(0, newLineIndex);
+            }
 
             // The URL goes on its own line and is added only when it is not empty.
             body += (string.IsNullOrEmpty(errorVideoUrl)) ? string.Empty : "\n" + errorVideoUrl;
