@@ -270,7 +270,7 @@ namespace CYNEVIA.DWX42W
 			return false;
 		}
 
-		private CControllerWrapper(CControllerWrapper A_0)
+		private CControllerWrapper(CControllerWrapper other)
             : base()
 		{
 			// Copy construction is refused with an exception; since the constructor is private, it
@@ -289,7 +289,7 @@ namespace CYNEVIA.DWX42W
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
 		}
 
