@@ -92,7 +92,7 @@ namespace VPDWX.Models
             {
                 // Refreshed before the update-count check so the job manager sees current machine
                 // info even when nothing else changes.
-                _jobManager.MachineInfo = this.GetMachineInfo(this as MillingMachine);
+                _jobManager.MachineInfo = this.GetMachineInfo(this);
 
                 uint updateCount = 0;
                 // A failed or missing controller read reports failure to the caller, unlike

@@ -38,7 +38,7 @@ namespace VPDWX.ViewModels
         {
             // Events from any other source are ignored, so only this view model's machine can
             // refresh the connection UI.
-            if (sender != (object)this._machine)
+            if (sender != this._machine)
             {
                 return;
             }

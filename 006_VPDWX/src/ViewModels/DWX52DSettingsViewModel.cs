@@ -38,7 +38,7 @@ namespace VPDWX.ViewModels
 
         protected override void OnOperationStatusChanged(object sender, PropertyChangedEventArgs eventArgs)
         {
-            if (sender != (object)this._machine)
+            if (sender != this._machine)
             {
                 return;
             }

@@ -613,7 +613,7 @@ namespace VPDWX.ViewModels
             {
                 // The layout setting chooses between the horizontal and vertical picture for the
                 // selected machine.
-                if ((LayoutOrientation)Properties.Settings.Default.LayoutOrientation ==
+                if (Properties.Settings.Default.LayoutOrientation ==
                                             LayoutOrientation.Horizontal)
                 {
                     return MachineImageDictionary.GetSingleHorizontalImagePath(

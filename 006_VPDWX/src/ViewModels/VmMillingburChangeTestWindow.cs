@@ -149,7 +149,7 @@ namespace VPDWX.ViewModels
                     _machine.MaintenanceStatus.StockerList = testList;
                 }
                 // フライス盤にツールチェンジテストを要求
-                _machine.RemoteController.BeginToolChangeTest((UInt32)testList);
+                _machine.RemoteController.BeginToolChangeTest(testList);
             }
 
             // Result is set before the base handler runs, so the value is in place when the window

@@ -129,7 +129,7 @@ namespace VPDWX.ViewModels
             _cleaningToolTypeNumber = _atcMagazineInfoManager.TypeNumberOfCleaningTool;
             _toolTypeSize = _atcMagazineInfoManager.ToolTypeSize;
             // The number of work-time entries kept per bur type.
-            _availableItcToolCount = (int)_atcMagazineInfoManager.SameToolTypeSize;
+            _availableItcToolCount = _atcMagazineInfoManager.SameToolTypeSize;
 
             // クリーニングツールが有る場合のみ
             if (_cleaningToolTypeNumber != 0)
