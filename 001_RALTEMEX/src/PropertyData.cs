@@ -1,33 +1,40 @@
+using System.Runtime.InteropServices;
+
 namespace RALTEMEX
 {
-  internal struct PropertyData
-  {
-    public bool is_pre_capture_updated;
-    public bool is_open; // same as RALTEMEXData.status
-    public bool should_save_image;
-    public bool should_save_video;
-    public bool auto_exposure;
-    public bool auto_focus;
-    public int backlight;
-    public int brightness;
-    public int contrast;
-    public bool enable_color;
-    public int exposure;
-    public int focus;
-    public int gain;
-    public int gamma;
-    public int height;
-    public int hue;
-    public int iris;
-    public int pan;
-    public int roll;
-    public int saturation;
-    public int sharpness;
-    public int tilt;
-    public int white_balance;
-    public int width;
-    public int zoom;
-    public int fps;
-    public int flip_type;
-  }
+    /// <summary>
+    /// Sequential layout keeps field order; every setting, including flags and fourcc, is a double
+    /// so the struct stays uniform for native exchange.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct PropertyData
+    {
+        public double fps;
+        public double width;
+        public double height;
+        public double brightness;
+        public double contrast;
+        public double saturation;
+        public double hue;
+        public double gain;
+        public double sharpness;
+        public double gamma;
+        public double backlight;
+        /// <summary>
+        /// Auto and enable settings are doubles too, not booleans.
+        /// </summary>
+        public double color_enable;
+        public double white_balance;
+        public double auto_white_balance;
+        public double pan;
+        public double tilt;
+        public double roll;
+        public double iris;
+        public double exposure;
+        public double auto_exposure;
+        public double zoom;
+        public double focus;
+        public double auto_focus;
+        public double fourcc;
+    };
 }

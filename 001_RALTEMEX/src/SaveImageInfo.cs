@@ -1,11 +1,14 @@
-using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 
 namespace RALTEMEX
-{ 
-  internal unsafe struct SaveImageInfo
-  {
-    public int error_status;
-
-    public fixed byte path[256];
-  }
+{
+    /// <summary>
+    /// The status integer precedes the fixed 256-byte message, so field order must not change.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct SaveImageInfo
+    {
+        public int error_status;
+        unsafe public fixed byte error_message[256];
+    };
 }
