@@ -1,5 +1,5 @@
 // Stand-in for the camera server program RALTEMEX.exe (outside code: the program that drives the USB
-// camera for 001_RALTEMEX). Camera.Open starts it with "index api fps width height fourcc id"; it opens
+// camera for RALTEMEX). Camera.Open starts it with "index api fps width height fourcc id"; it opens
 // that camera of the USB layer (the CLI stand-in) at that mode, answers the commands of the pipe
 // RALTEMEX_IN_<id> on RALTEMEX_OUT_<id>, and keeps the shared memory the client's MMFAccessor reads:
 // RALTEMEX_DATA_MMF_<id> (status, property block, save results) and RALTEMEX_FRAME_MMF_<id> (frame

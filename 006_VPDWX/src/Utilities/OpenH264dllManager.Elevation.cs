@@ -5,7 +5,7 @@ using System.Threading;
 namespace VPDWX.Utilities
 {
     /// <summary>
-    /// The part of OpenH264dllManager that 001_RALTEMEX's older copy of the class held.
+    /// The part of OpenH264dllManager that RALTEMEX's older copy of the class held.
     /// </summary>
     public static partial class OpenH264dllManager
     {
