@@ -2,7 +2,7 @@ using System.Linq;
 using NativeControllers;
 
 // The calls of the three dry models' libraries (52D, 52DC, 52DCi) that the others lack (those all six
-// models share stand in 002_CYNEVIADWX42W/src/ControllerWrappers.cs): CYNEVIA.DWX52D builds this
+// models share stand in CYNEVIA.DWX42W/src/ControllerWrappers.cs): CYNEVIA.DWX52D builds this
 // file as it is, while BrivaVo.DWX52DC and CYNEVIA.DWX52DCi link it in and define DWX52DC or
 // DWX52DCi, which picks their namespace and adds the members of a disc changer model.
 #if DWX52DC

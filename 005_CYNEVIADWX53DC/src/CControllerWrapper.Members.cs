@@ -6,7 +6,7 @@ namespace CYNEVIA.DWX53DC
 {
     /// <summary>
     /// The 53DC's own calls, each handed to the native controller that pController holds; those
-    /// all six models share stand in 002_CYNEVIADWX42W/src/ControllerWrappers.cs.
+    /// all six models share stand in CYNEVIA.DWX42W/src/ControllerWrappers.cs.
     /// </summary>
     public unsafe partial class CControllerWrapper
     {

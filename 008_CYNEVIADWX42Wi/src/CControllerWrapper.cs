@@ -5,8 +5,8 @@ namespace CYNEVIA.DWX42Wi
     /// <summary>
     /// The 42Wi's controller. Its constants and enums are those that DWX42WiController's mapping
     /// tables and calls name, in the order and numbering of its 42W sibling's; the calls it shares
-    /// with that sibling stand in 002_CYNEVIADWX42W/src/CControllerWrapper.Members.cs, and those it
-    /// shares with every model in 002_CYNEVIADWX42W/src/ControllerWrappers.cs.
+    /// with that sibling stand in CYNEVIA.DWX42W/src/CControllerWrapper.Members.cs, and those it
+    /// shares with every model in CYNEVIA.DWX42W/src/ControllerWrappers.cs.
     /// </summary>
     public unsafe partial class CControllerWrapper : IDisposable
     {
