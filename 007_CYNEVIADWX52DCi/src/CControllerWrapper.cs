@@ -6,7 +6,7 @@ namespace CYNEVIA.DWX52DCi
     /// The 52DCi controller library's controller: its sizes and enums (the names that
     /// DWX52DCiController maps, numbered as in the 52DC library), and the native controller it
     /// holds. Its calls are in ControllerWrappers.cs (CYNEVIA.DWX42W), shared with every model,
-    /// and DryModelWrappers.cs (004_CYNEVIADWX52D), shared with the 52D and 52DC wrappers.
+    /// and DryModelWrappers.cs (CYNEVIA.DWX52D), shared with the 52D and 52DC wrappers.
     /// </summary>
     public unsafe partial class CControllerWrapper
     {
