@@ -6,7 +6,7 @@ using NativeControllers;
 // (DWX42W, DWX42Wi, DWX52D, DWX52DC, DWX52DCi, DWX53DC), which picks its namespace, model and
 // native controller; the calls of one model family stand in CControllerWrapper.Members.cs (42W,
 // 42Wi), CYNEVIA.DWX52D/src/DryModelWrappers.cs (52D, 52DC, 52DCi) and
-// 005_CYNEVIADWX53DC/src/CControllerWrapper.Members.cs.
+// CYNEVIA.DWX53DC/src/CControllerWrapper.Members.cs.
 #if DWX42W
 namespace CYNEVIA.DWX42W
 #elif DWX42Wi
