@@ -3,7 +3,7 @@ using System.Linq;
 using NativeControllers;
 
 // The calls of the wet models' libraries (those all six models share stand in ControllerWrappers.cs):
-// the 42Wi's library answers the same calls as its 42W sibling's, so 008_CYNEVIADWX42Wi compiles
+// the 42Wi's library answers the same calls as its 42W sibling's, so CYNEVIA.DWX42Wi compiles
 // this file too, with DWX42Wi defined, into its own namespace and enums.
 #if DWX42Wi
 namespace CYNEVIA.DWX42Wi
