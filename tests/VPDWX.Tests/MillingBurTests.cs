@@ -74,6 +74,23 @@ namespace VPDWX.Tests
             Assert.Equal(new[] { 600, 9000, 0 }, workTime);
             // The list follows the magazine's new name.
             Assert.Equal("ZR 2.0 rough", editor.DisplayToolInformationList[0].Name);
+
+            // Times that the machine refuses are not stored either.
+            machine.RemoteController = new RefusingToolTimes((DWX52DController)machine.RemoteController);
+            editor.LifeTimeH = "020";
+            editor.WorkTimeM[0] = "20";
+            editor.SaveCommand.Execute();
+            MillingBurInformation stored = machine.ATCMagazineInfoManager.MillingBurInformations[1];
+            Assert.Equal(36000, stored.LifeTime);
+            Assert.Equal(new[] { 600, 9000, 0 }, stored.WorkTime);
+        }
+
+        /// <summary>A 52D's controller whose machine refuses every tool time that it is sent.</summary>
+        private sealed class RefusingToolTimes : DWX52DController
+        {
+            public RefusingToolTimes(DWX52DController controller) : base(controller._controller) { }
+
+            public override bool SetToolWorkTime(uint typeNumber, int lifeTime, int[] workTime) => false;
         }
 
         [Fact]
@@ -153,6 +170,13 @@ namespace VPDWX.Tests
             Assert.True(machine.RemoteController.GetToolName(2, out string name));
             Assert.Equal("New bur 01", name);
             Assert.Equal(new[] { "PMMA", "New bur 01", " <New Bur> " }, editor.DisplayToolInformationList.Select(row => row.Name));
+
+            // A new bur whose times the machine refuses keeps none of them.
+            machine.RemoteController = new RefusingToolTimes((DWX52DController)machine.RemoteController);
+            Choose(editor, " <New Bur> ");
+            editor.WorkTimeM[0] = "20";
+            editor.AddCommand.Execute();
+            Assert.Equal(new[] { 0, 0, 0 }, machine.ATCMagazineInfoManager.MillingBurInformations[2].WorkTime);
         }
 
         [Fact]

@@ -258,12 +258,12 @@ namespace VPDWX.Models
         {
             var milling_info = new MillingDataInfo();
 
-            // The reader detects the file's text encoding, so files in Japanese encodings read
-            // correctly.
-            using (NkfTextReader sr = new NkfTextReader(filePath))
+            // 冒頭の一行のみを抽出する
+            try
             {
-                // 冒頭の一行のみを抽出する
-                try
+                // The reader detects the file's text encoding, so files in Japanese encodings read
+                // correctly. A file that cannot be opened leaves a default object too.
+                using (NkfTextReader sr = new NkfTextReader(filePath))
                 {
                     string line_1 = sr.ReadLine();
                     // Only the first line is checked. The JSON sits between "(#MillingInfo:" and
@@ -274,17 +274,16 @@ namespace VPDWX.Models
                             line_1.Replace("(#MillingInfo:", "").Replace("#MillingInfo)", ""));
                     }
                 }
-                catch (JsonException ex)
-                {
-                    ApplicationInsightsTelemetry.TrackException(ex);
-                    Utility.DebugPrint("JobManager", "JsonError : " + ex.Message);
-                }
-                catch (Exception ex)
-                {
-                    ApplicationInsightsTelemetry.TrackException(ex);
-                    Utility.DebugPrint("JobManager", ex.Message);
-                }
-
+            }
+            catch (JsonException ex)
+            {
+                ApplicationInsightsTelemetry.TrackException(ex);
+                Utility.DebugPrint("JobManager", "JsonError : " + ex.Message);
+            }
+            catch (Exception ex)
+            {
+                ApplicationInsightsTelemetry.TrackException(ex);
+                Utility.DebugPrint("JobManager", ex.Message);
             }
 
             // The path is set even when parsing failed, so each result can still be matched back

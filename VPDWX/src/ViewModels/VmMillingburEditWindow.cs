@@ -412,7 +412,6 @@ namespace VPDWX.ViewModels
             }
 
             int[] workTimes = new int[_availableItcToolCount];
-            miburInfo.LifeTime = ExtensionMethods.HoursToSeconds(int.Parse(LifeTimeH)) + ExtensionMethods.MinutesToSeconds(int.Parse(LifeTimeM));
             for (int index = 0; index < _availableItcToolCount; index++)
             {
                 if (workTimes.Length <= index) break;
@@ -421,7 +420,6 @@ namespace VPDWX.ViewModels
                 {
                     toolLifeTimeIsChanged = true;
                 }
-                miburInfo.WorkTime[index] = ExtensionMethods.HoursToSeconds(int.Parse(WorkTimeH[index])) + ExtensionMethods.MinutesToSeconds(int.Parse(WorkTimeM[index]));
             }
             // ツールの寿命が変わったらフライス盤に転送
             if (toolLifeTimeIsChanged)
@@ -533,7 +531,6 @@ namespace VPDWX.ViewModels
             for (int index = 0; index < _availableItcToolCount; index++)
             {
                 workTimes[index] = ExtensionMethods.HoursToSeconds(int.Parse(WorkTimeH[index])) + ExtensionMethods.MinutesToSeconds(int.Parse(WorkTimeM[index]));
-                burInfo.WorkTime[index] = ExtensionMethods.HoursToSeconds(int.Parse(WorkTimeH[index])) + ExtensionMethods.MinutesToSeconds(int.Parse(WorkTimeM[index]));
             }
             // The times go to the machine only after the name has been accepted.
             if (!_selectedMachine.RemoteController.SetToolWorkTime(
